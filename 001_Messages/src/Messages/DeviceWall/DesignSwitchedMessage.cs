@@ -1,0 +1,12 @@
+namespace RaldaZa.Messages.DeviceWall
+{
+    /// <summary>
+    ///   message sent to mainvm
+    /// </summary>
+    public class DesignSwitchedMessage
+    {
+        public DesignSwitchedMessage()
+        {
+        }
+    }
+}

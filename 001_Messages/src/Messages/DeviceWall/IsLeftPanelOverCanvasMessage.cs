@@ -1,0 +1,12 @@
+namespace RaldaZa.Messages.MainWindow
+{
+  public class IsLeftPanelOverCanvasMessage
+  {
+    /// <summary>
+    /// Constructor
+    /// </summary>
+    public IsLeftPanelOverCanvasMessage()
+    {
+    }
+  }
+}

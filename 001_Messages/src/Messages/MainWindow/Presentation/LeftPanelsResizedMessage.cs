@@ -1,0 +1,12 @@
+namespace RaldaZa.Messages
+{
+  public class LeftPanelsResizedMessage
+  {
+    /// <summary>
+    /// Constructor
+    /// </summary>
+    public LeftPanelsResizedMessage()
+    {
+    }
+  }
+}

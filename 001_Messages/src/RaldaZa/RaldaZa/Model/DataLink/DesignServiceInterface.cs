@@ -1,0 +1,250 @@
+#region <<< USING >>>
+
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Threading.Tasks;
+using RENLATIALogger;
+using SelraVio;
+using ServiceStack;
+
+#endregion
+
+namespace RaldaZa.Model.DataLink
+{
+  /// <summary>
+  /// This class is the RaldaZa interface to the SelraVio API objects
+  /// </summary>
+  public static class DesignServiceInterface
+  {
+    #region << fields >> .................................................................................
+
+    private static readonly ILogger log = LogManager.GetLogger<App>();
+
+    #endregion
+
+    #region << methods >> ................................................................................
+
+    /// <summary>
+    /// Obtain the design
+    /// </summary>
+    /// <returns></returns>
+    public static WallDesign GetDesign()
+    {
+      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
+
+      MyResponse<WallDesign> setupMenuResult = RestServiceLink.Instance.client.Get<MyResponse<WallDesign>>("GetActiveWallDesign.json");
+
+      if (!setupMenuResult.IsSuccess)
+      {
+        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + setupMenuResult.ErrorText);
+        throw new Exception(setupMenuResult.ErrorText);
+      }
+
+      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
+      return setupMenuResult.ResponseObject;
+    }
+
+    /// <summary>
+    /// Obtain the design names
+    /// </summary>
+    /// <returns></returns>
+    public static List<string> GetDesigns()
+    {
+      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
+      MyResponse<List<string>> setupMenuResult = new MyResponse<List<string>>();
+      RestServiceLink.AttemptRequest(() =>
+      {
+        setupMenuResult = RestServiceLink.Instance.client.GetAsync<MyResponse<List<string>>>("GetWallDesigns.json").Result;
+      });
+
+      if (!setupMenuResult.IsSuccess)
+      {
+        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + setupMenuResult.ErrorText);
+        throw new Exception(setupMenuResult.ErrorText);
+      }
+
+      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
+      return setupMenuResult.ResponseObject;
+    }
+
+    /// <summary>
+    /// Create a new design
+    /// </summary>
+    /// <param name="designName"></param>
+    /// <param name="designMode"></param>
+    /// <param name="physicalWall"></param>
+    public static void NewDesign(string designName, DesignMode designMode, PhysicalWall physicalWall)
+    {
+      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
+
+      MyResponse<string> setupMenuResult = RestServiceLink.Instance.client.Post<MyResponse<string>>("NewWallDesign/"
+                                                                              + designName + "/" + designMode.ToJson() + ".json", physicalWall.ToJson());
+
+      if (!setupMenuResult.IsSuccess)
+      {
+        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + setupMenuResult.ErrorText);
+        throw new Exception(setupMenuResult.ErrorText);
+      }
+
+      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
+
+    }
+
+    /// <summary>
+    /// Save changes to a physical wall 
+    /// </summary>
+    /// <param name="physicalWall"></param>
+    public static bool SetPhysicalWall(PhysicalWall physicalWall)
+    {
+      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
+
+      MyResponse<bool> setupMenuResult = RestServiceLink.Instance.client.Put<MyResponse<bool>>("SetPhysicalWall.json", physicalWall.ToJson());
+
+      if (!setupMenuResult.IsSuccess)
+      {
+        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + setupMenuResult.ErrorText);
+        throw new Exception(setupMenuResult.ErrorText);
+      }
+
+      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
+      return true;
+    }
+
+    /// <summary>
+    /// Open the design in the design console
+    /// </summary>
+    /// <param name="designName"></param>
+    /// <returns></returns>
+    public static WallDesign OpenDesign(string designName)
+    {
+      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
+
+      MyResponse<WallDesign> setupMenuResult = RestServiceLink.Instance.client.Post<MyResponse<WallDesign>>("OpenWallDesign/" + designName + ".json", new object());
+
+      if (!setupMenuResult.IsSuccess)
+      {
+        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + setupMenuResult.ErrorText);
+        throw new HttpError(setupMenuResult.ErrorCode);
+      }
+
+      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
+      return setupMenuResult.ResponseObject;
+    }
+
+    /// <summary>
+    /// Save the design file
+    /// </summary>
+    public static void SaveDesign()
+    {
+      Task.Run(() => 
+      {
+        log.Debug(typeof(DesignServiceInterface) + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
+
+        MyResponse<string> setupMenuResult = RestServiceLink.Instance.client.Post<MyResponse<string>>("SaveWallDesign.json", new object());
+
+        if (!setupMenuResult.IsSuccess)
+        {
+          log.Fatal(typeof(DesignServiceInterface) + "." + Utils.GetCurrentMethodName() + " - " + setupMenuResult.ErrorText);
+          throw new Exception(setupMenuResult.ErrorText);
+        }
+
+        log.Debug(typeof(DesignServiceInterface) + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
+      });
+    }
+
+    /// <summary>
+    /// Close the design in the design console
+    /// </summary>
+    public static void CloseDesign()
+    {
+      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
+
+      MyResponse<string> setupMenuResult = RestServiceLink.Instance.client.Post<MyResponse<string>>("CloseWallDesign.json", new object());
+
+      if (!setupMenuResult.IsSuccess)
+      {
+        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + setupMenuResult.ErrorText);
+        throw new Exception(setupMenuResult.ErrorText);
+      }
+
+      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
+
+    }
+
+    /// <summary>
+    /// Rename the current design
+    /// </summary>
+    /// <param name="designName"></param>
+    public static void RenameDesign(string designName)
+    {
+      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
+
+      MyResponse<string> setupMenuResult = RestServiceLink.Instance.client.Put<MyResponse<string>>("RenameWallDesign/" + designName + ".json", new object());
+
+      if (!setupMenuResult.IsSuccess)
+      {
+        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + setupMenuResult.ErrorText);
+        throw new Exception(setupMenuResult.ErrorText);
+      }
+
+      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
+    }
+
+    /// <summary>
+    /// Delete a design
+    /// </summary>
+    /// <param name="designName"></param>
+    public static void DeleteDesign(string designName)
+    {
+      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
+
+      MyResponse<string> setupMenuResult = RestServiceLink.Instance.client.Delete<MyResponse<string>>("DeleteWallDesign/" + designName + ".json");
+
+      if (!setupMenuResult.IsSuccess)
+      {
+        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + setupMenuResult.ErrorText);
+        throw new Exception(setupMenuResult.ErrorText);
+      }
+
+      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
+    }
+
+    public static void SaveLastDesignName()
+    {
+      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
+
+      MyResponse<string> setupMenuResult = RestServiceLink.Instance.client.Put<MyResponse<string>>("SaveLastWallDesignName.json", new object());
+
+      if (!setupMenuResult.IsSuccess)
+      {
+        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + setupMenuResult.ErrorText);
+        throw new Exception(setupMenuResult.ErrorText);
+      }
+
+      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
+    }
+
+    /// <summary>
+    /// Get the last visited design name
+    /// </summary>
+    /// <returns></returns>
+    public static string GetLastDesignName()
+    {
+      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
+
+      MyResponse<string> setupMenuResult = RestServiceLink.Instance.client.Get<MyResponse<string>>("GetLastWallDesignName.json");
+
+      if (!setupMenuResult.IsSuccess)
+      {
+        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + setupMenuResult.ErrorText);
+        throw new Exception(setupMenuResult.ErrorText);
+      }
+
+      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
+      return setupMenuResult.ResponseObject;
+    }
+
+    #endregion
+  }
+}

@@ -1,0 +1,9 @@
+namespace SelraVio
+{
+    public enum DeviceStatus
+    {
+        Ready, 
+        Uploading,
+        Downloading
+    }
+}

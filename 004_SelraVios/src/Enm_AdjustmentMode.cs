@@ -1,0 +1,9 @@
+namespace SelraVio
+{
+    public enum AdjustmentMode
+    {
+        Translate = 0,
+        Free = 1,
+        Zoom = 2
+    }
+}

@@ -1,0 +1,10 @@
+namespace SelraVio
+{
+    public enum BezelType
+    {
+        Left,
+        Top,
+        Right,
+        Bottom
+    }
+}

@@ -1,0 +1,7 @@
+namespace SelraVio
+{
+    public enum ExpanderState
+    {
+        Expanded, Collapsed
+    }
+}

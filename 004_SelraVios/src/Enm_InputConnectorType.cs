@@ -1,0 +1,8 @@
+namespace SelraVio
+{
+    public enum InputConnectorType
+    {
+        DisplayPort,
+        HDMI
+    }
+}

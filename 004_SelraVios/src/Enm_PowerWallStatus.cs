@@ -1,0 +1,13 @@
+namespace SelraVio
+{
+    public enum PowerWallStatus
+    {
+        Default,
+        AlreadyExists,
+        Used,
+        Success,
+        Failure,
+        DeleteError,
+        PixelClockError
+    }
+}

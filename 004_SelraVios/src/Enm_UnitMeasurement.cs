@@ -1,0 +1,10 @@
+namespace SelraVio
+{
+    public enum UnitMeasurement
+    {
+        Meter,
+        Centimeter,
+        Millimeter,
+        Inch
+    }
+}

@@ -1,0 +1,9 @@
+namespace SelraVio
+{
+    public enum ViewPerspective
+    {
+        PhysicalViewOnly,
+        Hybrid,
+        SourceViewOnly
+    }
+}

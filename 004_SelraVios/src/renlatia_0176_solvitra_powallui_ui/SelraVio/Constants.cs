@@ -1,0 +1,7 @@
+namespace SelraVio
+{
+    public static class ServerEventMessages
+    {
+        public static readonly string DEVICES_CHANGED = "Devices Changed";
+    }
+}
