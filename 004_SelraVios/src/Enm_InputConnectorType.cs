@@ -3,6 +3,7 @@ namespace SelraVio
     public enum InputConnectorType
     {
         DisplayPort,
-        HDMI
+        HDMI,
+        DVI
     }
 }

@@ -5,7 +5,7 @@ using System.Runtime.Serialization;
 
 namespace SelraVio
 {
-    public class JsonObjects
+    namespace JsonObjects
     {
 
         #region QH2 API 600 objects

@@ -204,6 +204,8 @@ namespace SelraVio
 
         public static readonly int DEVICE_API_PORT_NUMBER = 9080;
 
+        public const string SERVICE_BASE_URL = "http://localhost:8090/";
+
         public static readonly string HOME_FOLDER_PATH = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData).ToString();
         public static readonly string UNSUPPORTED_DESIGN_VERSIONS_FOLDER = "Unsupported Designs";
         public static readonly string RESOURCE_IMAGE_FOLDER = "Resources/Images";

@@ -88,7 +88,7 @@ namespace SelraVio
             return convertedValue;
         }
 
-        public static double ConvertToMillimeter(double value, UnitMeasurement sourceUnit)
+        public static double ConvertToMillimeter(this double value, UnitMeasurement sourceUnit)
         {
             return ConvertToUnitMeasurement(value, sourceUnit, UnitMeasurement.Millimeter);
         }
@@ -196,7 +196,7 @@ namespace SelraVio
         #endregion DPI measurement unit
 
         #region SimpleRectangle convertion
-        public static SimpleRectangle ConvertToUnitMeasurement(SimpleRectangle sourceRectangle, UnitMeasurement sourceUnit, UnitMeasurement destinationUnit)
+        public static SimpleRectangle ConvertToUnitMeasurement(this SimpleRectangle sourceRectangle, UnitMeasurement sourceUnit, UnitMeasurement destinationUnit)
         {
             return new SimpleRectangle(
                 UnitMeasurementHelper.ConvertToUnitMeasurement(sourceRectangle.Left, sourceUnit, destinationUnit),
@@ -208,7 +208,7 @@ namespace SelraVio
                 );
         }
 
-        public static SimpleRectangle ConvertToMillimeter(SimpleRectangle sourceRectangle, UnitMeasurement sourceUnit)
+        public static SimpleRectangle ConvertToMillimeter(this SimpleRectangle sourceRectangle, UnitMeasurement sourceUnit)
         {
             return ConvertToUnitMeasurement(sourceRectangle, sourceUnit, UnitMeasurement.Millimeter);
         }

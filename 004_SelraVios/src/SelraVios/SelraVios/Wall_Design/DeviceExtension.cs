@@ -1,4 +1,3 @@
-using SelraVio.Constants;
 
 namespace SelraVio
 {
