@@ -352,7 +352,7 @@ namespace MinoVan
 
 			if (inputSourceString.Equals("Custom", StringComparison.InvariantCultureIgnoreCase))
 			{
-				deviceConfig.InputSetting = new InputSetting();
+				deviceConfig.InputSetting = new SelraVio.InputSetting();
 				deviceConfig.InputSetting.FriendlyName = "Custom";
 				deviceConfig.InputSetting.RefInputWidth = jsonPreset.RefInputMode.RefInputWidth;
 				deviceConfig.InputSetting.RefInputHeight = jsonPreset.RefInputMode.RefInputHeight;
@@ -361,8 +361,8 @@ namespace MinoVan
 				deviceConfig.InputSetting.IsAudioEnabled = false;
 				deviceConfig.InputSetting.IsDefault = false;
 				deviceConfig.InputSetting.Edid = null;
-				deviceConfig.InputSetting.EdidInfoList = new List<EdidInfo>();
-				var edidInfo = new EdidInfo();
+				deviceConfig.InputSetting.EdidInfoList = new List<SelraVio.EdidInfo>();
+				var edidInfo = new SelraVio.EdidInfo();
 				edidInfo.InputConnectorType = inputConnectorType;
 				edidInfo.EdidValue = jsonPreset.InputEdid;
 				deviceConfig.InputSetting.EdidInfoList.Add(edidInfo);
@@ -410,7 +410,7 @@ namespace MinoVan
 			deviceInput.CopyProtected = jsonInput.CopyProtectedSource;
 			deviceInput.ResolutionWidth = jsonInput.VideoMode.Width;
 			deviceInput.ResolutionHeight = jsonInput.VideoMode.Height;
-			deviceInput.RefreshRate = (double)(jsonInput.VideoMode.RefreshRate_mHz / 1000);
+			deviceInput.RefreshRate = (double)jsonInput.VideoMode.RefreshRate_mHz / 1000;
 			deviceInput.Status = jsonInput.Active;
 			deviceInput.ColorFormatInfo = (SelraVio.Input.ColorFormat)Enum.Parse(
 				typeof(SelraVio.Input.ColorFormat), jsonInput.VideoMode.ColorFormat.ToString());
@@ -438,7 +438,7 @@ namespace MinoVan
 					Edid = jsonOutput.Edid,
 					Width = jsonOutput.Width,
 					Height = jsonOutput.Height,
-					RefreshRate = (double) (jsonOutput.RefreshRate_mHz / 1000),
+					RefreshRate = (double) jsonOutput.RefreshRate_mHz / 1000,
 					
 					BezelTop = 0,
 					BezelRight = 0,

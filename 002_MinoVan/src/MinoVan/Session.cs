@@ -191,7 +191,7 @@ namespace MinoVan
                     return false;
                 }
 
-                WallDesign openedDesign = new WallDesign(designName, DesignMode.Monitors, null, null);
+                WallDesign openedDesign = new WallDesign(designName, DesignMode.SingleView, null, null);
                 openedDesign = JsonSerializer.DeserializeFromString<WallDesign>(designJson);
 
                 if (openedDesign.PhysicalWall == null)
@@ -212,7 +212,7 @@ namespace MinoVan
                     double deltaTopInMM = 0;
                     bool hadBackgroundMediaRectInMM = false;
 
-                    if (openedDesign.DesignMode == DesignMode.Monitors)
+                    if (openedDesign.DesignMode == DesignMode.SingleView)
                     {
                         if (media.MediaRect.Left != 0 || media.MediaRect.Top != 0)
                         {
@@ -367,7 +367,7 @@ namespace MinoVan
                 return false;
             }
 
-            this.Design = new WallDesign(designName, DesignMode.Monitors, null, null);
+            this.Design = new WallDesign(designName, DesignMode.SingleView, null, null);
             this.Design = JsonSerializer.DeserializeFromString<WallDesign>(designJson);
 
             this.Design.Version = "2.0";
@@ -413,7 +413,7 @@ namespace MinoVan
                             }
                         }
 
-                        if (this.Design.DesignMode == DesignMode.Monitors && deviceConfig.DeviceConfigMediaInfo == null)
+                        if (this.Design.DesignMode == DesignMode.SingleView && deviceConfig.DeviceConfigMediaInfo == null)
                         {
                             deviceConfig.SetDefaultMediaInfo();
                         }
@@ -725,7 +725,7 @@ namespace MinoVan
                 if (config != null)
                 {
                     SimpleRectangle mediaRect;
-                    if (this.Design.DesignMode == DesignMode.Monitors)
+                    if (this.Design.DesignMode == DesignMode.SingleView)
                     {
                         mediaRect = config.DeviceConfigMediaInfo.MediaRectInMm;
                     }
@@ -916,7 +916,7 @@ namespace MinoVan
                 physicalDeviceConfig
             };
 
-            if (this.Design.DesignMode == DesignMode.Monitors && physicalDeviceConfig.DeviceConfigMediaInfo != null)
+            if (this.Design.DesignMode == DesignMode.SingleView && physicalDeviceConfig.DeviceConfigMediaInfo != null)
             {
                 physicalDeviceConfig.DeviceConfigMediaInfo.MediaRectInMm = UnitMeasurementHelper.ConvertToUnitMeasurement(this.Design.GetSelectedBackgroundMedia().MediaRect, this.Design.PhysicalWall.UnitMeasurement, UnitMeasurement.Millimeter);
             }
@@ -1003,13 +1003,13 @@ namespace MinoVan
                     DeviceInfo deviceInfo = DeviceInterface.DownloadDeviceInformation(netInfo);
                     if (deviceInfo != null)
                     {
+                        lock (devicesListSyncLock)
+                        {
+                            this.networkDeviceList.AddDevice(deviceInfo);
+                        }
+
                         if (this.deviceAddedDelegate != null)
                         {
-                            lock (devicesListSyncLock)
-                            {
-                                this.networkDeviceList.AddDevice(deviceInfo);
-                            }                         
-
                             this.deviceAddedDelegate();
                         }
                         else
@@ -1019,7 +1019,7 @@ namespace MinoVan
                     }
                 });
             }
-            else if (monitorEvent == UpnpMonitorEvent.DEVICE_REMOVED)
+            else if (monitorEvent == UpnpMonitorEvent.DEVICE_DELETED)
             {
                 DeviceInfo device = null;
                 
@@ -1216,7 +1216,7 @@ namespace MinoVan
 
                 if (wallDesignNeedToBeSaved)
                 {
-                    return PowerWallStatus.OPERATION_ABORTED;
+                    return PowerWallStatus.Used;
                 }
             }
 
@@ -1402,7 +1402,7 @@ namespace MinoVan
             bool operationSuccesful = true;
 
             PowerWallStatus status = InputSettingsHelper.RenameInputSetting(oldInputSettingName, newInptuSettingName);
-            if (status != PowerWallStatus.OPERATION_SUCCESSFUL)
+            if (status != PowerWallStatus.Success)
             {
                 return status;
             }
@@ -1437,7 +1437,7 @@ namespace MinoVan
                 }
             }
 
-            return PowerWallStatus.OPERATION_SUCCESSFUL;
+            return PowerWallStatus.Success;
         }
 
         /// <summary>
@@ -1451,7 +1451,7 @@ namespace MinoVan
             bool operationSuccesful = true;
 
             PowerWallStatus status = InputSettingsHelper.EditInputSettingInfo(originalInputSettingName, newInputSettingInfo);
-            if (status != PowerWallStatus.OPERATION_SUCCESSFUL)
+            if (status != PowerWallStatus.Success)
             {
                 return status;
             }
@@ -1486,7 +1486,7 @@ namespace MinoVan
                 }
             }
 
-            return PowerWallStatus.OPERATION_SUCCESSFUL;
+            return PowerWallStatus.Success;
         }
 
         /// <summary>
@@ -1620,7 +1620,7 @@ namespace MinoVan
 
                 if (wallDesignNeedToBeSaved)
                 {
-                    return PowerWallStatus.OPERATION_FAILED;
+                    return PowerWallStatus.Used;
                 }
             }
 
@@ -1645,7 +1645,7 @@ namespace MinoVan
             bool operationSuccesful = true;
 
             PowerWallStatus status = OutputDetailTimingsHelper.RenameOutputSetting(oldOutputSettingName, newInptuSettingName);
-            if (status != PowerWallStatus.OPERATION_SUCCESSFUL)
+            if (status != PowerWallStatus.Success)
             {
                 return status;
             }
@@ -1683,7 +1683,7 @@ namespace MinoVan
                 }
             }
 
-            return PowerWallStatus.OPERATION_SUCCESSFUL;
+            return PowerWallStatus.Success;
         }
 
         /// <summary>
@@ -1697,9 +1697,9 @@ namespace MinoVan
             bool operationSuccesful = true;
 
             PowerWallStatus status = OutputDetailTimingsHelper.EditOutputSettingInfo(originalOutputSettingName, newOutputSettingInfo);
-            if (status != PowerWallStatus.OPERATION_SUCCESSFUL)
+            if (status != PowerWallStatus.Success)
             {
-                return PowerWallStatus.OPERATION_ABORTED;
+                return PowerWallStatus.Failure;
             }
 
             foreach (WallDesign wallDesign in this.GetWallDesigns())
@@ -1735,7 +1735,7 @@ namespace MinoVan
                 }
             }
 
-            return PowerWallStatus.OPERATION_SUCCESSFUL;
+            return PowerWallStatus.Success;
         }
 
         /// <summary>
@@ -1807,7 +1807,7 @@ namespace MinoVan
                     continue;
                 }
 
-                WallDesign openedDesign = new WallDesign(designName, DesignMode.Monitors, null, null);
+                WallDesign openedDesign = new WallDesign(designName, DesignMode.SingleView, null, null);
                 openedDesign = JsonSerializer.DeserializeFromString<WallDesign>(designJson);
 
                 wallDesignList.Add(openedDesign);

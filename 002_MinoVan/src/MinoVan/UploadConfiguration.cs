@@ -33,7 +33,7 @@ namespace MinoVan
 			
 			// if we have empty enum or the device config flag is set
 			if (optionsToUpload == 0
-				|| ((int) optionsToUpload & (int) DeviceOptionsToUploadFlag.DeviceConfigurations)
+				|| ((int) optionsToUpload & (int) DeviceOptionsToUploadFlag.DEVICE_DEVICE_CONFIG)
 				> 0)
             {
 	            deviceConfigsOk = UploadAllPresetConfigurations(deviceClient, deviceApiVersion,
@@ -43,7 +43,7 @@ namespace MinoVan
 
             // if we have empty enum or the device network flag is set
             if (optionsToUpload == 0
-            	|| ((int) optionsToUpload & (int) DeviceOptionsToUploadFlag.DeviceNetwork) > 0)
+            	|| ((int) optionsToUpload & (int) DeviceOptionsToUploadFlag.DEVICE_NETWORK_CONFIG) > 0)
             {
 	            deviceConfigOk = UploadDeviceConfig(deviceClient, deviceApiVersion,
 		            deviceConfiguration);

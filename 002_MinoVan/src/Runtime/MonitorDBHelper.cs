@@ -9,6 +9,8 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using CsvReader = CsvHelper.CsvReader;
+using CsvWriter = CsvHelper.CsvWriter;
 
 namespace MinoVan
 {

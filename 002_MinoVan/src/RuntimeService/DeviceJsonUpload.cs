@@ -54,7 +54,7 @@ namespace MinoVan
 
                 var boardInfo = new BoardInfo("QH2Go-1", "Matrox Graphics Inc", "0.0.1");
 
-                var input = new Input(false, 3840, 2160, 60.0, true, Input.ColorFormat.RGB24);
+                var input = new Input(false, 3840, 2160, 60.0, true, Input.ColorFormat.RGB);
 
                 var networkInfo = new NetworkInfo("192.168.154." + i, "S" + (i * 2 % 10) + ":MP:" + i + "E:M" + ((i + 1) % 10) + ":C" + (i * 2 % 10) + ":DR");
                 networkInfo.IsFake = true;

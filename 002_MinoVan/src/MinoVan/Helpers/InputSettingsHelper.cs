@@ -87,21 +87,21 @@ namespace MinoVan
 		{
 			if (inputSetting == null)
 			{
-				return PowerWallStatus.INVALID_PARAMETER;
+				return PowerWallStatus.Failure;
 			}
 
 			Timings timings = new Timings();
 			timings = DisplayDeviceHelper.CalculateCVTRv1Timings((uint)inputSetting.RefInputWidth, (uint)inputSetting.RefInputHeight, (uint)inputSetting.RefInputRefresh_mHz / 1000);
 			if(timings.PixelClock > 600)
 			{
-				return PowerWallStatus.HIGH_PIXEL_CLOCK;
+				return PowerWallStatus.PixelClockError;
 			}
 
 			string dVIEdid = DisplayDeviceHelper.GetDisplayDeviceDescriptor(InputConnectorType.DVI, (uint)inputSetting.RefInputWidth, (uint)inputSetting.RefInputHeight, inputSetting.IsAudioEnabled, timings);
 			string hDMIEdid = DisplayDeviceHelper.GetDisplayDeviceDescriptor(InputConnectorType.HDMI, (uint)inputSetting.RefInputWidth, (uint)inputSetting.RefInputHeight, inputSetting.IsAudioEnabled, timings);
 			if (string.IsNullOrEmpty(dVIEdid) || string.IsNullOrEmpty(hDMIEdid))
 			{
-				return PowerWallStatus.INVALID_PARAMETER;
+				return PowerWallStatus.Failure;
 			}
 
 			//Edit the Information(Timings) to match QH2GO Specifications
@@ -111,11 +111,11 @@ namespace MinoVan
 
 			if (InputSettingExists(inputSetting))
 			{
-				return PowerWallStatus.INVALID_PARAMETER;
+				return PowerWallStatus.AlreadyExists;
 			}
 			AddJsonInputSetting(ConvertToJsonInputSetting(inputSetting));
 
-			return PowerWallStatus.SUCCESS;
+			return PowerWallStatus.Success;
 		}
 
 		public static bool InputSettingExists(InputSetting inputSetting)
@@ -145,7 +145,7 @@ namespace MinoVan
 			}
 			string settingsString = JsonSerializer.SerializeToString(settingsList);
 			FileIO.WriteFileToString(userInputSettingsFile, settingsString);
-			return PowerWallStatus.SUCCESS;
+			return PowerWallStatus.Success;
 		}
 
 		public static PowerWallStatus RenameInputSetting(string oldName, string newName)
@@ -154,35 +154,35 @@ namespace MinoVan
 			var setting = settingsList.Find(s => s.FriendlyName.Equals(oldName, StringComparison.InvariantCultureIgnoreCase));
 			if(setting == null)
 			{
-				return PowerWallStatus.INVALID_PARAMETER;
+				return PowerWallStatus.Failure;
 			}
 			if(settingsList.Exists(s => s.FriendlyName.Equals(newName, StringComparison.InvariantCultureIgnoreCase)))
 			{
-				return PowerWallStatus.INPUT_SETTING_EXISTS;
+				return PowerWallStatus.AlreadyExists;
 			}
 			setting.FriendlyName = newName;
 			string settingsString = JsonSerializer.SerializeToString(settingsList);
 			FileIO.WriteFileToString(userInputSettingsFile, settingsString);
-			return PowerWallStatus.SUCCESS;
+			return PowerWallStatus.Success;
 		}
 
 		public static PowerWallStatus EditInputSettingInfo(string oldInputSettingName, InputSetting newInputSettingInfo)
 		{
 			var oldInputSetting = GetInputSetting(oldInputSettingName);
 			var deleteStatus = DeleteUserInputSetting( new List<string> { oldInputSettingName });
-			if(deleteStatus != PowerWallStatus.SUCCESS)
+			if(deleteStatus != PowerWallStatus.Success)
 			{
 				return deleteStatus;
 			}
 
 			var addStatus = AddInputSetting(newInputSettingInfo);
-			if(addStatus != PowerWallStatus.SUCCESS)
+			if(addStatus != PowerWallStatus.Success)
 			{
 				AddInputSetting(oldInputSetting);
 				return addStatus;
 			}
 		
-			return PowerWallStatus.SUCCESS;
+			return PowerWallStatus.Success;
 		}
 
 		private static void AddJsonInputSetting(JsonObjects.InputSetting inputSetting)

@@ -1,5 +1,6 @@
 using SelraVio;
 using SelraVio.JsonObjects;
+using ServiceStack;
 using ServiceStack.Text;
 using System;
 using System.Collections.Generic;
@@ -45,7 +46,7 @@ namespace MinoVan
         static List<OutputDetailTimings> GetUserJsonDetailTimings()
         {
             var txt = SelraVio.FileIO.ReadFileToString(userOutputTimingsFile);
-            var userSettings = txt.DeserializeFromString<UserSettings>() ?? new UserSettings();
+            var userSettings = txt.FromJson<UserSettings>() ?? new UserSettings();
 
             return userSettings.outputDetailTimings.ToList();
         }
@@ -53,7 +54,7 @@ namespace MinoVan
         static List<OutputDetailTimings> GetDefaultJsonDetailTimings()
         {
             var txt = SelraVio.FileIO.ReadFileToString(defaultOutputTimingsFile);
-            var userSettings = txt.DeserializeFromString<UserSettings>() ?? new UserSettings();
+            var userSettings = txt.FromJson<UserSettings>() ?? new UserSettings();
 
             return userSettings.outputDetailTimings.ToList();
         }
@@ -145,7 +146,7 @@ namespace MinoVan
             return new OutputDetailTimings { Name = "Unknown" };
         }
 
-        public static string GetDetailTimingsNameFromValues(OutputConfig outputConfig)
+        public static string GetDetailTimingsNameFromValues(SelraVio.JsonObjects.OutputConfig outputConfig)
         {
             List<OutputDetailTimings> allOutputDetailTimings = GetAllJsonDetailTimings();
 
@@ -177,7 +178,7 @@ namespace MinoVan
             return unknownDetailTimings;
         }
 
-        public static void AddDetailTimingsFromOutputConfig(OutputConfig outputConfig, string name)
+        public static void AddDetailTimingsFromOutputConfig(SelraVio.JsonObjects.OutputConfig outputConfig, string name)
         {
             AddUserDetailTimings(new OutputDetailTimings()
             {
@@ -206,7 +207,7 @@ namespace MinoVan
         {
             if (outputSetting == null)
             {
-                return PowerWallStatus.DisplayDeviceSettingError;
+                return PowerWallStatus.Failure;
             }
 
             // Convert cvtr to timing
@@ -235,7 +236,7 @@ namespace MinoVan
             //if detailtiming exists drop, if not add
             if (GetAllJsonDetailTimings().Exists(j => j.Name.Equals(detailTimings.Name, StringComparison.InvariantCultureIgnoreCase)))
             {
-                return PowerWallStatus.OutputSettingNameExist;
+                return PowerWallStatus.AlreadyExists;
             }
             AddUserDetailTimings(detailTimings);
             return PowerWallStatus.Success;
@@ -258,7 +259,7 @@ namespace MinoVan
                 }
             }
             var txt = SelraVio.FileIO.ReadFileToString(userOutputTimingsFile);
-            var userSettings = txt.DeserializeFromString<UserSettings>() ?? new UserSettings();
+            var userSettings = txt.FromJson<UserSettings>() ?? new UserSettings();
 
             userSettings.outputDetailTimings = detailTimings;
             string newJson = userSettings.SerializeToString();
@@ -272,7 +273,7 @@ namespace MinoVan
         public static void AddUserDetailTimings(OutputDetailTimings detailTimings)
         {
             var txt = SelraVio.FileIO.ReadFileToString(userOutputTimingsFile);
-            var userSettings = txt.DeserializeFromString<UserSettings>() ?? new UserSettings();
+            var userSettings = txt.FromJson<UserSettings>() ?? new UserSettings();
 
             userSettings.outputDetailTimings.Add(detailTimings);
 
@@ -313,16 +314,16 @@ namespace MinoVan
 
             OutputDetailTimings oldDetailTiming = detailTimings.Find(s => s.Name.Equals(oldName, StringComparison.InvariantCultureIgnoreCase));
             if (oldDetailTiming == null)
-                return PowerWallStatus.OutputSettingNameExist;
+                return PowerWallStatus.Failure;
 
             if (detailTimings.Exists(s => s.Name.Equals(newName, StringComparison.InvariantCultureIgnoreCase)))
             {
-                return PowerWallStatus.OutputSettingNameExist;
+                return PowerWallStatus.AlreadyExists;
             }
 
             oldDetailTiming.Name = newName;
             var txt = SelraVio.FileIO.ReadFileToString(userOutputTimingsFile);
-            var userSettings = txt.DeserializeFromString<UserSettings>() ?? new UserSettings();
+            var userSettings = txt.FromJson<UserSettings>() ?? new UserSettings();
             
             userSettings.outputDetailTimings = detailTimings;
             txt = userSettings.SerializeToString();

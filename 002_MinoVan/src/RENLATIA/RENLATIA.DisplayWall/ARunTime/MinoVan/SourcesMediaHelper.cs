@@ -5,6 +5,7 @@ using System.IO;
 using System.Reflection;
 using SelraVio;
 using SelraVio.JsonObjects;
+using ServiceStack;
 using ServiceStack.Text;
 
 
@@ -54,10 +55,10 @@ namespace MinoVan
         {
             // First user sources media
             var txt = SelraVio.FileIO.ReadFileToString(userSourcesMediaFile);
-            var userSourcesMedia = txt.DeserializeFromString<SourcesMediaProvider>() ?? new SourcesMediaProvider();
+            var userSourcesMedia = txt.FromJson<SourcesMediaProvider>() ?? new SourcesMediaProvider();
             // Then default sources media and give back all of them
             txt = SelraVio.FileIO.ReadFileToString(defaultSourcesMediaFile);
-            var defaultSourcesMedia = txt.DeserializeFromString<SourcesMediaProvider>() ?? new SourcesMediaProvider();
+            var defaultSourcesMedia = txt.FromJson<SourcesMediaProvider>() ?? new SourcesMediaProvider();
 
             return ConvertToSourcesMediaList(defaultSourcesMedia.SourcesMedia.Concat(userSourcesMedia.SourcesMedia).ToList());
         }

@@ -211,7 +211,7 @@ namespace MinoVan
                     IPAddress deviceAddress;
                     if (!string.IsNullOrEmpty(deviceDocument) && IPAddress.TryParse(new Uri(deviceDocument).Host, out deviceAddress))
                     {
-                        var thread = new Thread(() => upnpMonitorEventDelegate(serialNumber, deviceAddress.ToString(), UpnpMonitorEvent.DeviceAdded));
+                        var thread = new Thread(() => upnpMonitorEventDelegate(serialNumber, deviceAddress.ToString(), UpnpMonitorEvent.DEVICE_ADDED));
                         thread.Start();
                     }
                 }
@@ -227,7 +227,7 @@ namespace MinoVan
 
             lock (GetLockObject(serialNumber)) // serializes all actions for this UpnpServer
             {
-                var thread = new Thread(() => upnpMonitorEventDelegate(serialNumber, "", UpnpMonitorEvent.DeviceRemoved));
+                var thread = new Thread(() => upnpMonitorEventDelegate(serialNumber, "", UpnpMonitorEvent.DEVICE_DELETED));
                 thread.Start();
             }
         }
@@ -275,6 +275,7 @@ namespace MinoVan
         private object GetLockObject(string udn)
         {
             object result;
+            udn = udn ?? string.Empty;
             lock (((System.Collections.ICollection)deviceLocksByUdn).SyncRoot)
             {
                 if (!deviceLocksByUdn.TryGetValue(udn, out result))
