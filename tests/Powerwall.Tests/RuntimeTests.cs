@@ -18,13 +18,14 @@ namespace Powerwall.Tests
             var name = TestSupport.UniqueName("Runtime");
             var renamed = name + " renamed";
             Assert.True(session.NewDesign(name, DesignMode.SingleView, new PhysicalWall(300, 200, UnitMeasurement.Centimeter)));
+            TestSupport.WaitFor(() => File.Exists(TestSupport.DesignFile(name)));
             Assert.False(session.NewDesign(name, DesignMode.SingleView, new PhysicalWall()));
             session.Design.AddBackgroundMedia("Media", new SimpleRectangle(0, 0, 192, 108), new SourceMediaBase());
             session.Design.SelectBackgroundMedia("Media");
             var deviceId = session.Design.AddDevice("Device", MiscSettingsHelper.GetDefaultDeviceConfigs());
 
             Assert.True(session.SaveDesign());
-            TestSupport.WaitFor(() => File.Exists(TestSupport.DesignFile(name)));
+            TestSupport.WaitFor(() => File.ReadAllText(TestSupport.DesignFile(name)).Contains(deviceId));
             session.SaveLastDesignName();
             Assert.Contains(name, session.DesignNameList);
             Assert.Equal(name, session.GetLastDesignName());
