@@ -31,5 +31,10 @@ namespace SelraVio
 
             this.PWStatus = pwStatus;
         }
+
+        public MyResponse(bool isSuccess, HttpStatusCode errorCode, string errorText)
+            : this(isSuccess, errorCode, errorText, default(T))
+        {
+        }
     }
 }

@@ -5,7 +5,7 @@ using SelraVio;
 using ServiceStack;
 using IxriRio.ServiceModel;
 using static SelraVio.Utils;
-using RENLATIALogger;
+using QH2GOLogger;
 
 namespace IxriRio.ServiceInterface
 {

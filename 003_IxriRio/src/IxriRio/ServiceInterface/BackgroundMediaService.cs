@@ -1,4 +1,4 @@
-using RENLATIALogger;
+using QH2GOLogger;
 using MinoVan;
 using IxriRio.ServiceModel.Routes.BackgroundMediaRoute;
 using SelraVio;

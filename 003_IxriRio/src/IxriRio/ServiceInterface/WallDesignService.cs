@@ -3,8 +3,8 @@ using System.Net;
 using ServiceStack;
 using IxriRio.ServiceModel;
 using SelraVio;
-using MinoVan.Session;
-using RENLATIALogger;
+using static MinoVan.Session;
+using QH2GOLogger;
 
 namespace IxriRio.ServiceInterface
 {

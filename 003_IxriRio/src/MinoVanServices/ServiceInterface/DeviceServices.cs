@@ -211,7 +211,7 @@ namespace IxriRio.ServiceInterface
                 var device = Session.SessionInstance.Design.GetDevice(request.DeviceId);
                 int addDeviceResult = device.AddDeviceConfig(Session.SessionInstance.GetDefaultMonitorInfo());
                 if (addDeviceResult >= 0 
-                    && Session.SessionInstance.Design.DesignMode == DesignMode.standard)
+                    && Session.SessionInstance.Design.DesignMode == DesignMode.SingleView)
                 {
                     // placing the device config at the top left corner of the wall
                     var newConfig = device.GetDeviceConfig(addDeviceResult);
@@ -405,7 +405,7 @@ namespace IxriRio.ServiceInterface
            
             var scaleFactor = new Tuple<double, double>(heightConversions.Average(), widthConversions.Average());
            
-            var LineModeActiveTemp = (Session.SessionInstance.Design.DesignMode == DesignMode.lineMode ? true : false);
+            var LineModeActiveTemp = (Session.SessionInstance.Design.DesignMode == DesignMode.MultiViews ? true : false);
 
             foreach (var background in Session.SessionInstance.Design.BackgroundMedias)
             {
@@ -618,7 +618,7 @@ namespace IxriRio.ServiceInterface
             }
 
             var scaleFactor = new Tuple<double, double>(heightConversions.Average(), widthConversions.Average());
-            var LineModeActiveTemp = (Session.SessionInstance.Design.DesignMode == DesignMode.lineMode ? true : false);
+            var LineModeActiveTemp = (Session.SessionInstance.Design.DesignMode == DesignMode.MultiViews ? true : false);
 
             //Loop on Sync monitors
             foreach (var background in Session.SessionInstance.Design.BackgroundMedias)
@@ -862,7 +862,7 @@ namespace IxriRio.ServiceInterface
             {
                 const string error = @"No Active Session";
                 this.Log("PowerwallServiceLogger").Error(fullMethodName + @" - " + error);
-                return new MyResponse<InputSourcesInfo>(false, HttpStatusCode.Forbidden, "No Active Session");
+                return new MyResponse<SelraVio.InputSourcesInfo>(false, HttpStatusCode.Forbidden, "No Active Session");
             }
 
             DeviceInfo dev;

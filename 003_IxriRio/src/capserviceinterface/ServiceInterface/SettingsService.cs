@@ -20,12 +20,12 @@ namespace IxriRio.ServiceInterface
 
                 MonitorInfo monitorinfoobj = Session.SessionInstance.GetDefaultMonitorInfo();
                 this.Log("PowerwallServiceLogger").Debug(string.Format("{0} - {1}", methodname, "Exited"));
-                return new MyResponse<MonitorInfo>(true, System.Net.HttpStatusCode.OK, "OK", monitorinfoobj, PowerWallStatus.NotSet);
+                return new MyResponse<MonitorInfo>(true, System.Net.HttpStatusCode.OK, "OK", monitorinfoobj, PowerWallStatus.Default);
             }
             catch (System.Exception ex)
             {
                 this.Log("PowerwallServiceLogger").Fatal(string.Format("{0} - {1}", methodname, "Server error"));
-                return new MyResponse<MonitorInfo>(false, System.Net.HttpStatusCode.InternalServerError, "Server error", null, PowerWallStatus.NotSet);
+                return new MyResponse<MonitorInfo>(false, System.Net.HttpStatusCode.InternalServerError, "Server error", null, PowerWallStatus.Default);
             }
         }
 
@@ -39,19 +39,19 @@ namespace IxriRio.ServiceInterface
                 if (Session.SessionInstance.SetDefaultMonitorInfo((MonitorInfo)request))
                 {
                     this.Log("PowerwallServiceLogger").Debug(string.Format("{0} - {1}", methodname, "Exited"));
-                    return new MyResponse<bool>(true, System.Net.HttpStatusCode.OK, "OK", true, PowerWallStatus.NotSet);
+                    return new MyResponse<bool>(true, System.Net.HttpStatusCode.OK, "OK", true, PowerWallStatus.Default);
                 }
                 else
                 {
                     this.Log("PowerwallServiceLogger").Error(string.Format("{0} - {1}", methodname, "Unable to Edit"));
-                    return new MyResponse<bool>(false, System.Net.HttpStatusCode.InternalServerError, "Unable to Edit", false, PowerWallStatus.NotSet);
+                    return new MyResponse<bool>(false, System.Net.HttpStatusCode.InternalServerError, "Unable to Edit", false, PowerWallStatus.Default);
                 }
 
             }
             catch (System.Exception ex)
             {
                 this.Log("PowerwallServiceLogger").Fatal(string.Format("{0} - {1}", methodname, "Server error"));
-                return new MyResponse<bool>(false, System.Net.HttpStatusCode.InternalServerError, "Server error", false, PowerWallStatus.NotSet);
+                return new MyResponse<bool>(false, System.Net.HttpStatusCode.InternalServerError, "Server error", false, PowerWallStatus.Default);
             }
         }
 
@@ -64,12 +64,12 @@ namespace IxriRio.ServiceInterface
 
                 List<OutputSetting> outputdetailtimings = OutputDetailTimingsHelper.GetAllDetailTimings(); ;
                 this.Log("PowerwallServiceLogger").Debug(string.Format("{0} - {1}", methodname, "Exited"));
-                return new MyResponse<List<OutputSetting>>(true, System.Net.HttpStatusCode.OK, "OK", outputdetailtimings, PowerWallStatus.NotSet);
+                return new MyResponse<List<OutputSetting>>(true, System.Net.HttpStatusCode.OK, "OK", outputdetailtimings, PowerWallStatus.Default);
             }
             catch (System.Exception ex)
             {
                 this.Log("PowerwallServiceLogger").Fatal(string.Format("{0} - {1}", methodname, "Server error"));
-                return new MyResponse<List<OutputSetting>>(false, System.Net.HttpStatusCode.InternalServerError, "Server error", null, PowerWallStatus.NotSet);
+                return new MyResponse<List<OutputSetting>>(false, System.Net.HttpStatusCode.InternalServerError, "Server error", null, PowerWallStatus.Default);
             }
         }
 
@@ -82,12 +82,12 @@ namespace IxriRio.ServiceInterface
 
                 List<string> outputdetailtimingnames = OutputDetailTimingsHelper.GetOutputDetailTimingNames(); ;
                 this.Log("PowerwallServiceLogger").Debug(string.Format("{0} - {1}", methodname, "Exited"));
-                return new MyResponse<List<string>>(true, System.Net.HttpStatusCode.OK, "OK", outputdetailtimingnames, PowerWallStatus.NotSet);
+                return new MyResponse<List<string>>(true, System.Net.HttpStatusCode.OK, "OK", outputdetailtimingnames, PowerWallStatus.Default);
             }
             catch (System.Exception ex)
             {
                 this.Log("PowerwallServiceLogger").Fatal(string.Format("{0} - {1}", methodname, "Server error"));
-                return new MyResponse<List<string>>(false, System.Net.HttpStatusCode.InternalServerError, "Server error", null, PowerWallStatus.NotSet);
+                return new MyResponse<List<string>>(false, System.Net.HttpStatusCode.InternalServerError, "Server error", null, PowerWallStatus.Default);
             }
         }
 
@@ -100,12 +100,12 @@ namespace IxriRio.ServiceInterface
 
                 List<MonitorInfo> monitorDBobj = MonitorDBHelper.GetMonitorDB(); ;
                 this.Log("PowerwallServiceLogger").Debug(string.Format("{0} - {1}", methodname, "Exited"));
-                return new MyResponse<List<MonitorInfo>>(true, System.Net.HttpStatusCode.OK, "OK", monitorDBobj, PowerWallStatus.NotSet);
+                return new MyResponse<List<MonitorInfo>>(true, System.Net.HttpStatusCode.OK, "OK", monitorDBobj, PowerWallStatus.Default);
             }
             catch (System.Exception ex)
             {
                 this.Log("PowerwallServiceLogger").Fatal(string.Format("{0} - {1}", methodname, "Server error"));
-                return new MyResponse<List<MonitorInfo>>(false, System.Net.HttpStatusCode.InternalServerError, "Server error", null, PowerWallStatus.NotSet);
+                return new MyResponse<List<MonitorInfo>>(false, System.Net.HttpStatusCode.InternalServerError, "Server error", null, PowerWallStatus.Default);
             }
         }
 
@@ -119,12 +119,12 @@ namespace IxriRio.ServiceInterface
                 List<MonitorInDesignContext> monitorIdList = Session.SessionInstance.GetMonitorInDesignContextList(request.MonitorId);
 
                 this.Log("PowerwallServiceLogger").Debug(string.Format("{0} - {1}", methodname, "Exited"));
-                return new MyResponse<List<MonitorInDesignContext>>(true, System.Net.HttpStatusCode.OK, "OK", monitorIdList, PowerWallStatus.NotSet);
+                return new MyResponse<List<MonitorInDesignContext>>(true, System.Net.HttpStatusCode.OK, "OK", monitorIdList, PowerWallStatus.Default);
             }
             catch (System.Exception ex)
             {
                 this.Log("PowerwallServiceLogger").Fatal(string.Format("{0} - {1}", methodname, "Server error"));
-                return new MyResponse<List<MonitorInfo>>(false, System.Net.HttpStatusCode.InternalServerError, "Server error", null, PowerWallStatus.NotSet);
+                return new MyResponse<List<MonitorInfo>>(false, System.Net.HttpStatusCode.InternalServerError, "Server error", null, PowerWallStatus.Default);
             }
         }
 
@@ -138,18 +138,18 @@ namespace IxriRio.ServiceInterface
                 if (Session.SessionInstance.AddMonitorInfo((MonitorInfo)request))
                 {
                     this.Log("PowerwallServiceLogger").Debug(string.Format("{0} - {1}", methodname, "Exited"));
-                    return new MyResponse<List<MonitorInfo>>(true, System.Net.HttpStatusCode.OK, "OK", null, PowerWallStatus.NotSet);
+                    return new MyResponse<List<MonitorInfo>>(true, System.Net.HttpStatusCode.OK, "OK", null, PowerWallStatus.Default);
                 }
                 else
                 {
                     this.Log("PowerwallServiceLogger").Error(string.Format("{0} - {1}", methodname, "Unable to Add"));
-                    return new MyResponse<string>(false, System.Net.HttpStatusCode.InternalServerError, "Unable to Add", null, PowerWallStatus.NotSet);
+                    return new MyResponse<string>(false, System.Net.HttpStatusCode.InternalServerError, "Unable to Add", null, PowerWallStatus.Default);
                 }
             }
             catch (System.Exception ex)
             {
                 this.Log("PowerwallServiceLogger").Fatal(string.Format("{0} - {1}", methodname, "Server error"));
-                return new MyResponse<string>(false, System.Net.HttpStatusCode.InternalServerError, "Server error", null, PowerWallStatus.NotSet);
+                return new MyResponse<string>(false, System.Net.HttpStatusCode.InternalServerError, "Server error", null, PowerWallStatus.Default);
             }
         }
 
@@ -161,7 +161,7 @@ namespace IxriRio.ServiceInterface
                 this.Log("PowerwallServiceLogger").Debug(string.Format("{0} - {1}", methodname, "Entered"));
 
                 PowerWallStatus status = Session.SessionInstance.AddInputSetting((InputSetting)request);
-                if (status == PowerWallStatus.OK)
+                if (status == PowerWallStatus.Success)
                 {
                     this.Log("PowerwallServiceLogger").Debug(string.Format("{0} - {1}", methodname, "Exited"));
                     return new MyResponse<bool>(true, System.Net.HttpStatusCode.OK, "OK", true, status);
@@ -175,7 +175,7 @@ namespace IxriRio.ServiceInterface
             catch (System.Exception ex)
             {
                 this.Log("PowerwallServiceLogger").Fatal(string.Format("{0} - {1}", methodname, "Server error"));
-                return new MyResponse<string>(false, System.Net.HttpStatusCode.InternalServerError, "Server error", null, PowerWallStatus.NotSet);
+                return new MyResponse<string>(false, System.Net.HttpStatusCode.InternalServerError, "Server error", null, PowerWallStatus.Default);
             }
         }
 
@@ -187,7 +187,7 @@ namespace IxriRio.ServiceInterface
                 this.Log("PowerwallServiceLogger").Debug(string.Format("{0} - {1}", methodname, "Entered"));
 
                 PowerWallStatus status = Session.SessionInstance.DeleteInputSettings((List<InputSetting>)request);
-                if (status == PowerWallStatus.OK)
+                if (status == PowerWallStatus.Success)
                 {
                     this.Log("PowerwallServiceLogger").Debug(string.Format("{0} - {1}", methodname, "Exited"));
                     return new MyResponse<bool>(true, System.Net.HttpStatusCode.OK, "OK", true, status);
@@ -201,7 +201,7 @@ namespace IxriRio.ServiceInterface
             catch (System.Exception ex)
             {
                 this.Log("PowerwallServiceLogger").Fatal(string.Format("{0} - {1}", methodname, "Server error"));
-                return new MyResponse<string>(false, System.Net.HttpStatusCode.InternalServerError, "Server error", null, PowerWallStatus.NotSet);
+                return new MyResponse<string>(false, System.Net.HttpStatusCode.InternalServerError, "Server error", null, PowerWallStatus.Default);
             }
         }
         
@@ -213,7 +213,7 @@ namespace IxriRio.ServiceInterface
                 this.Log("PowerwallServiceLogger").Debug(string.Format("{0} - {1}", methodname, "Entered"));
 
                 PowerWallStatus status = Session.SessionInstance.EditInputSettingInfo(request.OriginalInputSettingName, (InputSetting)request);
-                if (status == PowerWallStatus.OK)
+                if (status == PowerWallStatus.Success)
                 {
                     this.Log("PowerwallServiceLogger").Debug(string.Format("{0} - {1}", methodname, "Exited"));
                     return new MyResponse<bool>(true, System.Net.HttpStatusCode.OK, "OK", true, status);
@@ -228,7 +228,7 @@ namespace IxriRio.ServiceInterface
             catch (System.Exception ex)
             {
                 this.Log("PowerwallServiceLogger").Fatal(string.Format("{0} - {1}", methodname, "Server error"));
-                return new MyResponse<string>(false, System.Net.HttpStatusCode.InternalServerError, "Server error", null, PowerWallStatus.NotSet);
+                return new MyResponse<string>(false, System.Net.HttpStatusCode.InternalServerError, "Server error", null, PowerWallStatus.Default);
             }
         }
 
@@ -240,7 +240,7 @@ namespace IxriRio.ServiceInterface
                 this.Log("PowerwallServiceLogger").Debug(string.Format("{0} - {1}", methodname, "Entered"));
 
                 PowerWallStatus status = Session.SessionInstance.AddOutputSetting((OutputSetting)request);
-                if (status == PowerWallStatus.OK)
+                if (status == PowerWallStatus.Success)
                 {
                     this.Log("PowerwallServiceLogger").Debug(string.Format("{0} - {1}", methodname, "Exited"));
                     return new MyResponse<bool>(true, System.Net.HttpStatusCode.OK, "OK", true, status);
@@ -254,7 +254,7 @@ namespace IxriRio.ServiceInterface
             catch (System.Exception ex)
             {
                 this.Log("PowerwallServiceLogger").Fatal(string.Format("{0} - {1}", methodname, "Server error"));
-                return new MyResponse<bool>(false, System.Net.HttpStatusCode.InternalServerError, "Server error", false, PowerWallStatus.NotSupported);
+                return new MyResponse<bool>(false, System.Net.HttpStatusCode.InternalServerError, "Server error", false, PowerWallStatus.Failure);
             }
         }
 
@@ -266,7 +266,7 @@ namespace IxriRio.ServiceInterface
                 this.Log("PowerwallServiceLogger").Debug(string.Format("{0} - {1}", methodname, "Entered"));
 
                 PowerWallStatus status = Session.SessionInstance.DeleteOutputSettings((List<OutputSetting>)request);
-                if (status == PowerWallStatus.OK)
+                if (status == PowerWallStatus.Success)
                 {
                     this.Log("PowerwallServiceLogger").Debug(string.Format("{0} - {1}", methodname, "Exited"));
                     return new MyResponse<bool>(true, System.Net.HttpStatusCode.OK, "OK", true, status);
@@ -280,7 +280,7 @@ namespace IxriRio.ServiceInterface
             catch (System.Exception ex)
             {
                 this.Log("PowerwallServiceLogger").Fatal(string.Format("{0} - {1}", methodname, "Server error"));
-                return new MyResponse<bool>(false, System.Net.HttpStatusCode.InternalServerError, "Server error", false, PowerWallStatus.NotSupported);
+                return new MyResponse<bool>(false, System.Net.HttpStatusCode.InternalServerError, "Server error", false, PowerWallStatus.Failure);
             }
         }
 
@@ -292,7 +292,7 @@ namespace IxriRio.ServiceInterface
                 this.Log("PowerwallServiceLogger").Debug(string.Format("{0} - {1}", methodname, "Entered"));
 
                 PowerWallStatus status = Session.SessionInstance.EditOutputSettingInfo(request.OriginalOutputSettingName,(OutputSetting)request);
-                if (status == PowerWallStatus.OK)
+                if (status == PowerWallStatus.Success)
                 {
                     this.Log("PowerwallServiceLogger").Debug(string.Format("{0} - {1}", methodname, "Exited"));
                     return new MyResponse<bool>(true, System.Net.HttpStatusCode.OK, "OK", true, status);
@@ -307,7 +307,7 @@ namespace IxriRio.ServiceInterface
             catch (System.Exception ex)
             {
                 this.Log("PowerwallServiceLogger").Fatal(string.Format("{0} - {1}", methodname, "Server error"));
-                return new MyResponse<bool>(false, System.Net.HttpStatusCode.InternalServerError, "Server error", false, PowerWallStatus.NotSupported);
+                return new MyResponse<bool>(false, System.Net.HttpStatusCode.InternalServerError, "Server error", false, PowerWallStatus.Failure);
             }
         }
 
@@ -319,7 +319,7 @@ namespace IxriRio.ServiceInterface
                 this.Log("PowerwallServiceLogger").Debug(string.Format("{0} - {1}", methodname, "Entered"));
 
                 PowerWallStatus status = Session.SessionInstance.RenameOutputSetting(request.OldOutputSettingName, request.NewOutputSettingName);
-                if (status == PowerWallStatus.OK)
+                if (status == PowerWallStatus.Success)
                 {
                     this.Log("PowerwallServiceLogger").Debug(string.Format("{0} - {1}", methodname, "Exited"));
                     return new MyResponse<bool>(true, System.Net.HttpStatusCode.OK, "OK", true, status);
@@ -334,7 +334,7 @@ namespace IxriRio.ServiceInterface
             catch (System.Exception ex)
             {
                 this.Log("PowerwallServiceLogger").Fatal(string.Format("{0} - {1}", methodname, "Server error"));
-                return new MyResponse<bool>(false, System.Net.HttpStatusCode.InternalServerError, "Unknown error", false, PowerWallStatus.NotSupported);
+                return new MyResponse<bool>(false, System.Net.HttpStatusCode.InternalServerError, "Unknown error", false, PowerWallStatus.Failure);
             }
         }
 
@@ -348,19 +348,19 @@ namespace IxriRio.ServiceInterface
                 if (Session.SessionInstance.EditMonitorInfo(request.MonitorId,(MonitorInfo)request))
                 {
                     this.Log("PowerwallServiceLogger").Debug(string.Format("{0} - {1}", methodname, "Exited"));
-                    return new MyResponse<List<MonitorInfo>>(true, System.Net.HttpStatusCode.OK, "OK", null, PowerWallStatus.NotSet);
+                    return new MyResponse<List<MonitorInfo>>(true, System.Net.HttpStatusCode.OK, "OK", null, PowerWallStatus.Default);
                 }
                 else
                 {
                     this.Log("PowerwallServiceLogger").Error(string.Format("{0} - {1}", methodname, "Unable to Edit"));
-                    return new MyResponse<string>(false, System.Net.HttpStatusCode.InternalServerError, "Unable to Edit", null, PowerWallStatus.NotSet);
+                    return new MyResponse<string>(false, System.Net.HttpStatusCode.InternalServerError, "Unable to Edit", null, PowerWallStatus.Default);
                 }
 
             }
             catch (System.Exception ex)
             {
                 this.Log("PowerwallServiceLogger").Fatal(string.Format("{0} - {1}", methodname, "Server error"));
-                return new MyResponse<string> (false,System.Net.HttpStatusCode.InternalServerError, "Server error", null, PowerWallStatus.NotSet);
+                return new MyResponse<string> (false,System.Net.HttpStatusCode.InternalServerError, "Server error", null, PowerWallStatus.Default);
             }
         }
 
@@ -374,19 +374,19 @@ namespace IxriRio.ServiceInterface
                 if (Session.SessionInstance.DeleteMonitorInfoList(request.MonitorIdList))
                 {
                     this.Log("PowerwallServiceLogger").Debug(string.Format("{0} - {1}", methodname, "Exited"));
-                    return new MyResponse<List<MonitorInfo>>(true, System.Net.HttpStatusCode.OK, "OK", null, PowerWallStatus.NotSet);
+                    return new MyResponse<List<MonitorInfo>>(true, System.Net.HttpStatusCode.OK, "OK", null, PowerWallStatus.Default);
                 }
                 else
                 {
                     this.Log("PowerwallServiceLogger").Error(string.Format("{0} - {1}", methodname, "Unable to Delete"));
-                    return new MyResponse<string>(false, System.Net.HttpStatusCode.InternalServerError, "Unable to Delete", null, PowerWallStatus.NotSet);
+                    return new MyResponse<string>(false, System.Net.HttpStatusCode.InternalServerError, "Unable to Delete", null, PowerWallStatus.Default);
                 }
 
             }
             catch (System.Exception ex)
             {
                 this.Log("PowerwallServiceLogger").Fatal(string.Format("{0} - {1}", methodname, "Server error"));
-                return new MyResponse<string>(false, System.Net.HttpStatusCode.InternalServerError, "Server error", null, PowerWallStatus.NotSet);
+                return new MyResponse<string>(false, System.Net.HttpStatusCode.InternalServerError, "Server error", null, PowerWallStatus.Default);
             }
         }
 
@@ -400,19 +400,19 @@ namespace IxriRio.ServiceInterface
                 if (Session.SessionInstance.RenameMonitorManufacturer(request.OldMonitorManufacturer, request.NewMonitorManufacturer))
                 {
                     this.Log("PowerwallServiceLogger").Debug(string.Format("{0} - {1}", methodname, "Exited"));
-                    return new MyResponse<bool>(true, System.Net.HttpStatusCode.OK, "OK", true, PowerWallStatus.NotSet);
+                    return new MyResponse<bool>(true, System.Net.HttpStatusCode.OK, "OK", true, PowerWallStatus.Default);
                 }
                 else
                 {
                     this.Log("PowerwallServiceLogger").Error(string.Format("{0} - {1}", methodname, "Unable to Edit"));
-                    return new MyResponse<bool>(false, System.Net.HttpStatusCode.InternalServerError, "Unable to Edit", false, PowerWallStatus.NotSet);
+                    return new MyResponse<bool>(false, System.Net.HttpStatusCode.InternalServerError, "Unable to Edit", false, PowerWallStatus.Default);
                 }
 
             }
             catch (System.Exception ex)
             {
                 this.Log("PowerwallServiceLogger").Fatal(string.Format("{0} - {1}", methodname, "Server error"));
-                return new MyResponse<bool>(false, System.Net.HttpStatusCode.InternalServerError, "Unknown error", false, PowerWallStatus.NotSet);
+                return new MyResponse<bool>(false, System.Net.HttpStatusCode.InternalServerError, "Unknown error", false, PowerWallStatus.Default);
             }
         }
 
@@ -424,7 +424,7 @@ namespace IxriRio.ServiceInterface
                 this.Log("PowerwallServiceLogger").Debug(string.Format("{0} - {1}", methodname, "Entered"));
 
                 PowerWallStatus status = Session.SessionInstance.RenameInputSetting(request.OldInputSettingName, request.NewInputSettingName);
-                if (status == PowerWallStatus.OK)
+                if (status == PowerWallStatus.Success)
                 {
                     this.Log("PowerwallServiceLogger").Debug(string.Format("{0} - {1}", methodname, "Exited"));
                     return new MyResponse<bool>(true, System.Net.HttpStatusCode.OK, "OK", true, status);
@@ -438,7 +438,7 @@ namespace IxriRio.ServiceInterface
             catch (System.Exception ex)
             {
                 this.Log("PowerwallServiceLogger").Fatal(string.Format("{0} - {1}", methodname, "Server error"));
-                return new MyResponse<bool>(false, System.Net.HttpStatusCode.InternalServerError, "Unknown error", false, PowerWallStatus.NotSet);
+                return new MyResponse<bool>(false, System.Net.HttpStatusCode.InternalServerError, "Unknown error", false, PowerWallStatus.Default);
             }
         }
 
@@ -450,12 +450,12 @@ namespace IxriRio.ServiceInterface
                 this.Log("PowerwallServiceLogger").Debug(string.Format("{0} - {1}", methodname, "Entered"));
                 List<InputSetting> inputSettingObj = InputSettingsHelper.GetAllInputSettings(); ;
                 this.Log("PowerwallServiceLogger").Debug(string.Format("{0} - {1}", methodname, "Exited"));
-                return new MyResponse<List<InputSetting>>(true, System.Net.HttpStatusCode.OK, "OK", inputSettingObj, PowerWallStatus.NotSet);
+                return new MyResponse<List<InputSetting>>(true, System.Net.HttpStatusCode.OK, "OK", inputSettingObj, PowerWallStatus.Default);
             }
             catch (System.Exception ex)
             {
                 this.Log("PowerwallServiceLogger").Fatal(string.Format("{0} - {1}", methodname, "Server error"));
-                return new MyResponse<List<InputSetting>>(false, System.Net.HttpStatusCode.InternalServerError, "Server error", null, PowerWallStatus.NotSet);
+                return new MyResponse<List<InputSetting>>(false, System.Net.HttpStatusCode.InternalServerError, "Server error", null, PowerWallStatus.Default);
             }
         }
 
@@ -469,19 +469,19 @@ namespace IxriRio.ServiceInterface
                 if (InputSettingsHelper.SetInputSetting((InputSetting)request))
                 {
                     this.Log("PowerwallServiceLogger").Debug(string.Format("{0} - {1}", methodname, "Exited"));
-                    return new MyResponse<string>(true, System.Net.HttpStatusCode.OK, "OK", null, PowerWallStatus.NotSet);
+                    return new MyResponse<string>(true, System.Net.HttpStatusCode.OK, "OK", null, PowerWallStatus.Default);
                 }
                 else
                 {
                     this.Log("PowerwallServiceLogger").Error(string.Format("{0} - {1}", methodname, "Unable to Edit"));
-                    return new MyResponse<string>(false, System.Net.HttpStatusCode.InternalServerError, "Unable to Edit", null, PowerWallStatus.NotSet);
+                    return new MyResponse<string>(false, System.Net.HttpStatusCode.InternalServerError, "Unable to Edit", null, PowerWallStatus.Default);
                 }
 
             }
             catch (System.Exception ex)
             {
                 this.Log("PowerwallServiceLogger").Fatal(string.Format("{0} - {1}", methodname, "Server error"));
-                return new MyResponse<string>(false, System.Net.HttpStatusCode.InternalServerError, "Server error", null, PowerWallStatus.NotSet);
+                return new MyResponse<string>(false, System.Net.HttpStatusCode.InternalServerError, "Server error", null, PowerWallStatus.Default);
             }
         }
 
@@ -493,12 +493,12 @@ namespace IxriRio.ServiceInterface
                 this.Log("PowerwallServiceLogger").Debug(string.Format("{0} - {1}", methodname, "Entered"));
                 List<DeviceConfig> deviceConfigs = MiscSettingsHelper.GetDefaultDeviceConfigs();
                 this.Log("PowerwallServiceLogger").Debug(string.Format("{0} - {1}", methodname, "Exited"));
-                return new MyResponse<List<DeviceConfig>>(true, System.Net.HttpStatusCode.OK, "OK", deviceConfigs, PowerWallStatus.NotSet);
+                return new MyResponse<List<DeviceConfig>>(true, System.Net.HttpStatusCode.OK, "OK", deviceConfigs, PowerWallStatus.Default);
             }
             catch (System.Exception ex)
             {
                 this.Log("PowerwallServiceLogger").Fatal(string.Format("{0} - {1}", methodname, "Server error"));
-                return new MyResponse<List<DeviceConfig>>(false, System.Net.HttpStatusCode.InternalServerError, "Server error", null, PowerWallStatus.NotSet);
+                return new MyResponse<List<DeviceConfig>>(false, System.Net.HttpStatusCode.InternalServerError, "Server error", null, PowerWallStatus.Default);
             }
         }
 
@@ -510,12 +510,12 @@ namespace IxriRio.ServiceInterface
                 this.Log("PowerwallServiceLogger").Debug(string.Format("{0} - {1}", methodname, "Entered"));
                 List<SourceMediaBase> sourcesMedia = SourcesMediaHelper.GetAllSourcesMedia();
                 this.Log("PowerwallServiceLogger").Debug(string.Format("{0} - {1}", methodname, "Exited"));
-                return new MyResponse<List<SourceMediaBase>>(true, System.Net.HttpStatusCode.OK, "OK", sourcesMedia, PowerWallStatus.NotSet);
+                return new MyResponse<List<SourceMediaBase>>(true, System.Net.HttpStatusCode.OK, "OK", sourcesMedia, PowerWallStatus.Default);
             }
             catch (System.Exception ex)
             {
                 this.Log("PowerwallServiceLogger").Fatal(string.Format("{0} - {1}", methodname, "Server error"));
-                return new MyResponse<List<SourceMediaBase>>(false, System.Net.HttpStatusCode.InternalServerError, "Server error", null, PowerWallStatus.NotSet);
+                return new MyResponse<List<SourceMediaBase>>(false, System.Net.HttpStatusCode.InternalServerError, "Server error", null, PowerWallStatus.Default);
             }
         }
     }
