@@ -4,7 +4,7 @@ using System.Linq;
 using System.Net;
 using QH2GOLogger;
 using MinoVan;
-using IxriRio.ServiceModel.BackgroundMediaRoute;
+using IxriRio.ServiceModel.Routes.BackgroundMediaRoute;
 using IxriRio.ServiceModel.DeviceRoute;
 using SelraVio;
 using SelraVio.JsonObjects;
