@@ -185,7 +185,13 @@ namespace RaldaZa.Model
                 }
             }
 
-            observableDevicesInfo = new ObservableCollection<DeviceInfo>(observableDevicesInfo.OrderBy(deviceInfo => deviceInfo.SerialNumber));
+            //// Sorting the caller's collection in place.
+            List<DeviceInfo> sortedDevicesInfo = observableDevicesInfo.OrderBy(deviceInfo => deviceInfo.SerialNumber).ToList();
+            for (int i = 0; i < sortedDevicesInfo.Count; i++)
+            {
+                observableDevicesInfo.Move(observableDevicesInfo.IndexOf(sortedDevicesInfo[i]), i);
+            }
+
             int networkIndex = networkDeviceList.DevicesList.FindIndex(x => x.SerialNumber.Equals(selectedDeviceSerialNumber, StringComparison.CurrentCultureIgnoreCase));
             int observableIndex = observableDevicesInfo.IndexOf(observableDevicesInfo.Where(x => x.SerialNumber.Equals(selectedDeviceSerialNumber, StringComparison.CurrentCultureIgnoreCase)).FirstOrDefault());
             if ((networkIndex != -1) && (observableIndex != -1))

@@ -8,6 +8,9 @@ namespace SelraVio
         SingleView,
 
         // Mode Multi Views
-        MultiViews
+        MultiViews,
+
+        // Mode View only (the design is shown, not edited)
+        View
     }
 }

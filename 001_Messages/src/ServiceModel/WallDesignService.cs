@@ -269,7 +269,7 @@ namespace RaldaZa.Model
             ReloadDesign();
         }
 
-        public bool UploadDevice(Dictionary<string, string> deviceAssociation, out string failedDeviceSerialNumber, DeviceOptionsToUploadFlag optionsToUpload = DeviceOptionsToUploadFlag.None)
+        public bool UploadDevice(Dictionary<string, string> deviceAssociation, out string failedDeviceSerialNumber, DeviceOptionsToUploadFlag optionsToUpload = DeviceOptionsToUploadFlag.ALL)
         {
             UpdateDeviceConfig();
             if (!DataLink.DeviceServiceInterface.UploadDevice(deviceAssociation, out failedDeviceSerialNumber, optionsToUpload))

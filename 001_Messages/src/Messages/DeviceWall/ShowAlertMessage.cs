@@ -1,6 +1,6 @@
 namespace RaldaZa.Messages
 {
-  using RaldaZa.ViewModel.Alert;
+  using static RaldaZa.ViewModel.Alert;
 
   /// <summary>
   /// Message used to show an popup message to user

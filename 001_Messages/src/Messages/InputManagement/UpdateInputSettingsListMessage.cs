@@ -24,7 +24,7 @@ namespace RaldaZa.Messages
     /// <param name="inputSettingsChangeFlags">the change flags indicating what changed (list, selection...)</param>
     /// <param name="selectedInputSetting">The selected input setting</param>
     /// <param name="pWStatus">Status if powerwall</param>
-    public UpdateInputSettingsListMessage(InputSettingsChangeFlags inputSettingsChangeFlags, string selectedInputSetting = null, SelraVio.PowerWallStatus pWStatus = PowerWallStatus.NoPowerWall)
+    public UpdateInputSettingsListMessage(InputSettingsChangeFlags inputSettingsChangeFlags, string selectedInputSetting = null, SelraVio.PowerWallStatus pWStatus = PowerWallStatus.Default)
     {
       InputSettingsChangeFlags = inputSettingsChangeFlags;
       SelectedInputSetting = selectedInputSetting;

@@ -23,7 +23,7 @@ namespace RaldaZa.Messages.InputManagement
     /// </summary>
     /// <param name="selectInputSetting">selected input setting </param>
     /// <param name="pWStatus">Powerwall status</param>
-    public UpdateUIInputInfoListMessage(string selectInputSetting = null, PowerWallStatus pWStatus = PowerWallStatus.NoPowerWall)
+    public UpdateUIInputInfoListMessage(string selectInputSetting = null, PowerWallStatus pWStatus = PowerWallStatus.Default)
     {
       SelectInputSetting = selectInputSetting;
       PWStatus = pWStatus;

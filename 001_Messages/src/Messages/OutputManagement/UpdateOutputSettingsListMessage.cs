@@ -24,7 +24,7 @@ namespace RaldaZa.Messages
     /// <param name="outputSettingsChangeFlags">the change flags indicating what changed (list, selection...)</param>
     /// <param name="selectedOutputSetting">The selected output setting</param>
     /// <param name="pWStatus">Status if powerwall</param>
-    public UpdateOutputSettingsListMessage(OutputSettingsChangeFlags outputSettingsChangeFlags, string selectedOutputSetting = null, SelraVio.PowerWallStatus pWStatus = PowerWallStatus.NoPowerWall)
+    public UpdateOutputSettingsListMessage(OutputSettingsChangeFlags outputSettingsChangeFlags, string selectedOutputSetting = null, SelraVio.PowerWallStatus pWStatus = PowerWallStatus.Default)
     {
       OutputSettingsChangeFlags = outputSettingsChangeFlags;
       SelectedOutputSetting = selectedOutputSetting;

@@ -23,7 +23,7 @@ namespace RaldaZa.Messages.OutputManagement
     /// </summary>
     /// <param name="selectOutputSetting">selected output setting</param>
     /// <param name="pWStatus">Powerwall status</param>
-    public UpdateUIOutputInfoListMessage(string selectOutputSetting = null, PowerWallStatus pWStatus = PowerWallStatus.NoPowerWall)
+    public UpdateUIOutputInfoListMessage(string selectOutputSetting = null, PowerWallStatus pWStatus = PowerWallStatus.Default)
     {
       SelectOutputSetting = selectOutputSetting;
       PwStatus = pWStatus;

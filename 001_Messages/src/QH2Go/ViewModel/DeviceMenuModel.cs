@@ -319,13 +319,13 @@ namespace RaldaZa.ViewModel
         private void UpdateBezelMode(UpdateBezelModeMessage message)
         {
             IsBezelSettingInLiveMode = message.IsBezelInLiveMode;
-            IsDeviceConfigTabItemHitTestVisible = !IsBezelSettingInLiveMode && DeviceStatus == DeviceStatus.DEVICESTATUS_CLEAN;
+            IsDeviceConfigTabItemHitTestVisible = !IsBezelSettingInLiveMode && DeviceStatus == DeviceStatus.Ready;
         }
 
         private void UpdateDeviceStatus(UpdateDeviceStatusMessage message)
         {
             DeviceStatus = message.NewDeviceStatus;
-            IsDeviceConfigTabItemHitTestVisible = !IsBezelSettingInLiveMode && DeviceStatus == DeviceStatus.DEVICESTATUS_CLEAN;
+            IsDeviceConfigTabItemHitTestVisible = !IsBezelSettingInLiveMode && DeviceStatus == DeviceStatus.Ready;
         }
     }
 }

@@ -171,7 +171,7 @@ namespace RaldaZa.ViewModel
             localMessenger.Send(new NewBackgroundMediaAddedMessage(backgroundMedia.Name));
 
             // if we are in simulation mode, display the AddDevice pop up
-            if (this.WallDesignMode == DesignMode.Simulation)
+            if (this.WallDesignMode == DesignMode.SingleView)
             {
                 var bw = new BackgroundWorker();
                 bw.DoWork += WorkerShowNewDevicePopup;
@@ -284,7 +284,7 @@ namespace RaldaZa.ViewModel
                         RaldaZa.Views.Utils.ShowApplicationWaitCursorUntilIdle();
 
                         //we delete the selected background media
-                        var oldBackgroundMediaName = ActiveBackgroundMediaName;
+                        var oldBackgroundMediaName = mediaName;
 
                         var activeDesign = dataService.GetActiveDesign();
                         if (activeDesign.BackgroundMedias[0].Name.Equals(oldBackgroundMediaName))
@@ -457,7 +457,7 @@ namespace RaldaZa.ViewModel
 
             ActiveDesignName = design?.DesignName;
             ActiveBackgroundMediaName = background?.Name;
-            WallDesignMode = design == null ? DesignMode.Simulation : design.DesignMode;
+            WallDesignMode = design == null ? DesignMode.SingleView : design.DesignMode;
 
             LoadBackgroundMedias();
         }

@@ -76,12 +76,12 @@ namespace RaldaZa.ViewModel
         /// <summary>
         ///     The physical devices expander state
         /// </summary>
-        private ExpanderState physicalDevicesExpanderState = ExpanderState.COLLAPSED;
+        private ExpanderState physicalDevicesExpanderState = ExpanderState.Collapsed;
 
         /// <summary>
         ///     The device association expander state
         /// </summary>
-        private ExpanderState deviceAssociationExpanderState = ExpanderState.COLLAPSED;
+        private ExpanderState deviceAssociationExpanderState = ExpanderState.Collapsed;
 
         /// <summary>
         ///     The down loading overlay visible
@@ -702,7 +702,7 @@ namespace RaldaZa.ViewModel
                 }
             }
             
-            if (this.DesignMode == DesignMode.SINGLE_VIEW_MULTIPLE_DEVICE)
+            if (this.DesignMode == DesignMode.SingleView)
             {
                 int totalDeviceCountInTheDesign = 0;
                 foreach (var backgroundMedia in activeDesign.BackgroundMedias)
@@ -719,7 +719,7 @@ namespace RaldaZa.ViewModel
 
             this.GetNetworkDevices();
 
-            this.dialogService.ShowMessage(this.DesignMode == DesignMode.SINGLE_VIEW_MULTIPLE_DEVICE ?
+            this.dialogService.ShowMessage(this.DesignMode == DesignMode.SingleView ?
                              (string)Application.Current.Resources["RsUploadDeviceConfirmation"] :
                              String.Format(
                                 (string)Application.Current.Resources["RsUploadMultipleDevicesConfirmation"],
@@ -733,9 +733,9 @@ namespace RaldaZa.ViewModel
                                      {
                                          this.UpLoadingOverlayVisible = true;
 
-                                         this.localMessenger.Send(new UpdateDeviceStatusMessage(DeviceStatus.UPLOADING));
+                                         this.localMessenger.Send(new UpdateDeviceStatusMessage(DeviceStatus.Uploading));
 
-                                         if (this.DesignMode == DesignMode.SINGLE_VIEW_MULTIPLE_DEVICE)
+                                         if (this.DesignMode == DesignMode.SingleView)
                                          {
                                              await this.UploadDeviceAsync();
 
@@ -800,7 +800,7 @@ namespace RaldaZa.ViewModel
                         {
                             this.DownLoadingOverlayVisible = true;
 
-                            this.localMessenger.Send(new UpdateDeviceStatusMessage(DeviceStatus.DOWNLOADING));
+                            this.localMessenger.Send(new UpdateDeviceStatusMessage(DeviceStatus.Downloading));
 
                             await this.DownloadDeviceAsync();
 
@@ -1356,7 +1356,7 @@ namespace RaldaZa.ViewModel
         /// <param name="message">The message.</param>
         private void OnSwitchDesignMessage(SwitchDesignMessage message)
         {
-            if (DesignMode == DesignMode.SINGLE_DEVICE_MULTIPLE_VIEW)
+            if (DesignMode == DesignMode.MultiViews)
             {
                 this.ResetMultiSelectedDeviceInfo();
             }
@@ -1558,7 +1558,7 @@ namespace RaldaZa.ViewModel
                             {
                                 this.UpLoadingOverlayVisible = false;
 
-                                this.localMessenger.Send(new UpdateDeviceStatusMessage(DeviceStatus.NONE));
+                                this.localMessenger.Send(new UpdateDeviceStatusMessage(DeviceStatus.Ready));
 
                                 this.AlertControl.ShowErrorAlert(
                                     String.Format(
@@ -1578,7 +1578,7 @@ namespace RaldaZa.ViewModel
                         catch (WebException)
                         {
                             this.UpLoadingOverlayVisible = false;
-                            this.localMessenger.Send(new UpdateDeviceStatusMessage(DeviceStatus.NONE));
+                            this.localMessenger.Send(new UpdateDeviceStatusMessage(DeviceStatus.Ready));
                             this.AlertControl.ShowErrorAlert((string)Application.Current.Resources["RsPossibleUploadFailure"], 2);
 
                             // Early checking for unreachable devices
@@ -1596,7 +1596,7 @@ namespace RaldaZa.ViewModel
 
                         this.UpLoadingOverlayVisible = false;
 
-                        this.localMessenger.Send(new UpdateDeviceStatusMessage(DeviceStatus.NONE));
+                        this.localMessenger.Send(new UpdateDeviceStatusMessage(DeviceStatus.Ready));
 
                         Application.Current.Dispatcher.Invoke(() =>
                         {
@@ -1649,7 +1649,7 @@ namespace RaldaZa.ViewModel
                             {
                                 this.UpLoadingOverlayVisible = false;
 
-                                this.localMessenger.Send(new UpdateDeviceStatusMessage(DeviceStatus.NONE));
+                                this.localMessenger.Send(new UpdateDeviceStatusMessage(DeviceStatus.Ready));
 
                                 this.AlertControl.ShowErrorAlert(
                                     String.Format(
@@ -1669,7 +1669,7 @@ namespace RaldaZa.ViewModel
                         catch (WebException)
                         {
                             this.UpLoadingOverlayVisible = false;
-                            this.localMessenger.Send(new UpdateDeviceStatusMessage(DeviceStatus.NONE));
+                            this.localMessenger.Send(new UpdateDeviceStatusMessage(DeviceStatus.Ready));
                             this.AlertControl.ShowErrorAlert((string)Application.Current.Resources["RsPossibleUploadFailure"], 2);
 
                             // Early checking for unreachable devices
@@ -1687,7 +1687,7 @@ namespace RaldaZa.ViewModel
 
                         this.UpLoadingOverlayVisible = false;
 
-                        this.localMessenger.Send(new UpdateDeviceStatusMessage(DeviceStatus.NONE));
+                        this.localMessenger.Send(new UpdateDeviceStatusMessage(DeviceStatus.Ready));
 
                         Application.Current.Dispatcher.Invoke(() =>
                         {
@@ -1740,9 +1740,9 @@ namespace RaldaZa.ViewModel
             for (int i = 0; i < this.unreachableDeviceSerialNumbers.Count; i++)
             {
                 var serialNumber = this.unreachableDeviceSerialNumbers[i];
-                if ((this.DesignMode == DesignMode.SINGLE_VIEW_MULTIPLE_DEVICE
+                if ((this.DesignMode == DesignMode.SingleView
                      && !this.DeviceAssociation.Values.Contains(serialNumber))
-                    || (this.DesignMode == DesignMode.SINGLE_DEVICE_MULTIPLE_VIEW
+                    || (this.DesignMode == DesignMode.MultiViews
                         && !multipleSelectedDeviceInfo.Any(deviceInfo => deviceInfo.SerialNumber.Equals(serialNumber, StringComparison.InvariantCultureIgnoreCase))))
                 {
                     if (networkDevicesService.GetDeviceInformation(serialNumber) != null
@@ -1761,7 +1761,7 @@ namespace RaldaZa.ViewModel
             }
 
             var serialNumberListOfAssociatedEntities = new List<string>();
-            if (this.DesignMode == DesignMode.SINGLE_VIEW_MULTIPLE_DEVICE)
+            if (this.DesignMode == DesignMode.SingleView)
             {
                 serialNumberListOfAssociatedEntities = this.DeviceAssociation.Values.ToList();
             }
@@ -1820,7 +1820,7 @@ namespace RaldaZa.ViewModel
             }
 
             bool unreachableDevicePresent = false;
-            if (this.DesignMode == DesignMode.SINGLE_VIEW_MULTIPLE_DEVICE)
+            if (this.DesignMode == DesignMode.SingleView)
             {
                 foreach (var unreachableDeviceSerialNumber in this.unreachableDeviceSerialNumbers)
                 {
@@ -1927,7 +1927,7 @@ namespace RaldaZa.ViewModel
                         Device activeDevice = this.dataService.GetActiveDevice();
                         string selectedDeviceInfoSerialNumber = string.Empty;
 
-                        if (this.DesignMode == DesignMode.SINGLE_VIEW_MULTIPLE_DEVICE)
+                        if (this.DesignMode == DesignMode.SingleView)
                         {
                             selectedDeviceInfoSerialNumber = this.DeviceAssociation.First().Value;
                         }
@@ -1965,7 +1965,7 @@ namespace RaldaZa.ViewModel
 
                         this.DownLoadingOverlayVisible = false;
 
-                        this.localMessenger.Send(new UpdateDeviceStatusMessage(DeviceStatus.NONE));
+                        this.localMessenger.Send(new UpdateDeviceStatusMessage(DeviceStatus.Ready));
                     });
         }
 

@@ -1,6 +1,6 @@
 namespace RaldaZa.ViewModel
 {
-    using RENLATIALogger;
+    using QH2GOLogger;
     using RaldaZa.Messages;
     using RaldaZa.Model;
     using SelraVio;

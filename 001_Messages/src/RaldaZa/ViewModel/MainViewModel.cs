@@ -73,7 +73,7 @@ namespace RaldaZa.ViewModel
             }
         }
 
-        private UnitMeasurement physicalViewUnitMeasurement = UnitMeasurement.CM;
+        private UnitMeasurement physicalViewUnitMeasurement = UnitMeasurement.Centimeter;
         public UnitMeasurement PhysicalViewUnitMeasurement
         {
             get
@@ -94,7 +94,7 @@ namespace RaldaZa.ViewModel
             }
         }
 
-        private UnitMeasurement previousPhysicalViewUnitMeasurement = UnitMeasurement.CM;
+        private UnitMeasurement previousPhysicalViewUnitMeasurement = UnitMeasurement.Centimeter;
         public UnitMeasurement PreviousPhysicalViewUnitMeasurement
         {
             get
@@ -198,7 +198,7 @@ namespace RaldaZa.ViewModel
             }
         }
 
-        private ExpanderState defaultExpanderState = ExpanderState.ALL_COLLAPSED;
+        private ExpanderState defaultExpanderState = ExpanderState.Collapsed;
 
         public ExpanderState DefaultExpanderState
         {
@@ -696,6 +696,8 @@ namespace RaldaZa.ViewModel
             SaveDesign();
 
             dataService.NewDesign(designName, designMode, physicalWall);
+
+            GetActiveDesign();
             
             localMessenger.Send(new UpdateActiveDesignMessage(ActiveWallDesignName, DesignChangeFlags.NEW_DESIGN_ADDED));
 
@@ -713,7 +715,7 @@ namespace RaldaZa.ViewModel
 
             localMessenger.Send(new UpdatePreferencesSetttingsMessage(true));
 
-            if (designMode == DesignMode.Single)
+            if (designMode == DesignMode.SingleView)
             {
                 BackgroundWorker bw = new BackgroundWorker();
                 bw.DoWork += AddBackgroundMedia_DoWork;
@@ -807,7 +809,7 @@ namespace RaldaZa.ViewModel
             if (design != null)
             {
                 ActiveWallDesignName = design.DesignName;
-                IsMultiViewMode = design.DesignMode == DesignMode.Multi;
+                IsMultiViewMode = design.DesignMode == DesignMode.MultiViews;
             }
             else
             {
@@ -836,6 +838,8 @@ namespace RaldaZa.ViewModel
             var designToBeOpened = parameter;
 
             dataService.OpenDesign(designToBeOpened);
+
+            GetActiveDesign();
 
             Task.Factory.StartNew(() =>
             {
@@ -940,7 +944,7 @@ namespace RaldaZa.ViewModel
             }
             Views.Utils.ShowApplicationWaitCursorUntilIdle();
 
-            dataService.NewDesign(designName, DesignMode.Single, new PhysicalWall(300.0, 200.0, UnitMeasurement.CM));
+            dataService.NewDesign(designName, DesignMode.SingleView, new PhysicalWall(300.0, 200.0, UnitMeasurement.Centimeter));
             
             SaveLastDesignName();
 
@@ -965,7 +969,7 @@ namespace RaldaZa.ViewModel
         {
             var designName = parameter;
 
-            AddNewDesign(designName, DesignMode.Single, new PhysicalWall(300.0, 200.0, UnitMeasurement.CM));
+            AddNewDesign(designName, DesignMode.SingleView, new PhysicalWall(300.0, 200.0, UnitMeasurement.Centimeter));
         }
 
         private void AddBackgroundMedia_DoWork(object sender, DoWorkEventArgs e)
@@ -1245,8 +1249,8 @@ namespace RaldaZa.ViewModel
         {
             if (PreviousPhysicalViewUnitMeasurement != PhysicalViewUnitMeasurement)
             {
-                double maxUnitWidth = UnitMeasurementHelper.ConvertToUnitMeasurement(999999.99, UnitMeasurement.MM, PreviousPhysicalViewUnitMeasurement);
-                double maxUnitHeight = UnitMeasurementHelper.ConvertToUnitMeasurement(999999.99, UnitMeasurement.MM, PreviousPhysicalViewUnitMeasurement);
+                double maxUnitWidth = UnitMeasurementHelper.ConvertToUnitMeasurement(999999.99, UnitMeasurement.Millimeter, PreviousPhysicalViewUnitMeasurement);
+                double maxUnitHeight = UnitMeasurementHelper.ConvertToUnitMeasurement(999999.99, UnitMeasurement.Millimeter, PreviousPhysicalViewUnitMeasurement);
                 if (DefaultPhysicalViewWidth > maxUnitWidth)
                 {
                     DefaultPhysicalViewWidth = Convert.ToDouble(maxUnitWidth);

@@ -1,5 +1,5 @@
 using Gu.Wpf.NumericInput;
-using RENLATIALogger;
+using QH2GOLogger;
 using RaldaZa.Messages;
 using RaldaZa.Messages.MainWindow;
 using RaldaZa.ViewModel;

@@ -33,7 +33,7 @@ namespace RaldaZa.Views.Controls
             // Generates the next valid default DesignName//
             mainVM.DefaultDesignName = mainVM.GenerateNextDefaultDesignName();
 
-            var dialog = new NewDesignPopup(isRenamePopup: false, null)
+            var dialog = new NewDesignPopup(isOpenedForTheFirstTime: false, null)
             {
                 ShowInTaskbar = false,
                 Owner = Application.Current.MainWindow,

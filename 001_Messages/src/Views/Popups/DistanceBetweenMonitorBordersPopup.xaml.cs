@@ -17,7 +17,7 @@ namespace RaldaZa.Views.Popups
         private static bool isShiftKeyDown = false;
         private static bool isAltKeyDown = false;
 
-        public static readonly DependencyProperty PhysicalViewUnitMeasurementProperty = DependencyProperty.Register("PhysicalViewUnitMeasurement", typeof(UnitMeasurement), typeof(DistanceBetweenMonitorBordersPopup), new PropertyMetadata(UnitMeasurement.MM));
+        public static readonly DependencyProperty PhysicalViewUnitMeasurementProperty = DependencyProperty.Register("PhysicalViewUnitMeasurement", typeof(UnitMeasurement), typeof(DistanceBetweenMonitorBordersPopup), new PropertyMetadata(UnitMeasurement.Millimeter));
         public static readonly DependencyProperty DistanceBetweenMonitorBordersProperty = DependencyProperty.Register("DistanceBetweenMonitorBorders", typeof(double), typeof(DistanceBetweenMonitorBordersPopup), new PropertyMetadata((double)0));
 
         public UnitMeasurement PhysicalViewUnitMeasurement
@@ -153,7 +153,7 @@ namespace RaldaZa.Views.Popups
         {
             if (e.DataObject.GetDataPresent(typeof(System.String)))
             {
-                EventHandlerHelper.GenericNumberBox_Pasting(sender, e, StringFormat.Decimals2);
+                EventHandlerHelper.GenericNumberBox_Pasting(sender, e, StringFormat.NineCharsFloatString);
             }
             else
             {

@@ -1,6 +1,6 @@
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
-using RENLATIALogger;
+using QH2GOLogger;
 using RaldaZa.Messages;
 using RaldaZa.Messages.DeviceList;
 using RaldaZa.Model;
@@ -223,7 +223,7 @@ namespace RaldaZa.ViewModel
 
             List<string> deviceConfigNames = null;
 
-            if(this.WallDesignMode == DesignMode.ADVANCED)
+            if(this.WallDesignMode == DesignMode.SingleView)
             {
                 // Allow the user to select the device configurations that will be added.
                 deviceConfigNames = GetUserDeviceConfigList();
@@ -239,7 +239,7 @@ namespace RaldaZa.ViewModel
                     throw new InvalidOperationException();
                 }
 
-                DeviceConfig result = configs.Find(c => c.OutputLayout == OutputLayout.LOCAL_LINE_OUTPUT);
+                DeviceConfig result = configs.Find(c => c.OutputLayout == OutputLayout.LANDSCAPE_4X1);
                 if(result == null)
                 {
                     throw new InvalidOperationException();
@@ -258,7 +258,7 @@ namespace RaldaZa.ViewModel
             this.dataService.SelectDevice(newDeviceId);
 
             // In simple mode, also sync the name of the selected output with the design name.
-            if(this.WallDesignMode == DesignMode.SIMPLE)
+            if(this.WallDesignMode == DesignMode.MultiViews)
             {
                 this.dataService.GetActiveDevice().DeviceConfigList[0].Name = this.ActiveWallDesignName;
             }
@@ -524,7 +524,7 @@ namespace RaldaZa.ViewModel
             if (design == null)
             {
                 this.ActiveWallDesignName = null;
-                this.WallDesignMode = DesignMode.ADVANCED;
+                this.WallDesignMode = DesignMode.SingleView;
 
                 this.ActiveBackgroundMediaName = null;
                 this.ActiveDeviceName = null;
@@ -890,7 +890,7 @@ namespace RaldaZa.ViewModel
                 deviceCount += media.Devices.Count;
             }
 
-            if(design.DesignMode == DesignMode.ADVANCED)
+            if(design.DesignMode == DesignMode.SingleView)
             {
                 // Only one device is allowed in this mode.
                 this.IsMaximumDevicesCountReached = deviceCount >= 1;

@@ -48,7 +48,7 @@ namespace RaldaZa.Converters
                             value = Math.Round(monitorInfo.LeftBezelInMm * widthInPixels / monitorInfo.ScreenWidthInMm);
                             break;
 
-                        case BezelType.Up:
+                        case BezelType.Top:
                             value = Math.Round(monitorInfo.TopBezelInMm * heightInPixels / monitorInfo.ScreenHeightInMm);
                             break;
 

@@ -59,7 +59,7 @@ namespace RaldaZa.ViewModel
             set { Set(ref activePhysicalDeviceId, value); }
         }
 
-        private UnitMeasurement physicalViewUnitMeasurement = UnitMeasurement.CENTIMETER;
+        private UnitMeasurement physicalViewUnitMeasurement = UnitMeasurement.Centimeter;
 
         public UnitMeasurement PhysicalViewUnitMeasurement
         {
@@ -67,28 +67,28 @@ namespace RaldaZa.ViewModel
             set { Set(ref physicalViewUnitMeasurement, value); }
         }
 
-        private ExpanderState outputSourceRectExpanderState = ExpanderState.COLLAPSED;
+        private ExpanderState outputSourceRectExpanderState = ExpanderState.Collapsed;
         public ExpanderState OutputSourceRectExpanderState
         {
             get { return outputSourceRectExpanderState; }
             set { Set(ref outputSourceRectExpanderState, value); }
         }
 
-        private ExpanderState outputBezelManagementExpanderState = ExpanderState.COLLAPSED;
+        private ExpanderState outputBezelManagementExpanderState = ExpanderState.Collapsed;
         public ExpanderState OutputBezelManagementExpanderState
         {
             get { return outputBezelManagementExpanderState; }
             set { Set(ref outputBezelManagementExpanderState, value); }
         }
 
-        private ExpanderState outputMonitorManagementExpanderState = ExpanderState.COLLAPSED;
+        private ExpanderState outputMonitorManagementExpanderState = ExpanderState.Collapsed;
         public ExpanderState OutputMonitorManagementExpanderState
         {
             get { return outputMonitorManagementExpanderState; }
             set { Set(ref outputMonitorManagementExpanderState, value); }
         }
 
-        private ExpanderState outputAudioSettingsExpanderState = ExpanderState.COLLAPSED;
+        private ExpanderState outputAudioSettingsExpanderState = ExpanderState.Collapsed;
         public ExpanderState OutputAudioSettingsExpanderState
         {
             get { return outputAudioSettingsExpanderState; }
@@ -878,7 +878,7 @@ namespace RaldaZa.ViewModel
             var activeWallDesign = dataService.GetActiveDesign();
             var canvasBackgroundMediaRect = UnitMeasurementHelper.ConvertToUnitMeasurement(
                 dataService.GetActiveBackgroundMedia().MediaRect,
-                activeWallDesign.PhysicalWall.UnitMeasurement, UnitMeasurement.PIXEL);
+                activeWallDesign.PhysicalWall.UnitMeasurement, UnitMeasurement.Millimeter);
             DeviceConfigExtension.ResetOutputRectangle(currentConfig, SelectedOutput, canvasBackgroundMediaRect);
 
             dataService.UpdateDevice(device);
@@ -1293,7 +1293,7 @@ namespace RaldaZa.ViewModel
             {
                 activeDeviceId = String.Empty;
                 ActivePhysicalDeviceId = String.Empty;
-                MonitorArrangement = OutputLayout.QUAD01;
+                MonitorArrangement = OutputLayout.LANDSCAPE_2X2;
                 AreAllMonitorsIdentical = false;
                 return;
             }
@@ -1392,50 +1392,50 @@ namespace RaldaZa.ViewModel
 
             switch (adjustmentMode)
             {
-                case AdjustmentMode.INDIVIDUAL:
+                case AdjustmentMode.Translate:
                     switch (bezel)
                     {
-                        case BezelType.LEFT:
+                        case BezelType.Left:
                             OutputConfigs[outputId].BezelRight = OutputConfigs[outputId].BezelLeft;
                             break;
 
-                        case BezelType.TOP:
+                        case BezelType.Top:
                             OutputConfigs[outputId].BezelBottom = OutputConfigs[outputId].BezelTop;
                             break;
 
-                        case BezelType.RIGHT:
+                        case BezelType.Right:
                             OutputConfigs[outputId].BezelLeft = OutputConfigs[outputId].BezelRight;
                             break;
 
-                        case BezelType.BOTTOM:
+                        case BezelType.Bottom:
                             OutputConfigs[outputId].BezelTop = OutputConfigs[outputId].BezelBottom;
                             break;
                     }
                     break;
 
-                case AdjustmentMode.KEEP_ASPECT_RATIO:
+                case AdjustmentMode.Zoom:
 
                     switch (bezel)
                     {
-                        case BezelType.LEFT:
+                        case BezelType.Left:
                             OutputConfigs[outputId].BezelTop = OutputConfigs[outputId].BezelLeft * (sourceRectangle.Height / sourceRectangle.Width);
                             OutputConfigs[outputId].BezelRight = -OutputConfigs[outputId].BezelLeft;
                             OutputConfigs[outputId].BezelBottom = -OutputConfigs[outputId].BezelLeft * (sourceRectangle.Height / sourceRectangle.Width);
                             break;
 
-                        case BezelType.TOP:
+                        case BezelType.Top:
                             OutputConfigs[outputId].BezelLeft = OutputConfigs[outputId].BezelTop * (sourceRectangle.Width / sourceRectangle.Height);
                             OutputConfigs[outputId].BezelRight = -OutputConfigs[outputId].BezelTop * (sourceRectangle.Width / sourceRectangle.Height);
                             OutputConfigs[outputId].BezelBottom = -OutputConfigs[outputId].BezelTop;
                             break;
 
-                        case BezelType.RIGHT:
+                        case BezelType.Right:
                             OutputConfigs[outputId].BezelBottom = OutputConfigs[outputId].BezelRight * (sourceRectangle.Height / sourceRectangle.Width);
                             OutputConfigs[outputId].BezelLeft = -OutputConfigs[outputId].BezelRight;
                             OutputConfigs[outputId].BezelTop = -OutputConfigs[outputId].BezelRight * (sourceRectangle.Height / sourceRectangle.Width);
                             break;
 
-                        case BezelType.BOTTOM:
+                        case BezelType.Bottom:
                             OutputConfigs[outputId].BezelRight = OutputConfigs[outputId].BezelBottom * (sourceRectangle.Width / sourceRectangle.Height);
                             OutputConfigs[outputId].BezelLeft = -OutputConfigs[outputId].BezelBottom * (sourceRectangle.Width / sourceRectangle.Height);
                             OutputConfigs[outputId].BezelTop = -OutputConfigs[outputId].BezelBottom;
@@ -1528,7 +1528,7 @@ namespace RaldaZa.ViewModel
 
             PowerWallStatus pwStatus = settingsService.RenameOutputSetting(internalId, friendlyName);
 
-            if (pwStatus != PowerWallStatus.OK_SETTING_FILE_UPDATED)
+            if (pwStatus != PowerWallStatus.Success)
             {
                 localMessenger.Send(new UpdateOutputSettingsListMessage(OutputSettingsChangeFlags.RENAMED, friendlyName, pwStatus));
             }
@@ -1548,7 +1548,7 @@ namespace RaldaZa.ViewModel
 
             PowerWallStatus pwStatus = settingsService.EditOutputSettingInfo(originalOutputSetting, newOutputSetting);
 
-            if (pwStatus != PowerWallStatus.OK_SETTING_FILE_UPDATED)
+            if (pwStatus != PowerWallStatus.Success)
             {
                 localMessenger.Send(new UpdateOutputSettingsListMessage(OutputSettingsChangeFlags.EDITTED, newOutputSetting.FriendlyName, pwStatus));
             }
@@ -1566,7 +1566,7 @@ namespace RaldaZa.ViewModel
         {
             PowerWallStatus pwStatus = settingsService.DeleteOutputSettings(outputSettingList);
 
-            if (pwStatus != PowerWallStatus.OK_SETTING_FILE_UPDATED)
+            if (pwStatus != PowerWallStatus.Success)
             {
                 localMessenger.Send(new UpdateOutputSettingsListMessage(OutputSettingsChangeFlags.DELETED, null, pwStatus));
             }

@@ -17,13 +17,13 @@ namespace RaldaZa.Views
         {
             switch (pWStatus)
             {
-                case PowerWallStatus.INPUT_ALREADY_EXISTS:
+                case PowerWallStatus.AlreadyExists:
                     return (string)Application.Current.Resources["RsInputAlreadyExistsError"];
-                case PowerWallStatus.INPUT_PIXELCLOCK_ERROR:
+                case PowerWallStatus.PixelClockError:
                     return (string)Application.Current.Resources["RsInputSettingPixelClockError"];
-                case PowerWallStatus.INPUT_NAME_UNKNOWN:
+                case PowerWallStatus.DeleteError:
                     return (string)Application.Current.Resources["RsInputSettingDeleteError"];
-                case PowerWallStatus.INPUT_SETTING_USED:
+                case PowerWallStatus.Used:
                     return (string)Application.Current.Resources["RsInputIsUsedError"];
                 default:
                     return (string)Application.Current.Resources["RsInputSettingConfigurationErrorMessage"];
@@ -39,11 +39,11 @@ namespace RaldaZa.Views
         {
             switch (pWStatus)
             {
-                case PowerWallStatus.OUTPUT_ALREADY_EXISTS:
+                case PowerWallStatus.AlreadyExists:
                     return (string)Application.Current.Resources["RsOutputAlreadyExistsError"];
-                case PowerWallStatus.OUTPUT_NAME_UNKNOWN:
+                case PowerWallStatus.DeleteError:
                     return (string)Application.Current.Resources["RsOutputSettingDeleteError"];
-                case PowerWallStatus.OUTPUT_SETTING_USED:
+                case PowerWallStatus.Used:
                     return (string)Application.Current.Resources["RsOutputIsUsedError"];
                 default:
                     return (string)Application.Current.Resources["RsOutputConfigurationError"];

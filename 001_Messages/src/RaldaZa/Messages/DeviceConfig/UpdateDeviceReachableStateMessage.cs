@@ -1,4 +1,4 @@
-namespace RaldaZa.Messages.DeviceConfig
+namespace RaldaZa.ViewModel.Messages.DeviceDataTransfer
 {
     /// <summary>
     /// A message that is sent from SSM to GO-UI if the device reachabilityStatus has changed.

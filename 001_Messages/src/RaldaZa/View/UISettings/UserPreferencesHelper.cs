@@ -44,12 +44,12 @@ namespace RaldaZa.Views.UISettings
             if (preferences == null)
             {
                 preferences = new UIPreferences();
-                preferences.PhysicalViewUnitMeasurement = Enum.GetName(typeof(UnitMeasurement), UnitMeasurement.M);
+                preferences.PhysicalViewUnitMeasurement = Enum.GetName(typeof(UnitMeasurement), UnitMeasurement.Meter);
                 preferences.DefaultPhysicalViewWidth = 300;
                 preferences.DefaultPhysicalViewHeight = 200;
                 preferences.DefaultDesignNamePrefix = "New Design ";
-                preferences.DefaultExpanderState = Enum.GetName(typeof(ExpanderState), ExpanderState.EXPANDED);
-                preferences.DefaultViewPerspective = Enum.GetName(typeof(ViewPerspective), ViewPerspective.PHYSICAL);
+                preferences.DefaultExpanderState = Enum.GetName(typeof(ExpanderState), ExpanderState.Expanded);
+                preferences.DefaultViewPerspective = Enum.GetName(typeof(ViewPerspective), ViewPerspective.PhysicalViewOnly);
                 preferences.DefaultDeviceNamePrefix = "New Device ";
                 preferences.SnappingOnWallElementsEnabled = true;
 
@@ -74,7 +74,7 @@ namespace RaldaZa.Views.UISettings
         {
             if (String.IsNullOrWhiteSpace(preferences.PhysicalViewUnitMeasurement))
             {
-                preferences.PhysicalViewUnitMeasurement = Enum.GetName(UnitMeasurement.M.GetType(), UnitMeasurement.M);
+                preferences.PhysicalViewUnitMeasurement = Enum.GetName(UnitMeasurement.Meter.GetType(), UnitMeasurement.Meter);
                 SavePreferences();
             }
             try
@@ -83,7 +83,7 @@ namespace RaldaZa.Views.UISettings
             }
             catch (ArgumentException)
             {
-                preferences.PhysicalViewUnitMeasurement = Enum.GetName(UnitMeasurement.M.GetType(), UnitMeasurement.M);
+                preferences.PhysicalViewUnitMeasurement = Enum.GetName(UnitMeasurement.Meter.GetType(), UnitMeasurement.Meter);
                 SavePreferences();
                 return (UnitMeasurement)Enum.Parse(typeof(UnitMeasurement), preferences.PhysicalViewUnitMeasurement);
             }
@@ -123,7 +123,7 @@ namespace RaldaZa.Views.UISettings
         {
             if (String.IsNullOrWhiteSpace(preferences.DefaultExpanderState))
             {
-                preferences.DefaultExpanderState = Enum.GetName(ExpanderState.EXPANDED.GetType(), ExpanderState.EXPANDED);
+                preferences.DefaultExpanderState = Enum.GetName(ExpanderState.Expanded.GetType(), ExpanderState.Expanded);
                 SavePreferences();
             }
             try
@@ -132,7 +132,7 @@ namespace RaldaZa.Views.UISettings
             }
             catch (ArgumentException)
             {
-                preferences.DefaultExpanderState = Enum.GetName(ExpanderState.EXPANDED.GetType(), ExpanderState.EXPANDED);
+                preferences.DefaultExpanderState = Enum.GetName(ExpanderState.Expanded.GetType(), ExpanderState.Expanded);
                 SavePreferences();
                 return (ExpanderState)Enum.Parse(typeof(ExpanderState), preferences.DefaultExpanderState);
             }
@@ -142,7 +142,7 @@ namespace RaldaZa.Views.UISettings
         {
             if (String.IsNullOrWhiteSpace(preferences.DefaultViewPerspective))
             {
-                preferences.DefaultViewPerspective = Enum.GetName(ViewPerspective.PHYSICAL.GetType(), ViewPerspective.PHYSICAL);
+                preferences.DefaultViewPerspective = Enum.GetName(ViewPerspective.PhysicalViewOnly.GetType(), ViewPerspective.PhysicalViewOnly);
                 SavePreferences();
             }
             try
@@ -151,7 +151,7 @@ namespace RaldaZa.Views.UISettings
             }
             catch (ArgumentException)
             {
-                preferences.DefaultViewPerspective = Enum.GetName(ViewPerspective.PHYSICAL.GetType(), ViewPerspective.PHYSICAL);
+                preferences.DefaultViewPerspective = Enum.GetName(ViewPerspective.PhysicalViewOnly.GetType(), ViewPerspective.PhysicalViewOnly);
                 SavePreferences();
                 return (ViewPerspective)Enum.Parse(typeof(ViewPerspective), preferences.DefaultViewPerspective);
             }
@@ -297,7 +297,10 @@ namespace RaldaZa.Views.UISettings
             {
                 preferences = new UIPreferences();
             }
-            preferences = JsonSerializer.DeserializeFromString<UIPreferences>(preferencesJson);
+            else
+            {
+                preferences = JsonSerializer.DeserializeFromString<UIPreferences>(preferencesJson);
+            }
         }
 
         private void SavePreferences()

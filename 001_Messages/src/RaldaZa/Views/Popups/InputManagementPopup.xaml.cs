@@ -89,7 +89,7 @@ namespace RaldaZa.Views.Popups
         {
             this.RefreshInputInputSettingDB();
 
-            if (message.PWStatus != PowerWallStatus.StartNewSessionSucceed)
+            if (message.PWStatus != PowerWallStatus.Success)
             {
                 var errorTitle = (string)Application.Current.Resources["RsErrorMessageTitle"];
                 var errorMessage = ErrorMessageConverter.ConvertInputSettingErrorMessage(message.PWStatus);
@@ -666,7 +666,7 @@ namespace RaldaZa.Views.Popups
         {
             if (e.DataObject.GetDataPresent(typeof(string)))
             {
-                EventHandlerHelper.GenericNumberBox_Pasting(sender, e, StringFormat.StandardString);
+                EventHandlerHelper.GenericNumberBox_Pasting(sender, e, StringFormat.SixCharsIntegerString);
             }
             else
             {

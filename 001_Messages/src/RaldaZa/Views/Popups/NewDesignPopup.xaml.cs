@@ -2,7 +2,7 @@ using GalaSoft.MvvmLight.Messaging;
 
 using Gu.Wpf.NumericInput;
 
-using RENLATIALogger;
+using QH2GOLogger;
 
 using RaldaZa.ViewModel;
 using RaldaZa.Views.Controls;
@@ -10,8 +10,6 @@ using RaldaZa.Views.UISettings;
 
 using SelraVio;
 using SelraVio.JsonObjects;
-using SelraVio.JsonObjects.V2;
-using SelraVio.JsonObjects.V2017_10_2;
 
 using System;
 using System.Collections.Generic;
@@ -173,9 +171,9 @@ namespace RaldaZa.Views.Popups
 				}
 			}
 
-			DesignMode mode = this.ModeSingleViewRadioButton.IsChecked.Value ? DesignMode.Single : DesignMode.Multiple;
+			DesignMode mode = this.ModeSingleViewRadioButton.IsChecked.Value ? DesignMode.SingleView : DesignMode.MultiViews;
 			PhysicalWall physicalWall = new PhysicalWall(0, 0, this.PhysicalViewUnitMeasurement);
-			if (mode == DesignMode.Multiple)
+			if (mode == DesignMode.MultiViews)
 			{
 				physicalWall.Width = double.Parse(this.PhysicalWallWidthDoubleBox.Text, NumberStyles.Number, CultureInfo.InvariantCulture);
 				physicalWall.Height = double.Parse(this.PhysicalWallHeightDoubleBox.Text, NumberStyles.Number, CultureInfo.InvariantCulture);
@@ -306,7 +304,7 @@ namespace RaldaZa.Views.Popups
 		{
 			if (e.DataObject.GetDataPresent(typeof(String)))
 			{
-				EventHandlerHelper.GenericNumberBox_Pasting(sender, e, StringFormat.PositiveOrZero);
+				EventHandlerHelper.GenericNumberBox_Pasting(sender, e, StringFormat.NineCharsPositiveFloatString);
 			}
 			else
 			{

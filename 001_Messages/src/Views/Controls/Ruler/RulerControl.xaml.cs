@@ -20,7 +20,7 @@ namespace RaldaZa.Views.Controls.Ruler
 
         public static readonly DependencyProperty RulerOffsetInDpiProperty = DependencyProperty.Register(nameof(RulerOffsetInDpi), typeof(int), typeof(RulerControl), new PropertyMetadata(0));
 
-        public static readonly DependencyProperty UnitMeasurementProperty = DependencyProperty.Register(nameof(UnitMeasurement), typeof(UnitMeasurement), typeof(RulerControl), new PropertyMetadata(UnitMeasurement.centimeter));
+        public static readonly DependencyProperty UnitMeasurementProperty = DependencyProperty.Register(nameof(UnitMeasurement), typeof(UnitMeasurement), typeof(RulerControl), new PropertyMetadata(UnitMeasurement.Centimeter));
 
         public static readonly DependencyProperty RulerLengthInDpiProperty = DependencyProperty.Register(nameof(RulerLengthInDpi), typeof(double), typeof(RulerControl), new PropertyMetadata(0.0, RulerLengthInDpiChanged));
 
@@ -103,19 +103,19 @@ namespace RaldaZa.Views.Controls.Ruler
 
             switch (this.UnitMeasurement)
             {
-                case UnitMeasurement.meter:
+                case UnitMeasurement.Meter:
                     rulerRightOffSet = RulerConstants.METER_RULER_EXTRA_LENGTH;
                     break;
 
-                case UnitMeasurement.centimeter:
+                case UnitMeasurement.Centimeter:
                     rulerRightOffSet = RulerConstants.CENTIMETER_RULER_EXTRA_LENGTH;
                     break;
 
-                case UnitMeasurement.millimeter:
+                case UnitMeasurement.Millimeter:
                     rulerRightOffSet = RulerConstants.MILLIMETER_RULER_EXTRA_LENGTH;
                     break;
 
-                case UnitMeasurement.inch:
+                case UnitMeasurement.Inch:
                     rulerRightOffSet = Convert.ToDouble(RulerConstants.INCH_RULER_EXTRA_LENGTH);
                     break;
             }

@@ -240,7 +240,7 @@ namespace RaldaZa.ViewModel
         private SourceMediaBase selectedSourceMedia = null;
         private bool isMediaImageVisible = false;
         private bool areAllOutputsDisabled;
-        private UnitMeasurement physicalViewUnitMeasurement = UnitMeasurement.INCH;
+        private UnitMeasurement physicalViewUnitMeasurement = UnitMeasurement.Inch;
         private InputSetting selectedInputSetting;
         private ObservableCollection<SourceMediaBase> sourcesMedia = new ObservableCollection<SourceMediaBase>();
 
@@ -330,7 +330,7 @@ namespace RaldaZa.ViewModel
             var oldName = renameContext.Key;
             var renamedInputSetting = renameContext.Value;
             PowerWallStatus pwStatus = settingsService.RenameInputSetting(oldName, renamedInputSetting);
-            if (pwStatus == PowerWallStatus.SUCCESS)
+            if (pwStatus == PowerWallStatus.Success)
             {
                 dataService.ReloadDesign();
                 localMessenger.Send(new UpdateInputSettingsListMessage(InputSettingsChangeFlags.RENAMED, renamedInputSetting, pwStatus));
@@ -342,7 +342,7 @@ namespace RaldaZa.ViewModel
             var oldFriendlyName = editContext.Key;
             var renamedInputSettingInfo = editContext.Value;
             PowerWallStatus pwStatus = settingsService.EditInputSettingInfo(oldFriendlyName, renamedInputSettingInfo);
-            if (pwStatus == PowerWallStatus.SUCCESS)
+            if (pwStatus == PowerWallStatus.Success)
             {
                 dataService.ReloadDesign();
                 if (SelectedInputSetting.FriendlyName.Equals(oldFriendlyName, StringComparison.InvariantCultureIgnoreCase))
@@ -362,9 +362,9 @@ namespace RaldaZa.ViewModel
         private void DeleteInputSettings(List<InputSetting> inputSettingList)
         {
             PowerWallStatus pwStatus = settingsService.DeleteInputSettings(inputSettingList);
-            if (pwStatus == PowerWallStatus.SUCCESS)
+            if (pwStatus == PowerWallStatus.Success)
             {
-                localMessenger.Send(new UpdateInputSettingsListMessage(InputSettingsChangeFlags.DELETED, null, PowerWallStatus.SUCCESS));
+                localMessenger.Send(new UpdateInputSettingsListMessage(InputSettingsChangeFlags.DELETED, null, PowerWallStatus.Success));
             }
             else
             {
@@ -789,7 +789,7 @@ namespace RaldaZa.ViewModel
         private void UpdateActiveDevice(UpdateActiveDeviceMessage message)
         {
             if (message.DeviceChangeFlags == DeviceChangeFlags.DEVICE_DOWNLOADED ||
-                (message.DeviceChangeFlags == DeviceChangeFlags.DEVICE_ADDED && WallDesignMode == DesignMode.SETUP_MODE))
+                (message.DeviceChangeFlags == DeviceChangeFlags.DEVICE_ADDED && WallDesignMode == DesignMode.SingleView))
             {
                 LoadContext();
                 return;

@@ -264,7 +264,7 @@ namespace RaldaZa.Views.Popups
             this.ManageMonitorInfoFlyout.DataContext = null;
 
             // Move the scrollbar to beginning, since flyout keeps this from previous time, when the flyout is opened the second time
-            ScrollViewer monitorFlyoutScrollViewer = Utils.FindVisualChild<ScrollViewer>(this.ManageMonitorInfoFlyout);
+            ScrollViewer monitorFlyoutScrollViewer = Views.Utils.FindVisualChild<ScrollViewer>(this.ManageMonitorInfoFlyout);
 
             if (monitorFlyoutScrollViewer != null)
             {
@@ -360,7 +360,7 @@ namespace RaldaZa.Views.Popups
             MonitorInfo selectedMonitorInfo = currentMonitorInfoDB.Clone();
 
             // Move the scrollbar to beginning, since flyout keeps this from previous time, when the flyout is opened the second time
-            ScrollViewer monitorFlyoutScrollViewer = Utils.FindVisualChild<ScrollViewer>(this.ManageMonitorInfoFlyout);
+            ScrollViewer monitorFlyoutScrollViewer = Views.Utils.FindVisualChild<ScrollViewer>(this.ManageMonitorInfoFlyout);
 
             if (monitorFlyoutScrollViewer != null)
             {
@@ -453,7 +453,7 @@ namespace RaldaZa.Views.Popups
         /// </param>
         private async void ManageMonitorSaveButton_Click(object sender, RoutedEventArgs e)
         {
-            Utils.ShowApplicationWaitCursorUntilIdle();
+            Views.Utils.ShowApplicationWaitCursorUntilIdle();
 
             var monitorManagementModel = this.DataContext as MonitorManagementModel;
             var monitorIdsInDb = monitorManagementModel.MonitorDB.Select(monitors => monitors.Id);
@@ -630,7 +630,7 @@ namespace RaldaZa.Views.Popups
         /// </param>
         private async void DeleteManufacturerTrashButton_Click(object sender, RoutedEventArgs e)
         {
-            Utils.ShowApplicationWaitCursorUntilIdle();
+            Views.Utils.ShowApplicationWaitCursorUntilIdle();
 
             if (this.ManufacturerToBeDeletedList.Count == 0)
             {
@@ -703,7 +703,7 @@ namespace RaldaZa.Views.Popups
             // Go through the Monitor list to check which one is marked to be deleted
             foreach (object item in this.MonitorListBox.Items)
             {
-                ContentPresenter monitorCp = Utils.FindVisualChild<ContentPresenter>((ListBoxItem)this.MonitorListBox.ItemContainerGenerator.ContainerFromItem(item));
+                ContentPresenter monitorCp = Views.Utils.FindVisualChild<ContentPresenter>((ListBoxItem)this.MonitorListBox.ItemContainerGenerator.ContainerFromItem(item));
 
                 if (monitorCp != null)
                 {
@@ -729,7 +729,7 @@ namespace RaldaZa.Views.Popups
         /// </param>
         private async void DeleteMonitorInfoList(List<string> monitorIdsToBeDeleted)
         {
-            Utils.ShowApplicationWaitCursorUntilIdle();
+            Views.Utils.ShowApplicationWaitCursorUntilIdle();
 
             var monitorManagementModel = this.DataContext as MonitorManagementModel;
 
@@ -972,7 +972,7 @@ namespace RaldaZa.Views.Popups
                 {
                     continue;
                 }
-                ContentPresenter monitorCp = Utils.FindVisualChild<ContentPresenter>((ListBoxItem)this.MonitorListBox.ItemContainerGenerator.ContainerFromItem(item));
+                ContentPresenter monitorCp = Views.Utils.FindVisualChild<ContentPresenter>((ListBoxItem)this.MonitorListBox.ItemContainerGenerator.ContainerFromItem(item));
 
                 if (monitorCp != null)
                 {
@@ -1004,7 +1004,7 @@ namespace RaldaZa.Views.Popups
 
             foreach (var item in this.MonitorListBox.Items)
             {
-                ContentPresenter monitorCp = Utils.FindVisualChild<ContentPresenter>((ListBoxItem)this.MonitorListBox.ItemContainerGenerator.ContainerFromItem(item));
+                ContentPresenter monitorCp = Views.Utils.FindVisualChild<ContentPresenter>((ListBoxItem)this.MonitorListBox.ItemContainerGenerator.ContainerFromItem(item));
 
                 if (monitorCp != null)
                 {
@@ -1037,7 +1037,7 @@ namespace RaldaZa.Views.Popups
                 return null;
             }
 
-            ContentPresenter cp = Utils.FindVisualChild<ContentPresenter>(lbi);
+            ContentPresenter cp = Views.Utils.FindVisualChild<ContentPresenter>(lbi);
             if (cp == null)
             {
                 return null;
@@ -1080,7 +1080,7 @@ namespace RaldaZa.Views.Popups
                 return null;
             }
 
-            return Utils.FindVisualChild<ContentPresenter>(lbi);
+            return Views.Utils.FindVisualChild<ContentPresenter>(lbi);
         }
 
         /// <summary>
@@ -1210,7 +1210,7 @@ namespace RaldaZa.Views.Popups
                 return;
             }
 
-            Utils.ShowApplicationWaitCursorUntilIdle();
+            Views.Utils.ShowApplicationWaitCursorUntilIdle();
 
             model.RenameMonitorManufacturerCommand.Execute(
                             new KeyValuePair<string, string>(oldManufacturerName, newManufacturerName));
@@ -1413,7 +1413,7 @@ namespace RaldaZa.Views.Popups
         {
             if (e.DataObject.GetDataPresent(typeof(string)))
             {
-                EventHandlerHelper.GenericNumberBox_Pasting(sender, e, StringFormat.DoubleB2Dec);
+                EventHandlerHelper.GenericNumberBox_Pasting(sender, e, StringFormat.NineCharsFloatString);
             }
             else
             {

@@ -180,7 +180,7 @@ namespace RaldaZa.Views.Controls
         {
             if (e.DataObject.GetDataPresent(typeof(string)))
             {
-                EventHandlerHelper.GenericNumberBox_Pasting(sender, e, StringFormat.Integer);
+                EventHandlerHelper.GenericNumberBox_Pasting(sender, e, StringFormat.SixCharsIntegerString);
             }
             else
             {
@@ -198,7 +198,7 @@ namespace RaldaZa.Views.Controls
         {
             if (e.DataObject.GetDataPresent(typeof(string)))
             {
-                EventHandlerHelper.GenericNumberBox_Pasting(sender, e, StringFormat.Positive);
+                EventHandlerHelper.GenericNumberBox_Pasting(sender, e, StringFormat.SixCharsPositiveIntegerString);
             }
             else
             {
@@ -216,7 +216,7 @@ namespace RaldaZa.Views.Controls
         {
             if (e.DataObject.GetDataPresent(typeof(string)))
             {
-                EventHandlerHelper.GenericNumericTextBox_Pasting(sender, e, StringFormat.Integer, out _, out _);
+                EventHandlerHelper.GenericNumericTextBox_Pasting(sender, e, StringFormat.SixCharsIntegerString, out _, out _);
             }
             else
             {
@@ -829,7 +829,7 @@ namespace RaldaZa.Views.Controls
         {
             if (e.DataObject.GetDataPresent(typeof(string)))
             {
-                EventHandlerHelper.GenericNumberBox_Pasting(sender, e, StringFormat.PositiveDecimalOrDouble);
+                EventHandlerHelper.GenericNumberBox_Pasting(sender, e, StringFormat.NineCharsPositiveFloatString);
             }
             else
             {

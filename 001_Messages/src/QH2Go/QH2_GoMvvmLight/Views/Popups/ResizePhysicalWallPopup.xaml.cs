@@ -17,7 +17,7 @@ namespace RaldaZa.Views.Popups
     /// </summary>
     public partial class ResizePhysicalWallPopup : Window
     {
-        public static readonly DependencyProperty PhysicalViewUnitMeasurementProperty = DependencyProperty.Register(nameof(PhysicalViewUnitMeasurement), typeof(UnitMeasurement), typeof(ResizePhysicalWallPopup), new PropertyMetadata(UnitMeasurement.Feet));
+        public static readonly DependencyProperty PhysicalViewUnitMeasurementProperty = DependencyProperty.Register(nameof(PhysicalViewUnitMeasurement), typeof(UnitMeasurement), typeof(ResizePhysicalWallPopup), new PropertyMetadata(UnitMeasurement.Meter));
         public static readonly DependencyProperty PhysicalWallWidthProperty = DependencyProperty.Register(nameof(PhysicalWallWidth), typeof(double), typeof(ResizePhysicalWallPopup), new PropertyMetadata(Convert.ToDouble(300)));
         public static readonly DependencyProperty PhysicalWallHeightProperty = DependencyProperty.Register(nameof(PhysicalWallHeight), typeof(double), typeof(ResizePhysicalWallPopup), new PropertyMetadata(Convert.ToDouble(200)));
 
@@ -207,7 +207,7 @@ namespace RaldaZa.Views.Popups
         {
             if (e.DataObject.GetDataPresent(typeof(string)))
             {
-                EventHandlerHelper.GenericNumberBox_Pasting(sender, e, StringFormat.Float);
+                EventHandlerHelper.GenericNumberBox_Pasting(sender, e, StringFormat.NineCharsFloatString);
             }
             else
             {

@@ -50,7 +50,7 @@ namespace RaldaZa.Views.Popups
         {
             RefreshOutputOutputSettingDB();
 
-            if (message.PwStatus != PowerWallStatus.Ok)
+            if (message.PwStatus != PowerWallStatus.Success)
             {
                 string title = Application.Current.Resources["RsErrorMessageTitle"] as string;
                 string message1 = ErrorMessageConverter.ConvertOutputSettingErrorMessage(message.PwStatus);
@@ -514,7 +514,7 @@ namespace RaldaZa.Views.Popups
         {
             if (e.DataObject.GetDataPresent(typeof(string)))
             {
-                EventHandlerHelper.GenericNumberBox_Pasting(sender, e, StringFormat.AlphaNumeric);
+                EventHandlerHelper.GenericNumberBox_Pasting(sender, e, StringFormat.SixCharsIntegerString);
             }
             else
             {

@@ -30,27 +30,27 @@ namespace RaldaZa.Views
 
             switch (stringFormat)
             {
-                case StringFormat.DOUBLE_POSITIVE:
+                case StringFormat.NineCharsPositiveFloatString:
                 {
                     regex = new Regex("^(0|[0-9](\\.[0-9]{0,2})?|[1-9][0-9]{0,5}(\\.[0-9]{0,2})?)$");
                     resultingText = CleanupFloatString(resultingText);
                     break;
                 }
 
-                case StringFormat.DOUBLE:
+                case StringFormat.NineCharsFloatString:
                 {
                     regex = new Regex("^(-|0|-[0-9](\\.[0-9]{0,2})?|-[1-9][0-9]{0,4}(\\.[0-9]{0,2})?|[0-9](\\.[0-9]{0,2})?|[1-9][0-9]{0,5}(\\.[0-9]{0,2})?)$");
                     resultingText = CleanupFloatString(resultingText);
                     break;
                 }
 
-                case StringFormat.INT_POSITIVE:
+                case StringFormat.SixCharsPositiveIntegerString:
                 {
                     regex = new Regex("^(0|[1-9][0-9]{0,5})$");
                     break;
                 }
 
-                case StringFormat.INT:
+                case StringFormat.SixCharsIntegerString:
                 default:
                 {
                     regex = new Regex("^(-|0|-[1-9][0-9]{0,4}|[1-9][0-9]{0,5})$");
@@ -96,7 +96,7 @@ namespace RaldaZa.Views
 
             if (e.Key == Key.Subtract || e.Key == Key.OemMinus)
             {
-                if (stringFormat == StringFormat.DOUBLE_POSITIVE || stringFormat == StringFormat.INT_POSITIVE)
+                if (stringFormat == StringFormat.NineCharsPositiveFloatString || stringFormat == StringFormat.SixCharsPositiveIntegerString)
                 {
                     e.Handled = true;
                     return;
@@ -129,7 +129,7 @@ namespace RaldaZa.Views
             }
             else if (e.Key == Key.Back)
             {
-                if (stringFormat != StringFormat.DOUBLE && stringFormat != StringFormat.DOUBLE_POSITIVE)
+                if (stringFormat != StringFormat.NineCharsFloatString && stringFormat != StringFormat.NineCharsPositiveFloatString)
                 {
                     return;
                 }
@@ -141,7 +141,7 @@ namespace RaldaZa.Views
             }
             else if (e.Key == Key.Delete)
             {
-                if (stringFormat != StringFormat.DOUBLE && stringFormat != StringFormat.DOUBLE_POSITIVE)
+                if (stringFormat != StringFormat.NineCharsFloatString && stringFormat != StringFormat.NineCharsPositiveFloatString)
                 {
                     return;
                 }
@@ -179,19 +179,19 @@ namespace RaldaZa.Views
 
             switch (stringFormat)
             {
-                case StringFormat.DOUBLE_POSITIVE:
+                case StringFormat.NineCharsPositiveFloatString:
                 {
                     currentRegex = new Regex("^(0|[0-9](\\.[0-9]{0,2})?|[1-9][0-9]{0,5}(\\.[0-9]{0,2})?)$");
                     break;
                 }
 
-                case StringFormat.DOUBLE:
+                case StringFormat.NineCharsFloatString:
                 {
                     currentRegex = new Regex("^(-|0|-[0-9](\\.[0-9]{0,2})?|-[1-9][0-9]{0,4}(\\.[0-9]{0,2})?|[0-9](\\.[0-9]{0,2})?|[1-9][0-9]{0,5}(\\.[0-9]{0,2})?)$");
                     break;
                 }
 
-                case StringFormat.INT_POSITIVE:
+                case StringFormat.SixCharsPositiveIntegerString:
                 {
                     currentRegex = new Regex("^(0|[1-9][0-9]{0,5})$");
                     break;
@@ -296,19 +296,19 @@ namespace RaldaZa.Views
 
             switch (stringFormat)
             {
-                case (StringFormat.DOUBLE_POSITIVE):
+                case (StringFormat.NineCharsPositiveFloatString):
                 {
                     currentRegex = new Regex("^(0|[0-9](\\.[0-9]{0,2})?|[1-9][0-9]{0,5}(\\.[0-9]{0,2})?)$");
                     break;
                 }
 
-                case StringFormat.DOUBLE:
+                case StringFormat.NineCharsFloatString:
                 {
                     currentRegex = new Regex("^(-|0|-[0-9](\\.[0-9]{0,2})?|-[1-9][0-9]{0,4}(\\.[0-9]{0,2})?|[0-9](\\.[0-9]{0,2})?|[1-9][0-9]{0,5}(\\.[0-9]{0,2})?)$");
                     break;
                 }
 
-                case StringFormat.INT_POSITIVE:
+                case StringFormat.SixCharsPositiveIntegerString:
                 {
                     currentRegex = new Regex("^(0|[1-9][0-9]{0,5})$");
                     break;

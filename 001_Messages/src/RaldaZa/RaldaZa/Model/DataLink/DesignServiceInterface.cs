@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Threading.Tasks;
-using RENLATIALogger;
+using QH2GOLogger;
 using SelraVio;
 using ServiceStack;
 

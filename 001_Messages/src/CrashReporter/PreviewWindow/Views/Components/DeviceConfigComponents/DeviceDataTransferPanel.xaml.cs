@@ -64,7 +64,7 @@ namespace RaldaZa.Views.Components.DeviceConfigComponents
                         return;
                     }
 
-                    if (viewModel.DesignMode == DesignMode.MultipleConfig)
+                    if (viewModel.DesignMode == DesignMode.MultiViews)
                     {
                         if (this.UploadButton.IsEnabled != message.IsDeviceReachable)
                         {
@@ -117,7 +117,7 @@ namespace RaldaZa.Views.Components.DeviceConfigComponents
                 viewModel.SelectDeviceInfoCommand.Execute((this.DevicesInfoListBox.SelectedItems[0] as DeviceInfo).SerialNumber);
             }
 
-            if (viewModel.DesignMode == DesignMode.SingleConfig)
+            if (viewModel.DesignMode == DesignMode.SingleView)
             {
                 viewModel.UpdateSingleViewMultipleDeviceSelectionCommand.Execute(null);
             }

@@ -505,11 +505,11 @@ namespace RaldaZa.Views.Components.DeviceConfigComponents
             {
                 if (sender is DoubleBox)
                 {
-                    EventHandlerHelper.GenericNumberBox_Pasting(sender, e, StringFormat.Float);
+                    EventHandlerHelper.GenericNumberBox_Pasting(sender, e, StringFormat.NineCharsFloatString);
                 }
                 else if (sender is IntBox)
                 {
-                    EventHandlerHelper.GenericNumberBox_Pasting(sender, e, StringFormat.Integer);
+                    EventHandlerHelper.GenericNumberBox_Pasting(sender, e, StringFormat.SixCharsIntegerString);
                 }
             }
             else

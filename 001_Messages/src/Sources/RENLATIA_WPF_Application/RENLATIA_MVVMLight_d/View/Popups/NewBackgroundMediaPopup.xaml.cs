@@ -80,7 +80,7 @@ namespace RaldaZa.Views.Popups
         public static readonly DependencyProperty DesignUnitMeasurementProperty =
            DependencyProperty.Register(
                "DesignUnitMeasurement", typeof(UnitMeasurement),
-               typeof(NewBackgroundMediaPopup), new PropertyMetadata(UnitMeasurement.Pixel));
+               typeof(NewBackgroundMediaPopup), new PropertyMetadata(UnitMeasurement.Meter));
 
         private Regex pattern = new Regex(@"(?i)^(?!^(PRN|AUX|NUL|CON|COM\d|LPT\d|\..*)(\..+)?$)[^\x00-\x1f\\?*:\"";|/<>!@#$%^&()+]{1,64}$");
 
@@ -94,14 +94,12 @@ namespace RaldaZa.Views.Popups
 
             DesignUnitMeasurement = UserPreferencesHelper.GetInstance().GetPhysicalViewUnitMeasurement();
 
-            MediaRectangle.Width = UnitMeasurementHelper.ConvertToUnitMeasurement(
+            MediaRectangle.Width = UnitMeasurementHelper.ConvertDpiToUnitMeasurement(
                 192,
-                UnitMeasurement.Pixel,
                 DesignUnitMeasurement);
 
-            MediaRectangle.Height = UnitMeasurementHelper.ConvertToUnitMeasurement(
+            MediaRectangle.Height = UnitMeasurementHelper.ConvertDpiToUnitMeasurement(
                 108,
-                UnitMeasurement.Pixel,
                 DesignUnitMeasurement);
 
             MediaRectangle.Min = SelraVio.Utils.GetMinimumMediaRectangleSize(DesignUnitMeasurement);
@@ -122,7 +120,7 @@ namespace RaldaZa.Views.Popups
             }
 
             if ((this.DataContext as BackgroundMediaListModel).WallDesignMode
-                == DesignMode.Setup)
+                == DesignMode.SingleView)
             {
                 this.Height = 438;
             }
@@ -222,7 +220,7 @@ namespace RaldaZa.Views.Popups
             string text;
 
             EventHandlerHelper.GenericNumericTextBox_PreviewTextInput(sender, e,
-                        StringFormat.nonNegativeIntegers, out pattern, out text);
+                        StringFormat.SixCharsPositiveIntegerString, out pattern, out text);
 
             if (e.Handled)
             {
@@ -235,7 +233,7 @@ namespace RaldaZa.Views.Popups
 
         private void AspectRatio_PreviewKeyDown(object sender, KeyEventArgs e)
         {
-            EventHandlerHelper.GenericNumericTextBox_PreviewKeyDown(sender, e, StringFormat.integers);
+            EventHandlerHelper.GenericNumericTextBox_PreviewKeyDown(sender, e, StringFormat.SixCharsIntegerString);
         }
 
         private void AspectRatio_Pasting(object sender, DataObjectPastingEventArgs e)
@@ -246,7 +244,7 @@ namespace RaldaZa.Views.Popups
                 bool valid;
 
                 EventHandlerHelper.GenericNumericTextBox_Pasting(sender, e,
-                    StringFormat.integers, out text, out valid);
+                    StringFormat.SixCharsIntegerString, out text, out valid);
             }
             else
             {
@@ -260,7 +258,7 @@ namespace RaldaZa.Views.Popups
             string text;
 
             EventHandlerHelper.GenericNumericTextBox_PreviewTextInput(sender, e,
-                        StringFormat.nonNegativeFloatsWithTwoDecimals, out pattern, out text);
+                        StringFormat.NineCharsPositiveFloatString, out pattern, out text);
             if (e.Handled)
             {
                 return;
@@ -301,7 +299,7 @@ namespace RaldaZa.Views.Popups
 
         private void MediaSize_PreviewKeyDown(object sender, KeyEventArgs e)
         {
-            EventHandlerHelper.GenericNumericTextBox_PreviewKeyDown(sender, e, StringFormat.nonNegativeFloatsWithTwoDecimals);
+            EventHandlerHelper.GenericNumericTextBox_PreviewKeyDown(sender, e, StringFormat.NineCharsPositiveFloatString);
         }
 
         private void MediaSize_Pasting(object sender, DataObjectPastingEventArgs e)
@@ -312,7 +310,7 @@ namespace RaldaZa.Views.Popups
                 bool valid;
 
                 EventHandlerHelper.GenericNumericTextBox_Pasting(sender, e,
-                    StringFormat.nonNegativeFloatsWithTwoDecimals, out text, out valid);
+                    StringFormat.NineCharsPositiveFloatString, out text, out valid);
             }
             else
             {

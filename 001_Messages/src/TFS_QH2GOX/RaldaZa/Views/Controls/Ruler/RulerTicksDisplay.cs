@@ -266,7 +266,7 @@ namespace RaldaZa.Views.Controls.Ruler
                 case UnitMeasurement.Centimeter:
                     this.RedrawRulerInCentimeter();
                     break;
-                case UnitMeasurement.Millimiter:
+                case UnitMeasurement.Millimeter:
                     this.RedrawRulerInMillimimeter();
                     break;
                 case UnitMeasurement.Inch:
@@ -509,7 +509,7 @@ namespace RaldaZa.Views.Controls.Ruler
         {
             double rulerViewCellDistance = Math.Round(0.2 * this.ZoomFactor * 5);
 
-            int rulerOffset = (int)this.GetRulerOffset(UnitMeasurement.Millimiter);
+            int rulerOffset = (int)this.GetRulerOffset(UnitMeasurement.Millimeter);
             double rulerExtraLengh = RulerConstants.MILLIMETER_RULER_EXTRA_LENGTH * this.ZoomFactor;
 
             double rulerMaxLength = (this.RulerLengthInDpi * this.ZoomFactor) + rulerExtraLengh;

@@ -1,0 +1,9 @@
+namespace RaldaZa.Messages
+{
+  /// <summary>
+  /// Message sent while the left panels are being resized
+  /// </summary>
+  public class LeftPanelsAreResizingMessage
+  {
+  }
+}
