@@ -181,7 +181,8 @@ namespace Powerwall.Tests
                 var downloaded = session.Design.GetDevice(designDevice.Id);
                 Assert.NotSame(designDevice, downloaded);
                 Assert.Equal(device.SerialNumber, downloaded.Name);
-                Assert.Equal(ConfigName, downloaded.DeviceConfigList.Single().Name);
+                Assert.Equal(designDevice.DeviceConfigList.Count, downloaded.DeviceConfigList.Count);
+                Assert.Equal(ConfigName, downloaded.DeviceConfigList[0].Name);
                 Assert.True(downloaded.DeviceConfigList[0].IsCurrentlyApplied);
                 Assert.Equal(1920, downloaded.DeviceConfigList[0].OutputConfigList[1].SourceRectangle.Left);
                 Assert.NotNull(downloaded.DeviceConfigList[0].DeviceConfigMediaInfo);
