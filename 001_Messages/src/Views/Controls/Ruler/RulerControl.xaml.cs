@@ -122,6 +122,12 @@ namespace RaldaZa.Views.Controls.Ruler
             return rulerRightOffSet;
         }
 
+        private void RulerTicksDisplay_Loaded(object sender, RoutedEventArgs e)
+        {
+            // The ticks display redraws on offset, zoom and unit changes only once it is loaded: draw it now.
+            (sender as RulerTicksDisplay).RedrawRuler();
+        }
+
         #endregion Methodes
     }
 }

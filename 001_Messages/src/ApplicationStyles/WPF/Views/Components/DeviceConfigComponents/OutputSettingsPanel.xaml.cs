@@ -36,6 +36,20 @@ namespace RaldaZa.Views.Components.DeviceConfigComponents
                 model.SelectMonitorArrangementCommand.Execute(layout);
             }
         }
+
+        private void OutputsTabControl_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            // The lists inside the tabs raise SelectionChanged too
+            if (e.OriginalSource != sender || !(this.DataContext is OutputSettingsModel model))
+            { return; }
+
+            int selectedIndex = ((TabControl)sender).SelectedIndex;
+            if (selectedIndex >= 0 && selectedIndex != model.SelectedOutput)
+            {
+                model.OutputTabChangedCommand.Execute(selectedIndex.ToString());
+            }
+        }
+
         private double sharedOutputConfigsScrollViewerVerticalOffset = 0.0;
         private void OutputConfigControl_Loaded(object sender, RoutedEventArgs e)
         {
