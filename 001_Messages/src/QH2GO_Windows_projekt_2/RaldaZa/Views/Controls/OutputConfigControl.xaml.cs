@@ -32,6 +32,22 @@ namespace RaldaZa.Views.Controls
             bezelAdjustmentTimer.Tick += BezelAdjustmentTimer_Tick;
             // Set the timer interval before re send the bezel values.
             bezelAdjustmentTimer.Interval = TimeSpan.FromMilliseconds(100);
+
+            DataContextChanged += (sender, e) => ShowMonitorPosition();
+        }
+
+        /// <summary>
+        /// Shows the monitor position of the output, in the physical view unit of measurement.
+        /// </summary>
+        private void ShowMonitorPosition()
+        {
+            if (DataContext is OutputConfig outputConfig && outputConfig.MonitorConfig != null)
+            {
+                MonitorLeftPositionDoubleBox.Value = UnitMeasurementHelper.ConvertToUnitMeasurement(outputConfig.MonitorConfig.LeftPositionOnWallInMm,
+                    UnitMeasurement.Millimeter, PhysicalViewUnitMeasurement);
+                MonitorTopPositionDoubleBox.Value = UnitMeasurementHelper.ConvertToUnitMeasurement(outputConfig.MonitorConfig.TopPositionOnWallInMm,
+                    UnitMeasurement.Millimeter, PhysicalViewUnitMeasurement);
+            }
         }
 
         public List<string> OutputDetailTimingsNames
