@@ -85,7 +85,7 @@ namespace IxriRio.ServiceInterface
                         {
                             outputConfig.DestinationRectangle.Width = (double)outputDetailTimings.Width;
                             outputConfig.DestinationRectangle.Height = (double)outputDetailTimings.Height;
-                            outputConfig.RefreshRate = (double)(outputDetailTimings.Refresh_mHz / 1000);
+                            outputConfig.RefreshRate = (double)outputDetailTimings.Refresh_mHz / 1000;
                         }
                     }
                 }
