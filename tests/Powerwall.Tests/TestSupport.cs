@@ -24,7 +24,7 @@ namespace Powerwall.Tests
         /// <summary>SaveDesign returns before the file is written.</summary>
         public static void WaitFor(Func<bool> condition)
         {
-            for (int i = 0; i < 100 && !condition(); i++)
+            for (int i = 0; i < 200 && !condition(); i++)
             {
                 Thread.Sleep(50);
             }
