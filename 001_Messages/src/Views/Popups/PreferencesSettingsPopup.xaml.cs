@@ -23,6 +23,12 @@ namespace RaldaZa.Views.Popups
 
         private void MonitorManufacturerComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            // Only the user's choice: the binding also selects the manufacturer of the previewed model
+            if (!((ComboBox)sender).IsDropDownOpen)
+            {
+                return;
+            }
+
             this.ViewModel?.PreviewDefaultMonitorManufacturerCommand.Execute(e);
         }
 

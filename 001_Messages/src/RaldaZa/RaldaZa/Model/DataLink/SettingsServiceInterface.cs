@@ -106,18 +106,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static List<string> GetValidOutputDetailTimingsNames()
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<List<string>> result = RestServiceLink.Instance.client.Get<MyResponse<List<string>>>("GetOutputDetailTimingsNames.json");
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        throw new Exception(result.ErrorText);
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return result.ResponseObject;
+      return GetOutputDetailTimingsNames();
     }
 
     /// <summary>
