@@ -87,6 +87,20 @@ namespace Powerwall.Tests
         }
     }
 
+    public class LayoutHelperTests
+    {
+        [Fact]
+        public void ArrangementFollowsTheMonitorsAndMixedMonitorsAreCustom()
+        {
+            var config = new DeviceConfig(0, new MonitorInfo()) { OutputLayout = OutputLayout.PORTRAIT_4X1 };
+            config.UpdateMonitorArrangement(0, 0);
+            Assert.Equal(OutputLayout.PORTRAIT_4X1, LayoutHelper.GetOutputLayoutType(new List<OutputConfig>(config.OutputConfigList)));
+
+            config.OutputConfigList[2].MonitorConfig.MonitorInfo = new MonitorInfo { Model = "Other" };
+            Assert.Equal(OutputLayout.CUSTOM, LayoutHelper.GetOutputLayoutType(new List<OutputConfig>(config.OutputConfigList)));
+        }
+    }
+
     public class UnitMeasurementTests
     {
         [Fact]
