@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
@@ -21,27 +22,7 @@ namespace RaldaZa.Views
         /// </summary>
         public static T FindVisualChild<T>(DependencyObject parent) where T : DependencyObject
         {
-            if (parent == null)
-            {
-                return null;
-            }
-
-            for (int i = 0; i < VisualTreeHelper.GetChildrenCount(parent); i++)
-            {
-                DependencyObject child = VisualTreeHelper.GetChild(parent, i);
-                if (child is T found)
-                {
-                    return found;
-                }
-
-                T descendant = FindVisualChild<T>(child);
-                if (descendant != null)
-                {
-                    return descendant;
-                }
-            }
-
-            return null;
+            return FindChildren<T>(parent).FirstOrDefault();
         }
 
         /// <summary>
@@ -49,24 +30,7 @@ namespace RaldaZa.Views
         /// </summary>
         public static IEnumerable<T> FindChildren<T>(DependencyObject parent) where T : DependencyObject
         {
-            if (parent == null)
-            {
-                yield break;
-            }
-
-            for (int i = 0; i < VisualTreeHelper.GetChildrenCount(parent); i++)
-            {
-                DependencyObject child = VisualTreeHelper.GetChild(parent, i);
-                if (child is T found)
-                {
-                    yield return found;
-                }
-
-                foreach (T descendant in FindChildren<T>(child))
-                {
-                    yield return descendant;
-                }
-            }
+            return Components.DeviceMenuPanel.FindVisualChildren<T>(parent);
         }
 
         /// <summary>
