@@ -39,16 +39,16 @@ namespace QH2GOLogger
             return GetLoggerByName(name);
         }
 
-        private static string GetLogFileName(string loggerName)
+        private static string GetLogFilePath(string loggerName)
         {
             switch (loggerName)
             {
                 case Constants.POWERWALL_SERVICE_LOGGER_NAME:
-                    return Constants.SERVICE_LOG_FILE_NAME;
+                    return FileIO.GetServiceinterfaceLogFileAbsolutePath();
                 case Constants.POWERWALL_RUNTIME_LOGGER_NAME:
-                    return Constants.RUNTIME_LOG_FILE_NAME;
+                    return FileIO.GetRuntimeLogFileAbsolutePath();
                 default:
-                    return Constants.POWERWAL_UI_LOG_FILE_NAME;
+                    return FileIO.GetPowerwallUILogFileAbsolutePath();
             }
         }
 
@@ -68,12 +68,12 @@ namespace QH2GOLogger
 
             private void Write(string level, string message)
             {
-                var folder = Path.Combine(Constants.HOME_FOLDER_PATH, Constants.DESIGNS_FOLDER, Constants.LOG_FOLDER);
+                var path = GetLogFilePath(name);
                 var line = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff") + " " + level + " [" + name + "] " + message + Environment.NewLine;
                 lock (fileLock)
                 {
-                    Directory.CreateDirectory(folder);
-                    File.AppendAllText(Path.Combine(folder, GetLogFileName(name)), line);
+                    Directory.CreateDirectory(Path.GetDirectoryName(path));
+                    File.AppendAllText(path, line);
                 }
             }
         }
