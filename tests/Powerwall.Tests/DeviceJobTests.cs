@@ -1,8 +1,6 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
 using DeviceStandIn;
@@ -10,14 +8,12 @@ using MinoVan;
 using SelraVio;
 using SelraVio.JsonObjects;
 using Xunit;
-using JsonSerializer = ServiceStack.Text.JsonSerializer;
 
 namespace Powerwall.Tests
 {
     /// <summary>A running stand-in device and the state it keeps, read over its own HTTP API.</summary>
     public sealed class RunningStandIn : IDisposable
     {
-        private static readonly HttpClient Http = new HttpClient { Timeout = TimeSpan.FromSeconds(5) };
         private readonly StandInDevice device;
 
         public RunningStandIn(string address)
@@ -32,27 +28,17 @@ namespace Powerwall.Tests
 
         public string Text(string route)
         {
-            return Http.GetStringAsync(device.BaseUrl + "Device/3/" + route).Result;
+            return device.Text(route);
         }
 
         public T Read<T>(string route)
         {
-            return JsonSerializer.DeserializeFromString<T>(Text(route));
+            return device.Read<T>(route);
         }
 
         public void Dispose()
         {
             device.Stop();
-        }
-
-        public static void WaitUntil(Func<bool> condition, int seconds)
-        {
-            var clock = Stopwatch.StartNew();
-            while (!condition() && clock.Elapsed.TotalSeconds < seconds)
-            {
-                Thread.Sleep(100);
-            }
-            Assert.True(condition());
         }
     }
 
@@ -70,7 +56,7 @@ namespace Powerwall.Tests
             {
                 Info = session.GetDeviceInfoByIpAddress(Device.Address);
                 Assert.NotNull(Info);
-                RunningStandIn.WaitUntil(() => session.UpnpDevices.ToList().Exists(n => n.IPAddress == Device.Address)
+                TestSupport.WaitFor(() => session.UpnpDevices.ToList().Exists(n => n.IPAddress == Device.Address)
                                                && session.GetDeviceInfoBySerialNumber(Device.SerialNumber) != null, 10);
                 session.StopDevicesDiscovery();
             }
@@ -122,13 +108,13 @@ namespace Powerwall.Tests
                 session.StopDevicesDiscovery();
                 await session.StartDeviceDiscoveryAsync(() => Interlocked.Increment(ref calls));
 
-                RunningStandIn.WaitUntil(() => session.GetNetworkDevices().GetDeviceInfoByIpAddress(device.Address) != null, 10);
+                TestSupport.WaitFor(() => session.GetNetworkDevices().GetDeviceInfoByIpAddress(device.Address) != null);
                 Assert.Equal(device.SerialNumber, session.GetNetworkDevices().GetDeviceInfoByIpAddress(device.Address).SerialNumber);
                 Assert.True(calls > 0);
 
                 device.Dispose();
                 int callsBefore = calls;
-                RunningStandIn.WaitUntil(() => session.GetNetworkDevices().GetDeviceInfoBySerialNumber(device.SerialNumber) == null, 15);
+                TestSupport.WaitFor(() => session.GetNetworkDevices().GetDeviceInfoBySerialNumber(device.SerialNumber) == null, 15);
                 Assert.True(calls > callsBefore);
             }
             finally

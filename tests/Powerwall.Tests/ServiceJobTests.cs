@@ -9,7 +9,6 @@ using SelraVio;
 using ServiceStack;
 using Xunit;
 using Json = SelraVio.JsonObjects;
-using JsonSerializer = ServiceStack.Text.JsonSerializer;
 
 namespace Powerwall.Tests
 {
@@ -222,10 +221,10 @@ namespace Powerwall.Tests
 
             Assert.Equal("Upload Successful", Upload(deviceId, serial, DeviceOptionsToUploadFlag.DEVICE_DEVICE_CONFIG).ResponseObject);
 
-            Assert.Equal(Design().GetDevice(deviceId).DeviceConfigList.Select(c => c.Name), Read<List<string>>("PresetNames"));
-            Assert.Equal(4, Read<Json.Preset>("Preset/" + ConfigName).OutputConfig.Count);
-            Assert.Equal(1920, Read<Json.Preset>("Preset/" + ConfigName).OutputConfig[1].Source.Left);
-            Assert.Equal(ConfigName, Read<Json.CurrentPresetName>("CurrentPreset").CurrentPreset);
+            Assert.Equal(Design().GetDevice(deviceId).DeviceConfigList.Select(c => c.Name), device.Read<List<string>>("PresetNames"));
+            Assert.Equal(4, device.Read<Json.Preset>("Preset/" + ConfigName).OutputConfig.Count);
+            Assert.Equal(1920, device.Read<Json.Preset>("Preset/" + ConfigName).OutputConfig[1].Source.Left);
+            Assert.Equal(ConfigName, device.Read<Json.CurrentPresetName>("CurrentPreset").CurrentPreset);
         }
 
         [Fact]
@@ -252,7 +251,7 @@ namespace Powerwall.Tests
 
             var bezel = new { Left = 1, Top = 2, Right = 3, Bottom = 4, DeviceConfigName = ConfigName, OutputIndex = 2, OutputRotation = 0 };
             Assert.True(Put<string>("LiveModeSetBezel/" + serial + ".json", bezel).IsSuccess);
-            var set = Read<Json.Preset>("Preset/" + ConfigName).OutputConfig.Single(o => o.OutputIndex == 2).Bezel;
+            var set = device.Read<Json.Preset>("Preset/" + ConfigName).OutputConfig.Single(o => o.OutputIndex == 2).Bezel;
             Assert.Equal(new[] { 1, 2, 3, 4 }, new[] { set.Left, set.Top, set.Right, set.Bottom });
 
             var physical = Get<DeviceConfig>("GetPhysicalDeviceConfiguration/" + deviceId + "/" + serial + ".json?DeviceConfigurationName=" + Uri.EscapeDataString(ConfigName)
@@ -262,7 +261,7 @@ namespace Powerwall.Tests
             var association = new Dictionary<string, string> { { deviceId, serial } };
             Assert.True(Put<bool>("SetPhysicalDeviceConfiguration/" + serial + ".json?DeviceConfigurationName=" + Uri.EscapeDataString(physical.Name)
                                   + "&DeviceAssociation=" + Uri.EscapeDataString(association.ToJsv()), physical).ResponseObject);
-            Assert.Equal(0x336699, Read<Json.Preset>("Preset/" + ConfigName).BackgroundColor);
+            Assert.Equal(0x336699, device.Read<Json.Preset>("Preset/" + ConfigName).BackgroundColor);
         }
 
         [Fact]
@@ -272,15 +271,15 @@ namespace Powerwall.Tests
             var serial = KnownDevice();
             Assert.True(Put<string>("StartLocateDevice/" + serial + ".json", new object()).IsSuccess);
             Assert.True(Put<string>("LockDeviceButtons/" + serial + ".json", new object()).IsSuccess);
-            Assert.True(Read<Json.DeviceLocatingStatus>("Locate").Locating);
-            Assert.True(Read<Json.DeviceButtonsLockStatus>("ButtonLock").ButtonsLocked);
+            Assert.True(device.Read<Json.DeviceLocatingStatus>("Locate").Locating);
+            Assert.True(device.Read<Json.DeviceButtonsLockStatus>("ButtonLock").ButtonsLocked);
             Assert.True(Get<bool?>("GetDeviceLocateStatus/" + serial + ".json").ResponseObject);
             Assert.True(Get<bool?>("GetDeviceButtonsLockStatus/" + serial + ".json").ResponseObject);
 
             Assert.True(Delete<string>("StopLocateDevice/" + serial + ".json").IsSuccess);
             Assert.True(Delete<string>("UnlockDeviceButtons/" + serial + ".json").IsSuccess);
-            Assert.False(Read<Json.DeviceLocatingStatus>("Locate").Locating);
-            Assert.False(Read<Json.DeviceButtonsLockStatus>("ButtonLock").ButtonsLocked);
+            Assert.False(device.Read<Json.DeviceLocatingStatus>("Locate").Locating);
+            Assert.False(device.Read<Json.DeviceButtonsLockStatus>("ButtonLock").ButtonsLocked);
             Assert.False(Get<bool?>("GetDeviceLocateStatus/" + serial + ".json").ResponseObject);
             Assert.False(Get<bool?>("GetDeviceButtonsLockStatus/" + serial + ".json").ResponseObject);
         }
@@ -291,13 +290,13 @@ namespace Powerwall.Tests
             NewDesign(TestSupport.UniqueName("Service"), DesignMode.SingleView);
             var serial = KnownDevice();
             Assert.True(Put<string>("SetDeviceCurrentInputSource/" + serial + ".json", new InputSourceItem { Id = "2", Description = "HDMI 2" }).IsSuccess);
-            Assert.Equal("2", Read<Json.InputSourcesInfo>("InputSources").CurrentSelection);
+            Assert.Equal("2", device.Read<Json.InputSourcesInfo>("InputSources").CurrentSelection);
             Assert.Equal("2", NetworkDevice(serial).InputSourcesInfo.CurrentSource.Id);
 
             Assert.True(Put<string>("DeviceShowDisplayInfo/" + serial + ".json", new object()).IsSuccess);
-            Assert.True(Read<Json.DeviceDisplayInfoShowingStatus>("DisplayInfo").DisplayInfo);
+            Assert.True(device.Read<Json.DeviceDisplayInfoShowingStatus>("DisplayInfo").DisplayInfo);
             Assert.True(Put<string>("DeviceHideDisplayInfo/" + serial + ".json", new object()).IsSuccess);
-            Assert.False(Read<Json.DeviceDisplayInfoShowingStatus>("DisplayInfo").DisplayInfo);
+            Assert.False(device.Read<Json.DeviceDisplayInfoShowingStatus>("DisplayInfo").DisplayInfo);
         }
 
         [Fact]
@@ -311,7 +310,7 @@ namespace Powerwall.Tests
             WaitForSaved(name, "255.255.255.0");
 
             Assert.True(Upload(deviceId, serial, DeviceOptionsToUploadFlag.DEVICE_NETWORK_CONFIG).IsSuccess);
-            var config = Read<Json.Config>("Config");
+            var config = device.Read<Json.Config>("Config");
             Assert.False(config.DHCP);
             Assert.Equal(new[] { "255.255.255.0", "127.0.0.1", "127.0.0.53" }, new[] { config.SubnetMask, config.Gateway, config.DNS });
         }
@@ -549,8 +548,5 @@ namespace Powerwall.Tests
         {
             return Put<string>("UploadDevice.json", new { DeviceAssociation = new Dictionary<string, string> { { deviceId, serial } }, OptionsToUpload = options });
         }
-
-        // The fixture device's state, read over its own API
-        private T Read<T>(string route) => JsonSerializer.DeserializeFromString<T>(Http.GetStringAsync(device.BaseUrl + "Device/3/" + route).Result);
     }
 }
