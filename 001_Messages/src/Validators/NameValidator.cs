@@ -2,6 +2,7 @@ using System.Globalization;
 using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
+using SelraVio;
 
 namespace RaldaZa.Validators
 {
@@ -11,20 +12,15 @@ namespace RaldaZa.Validators
     /// </summary>
     public class NameValidator : ValidationRule
     {
-        /// <summary>
-        /// The rule that MainViewModel and NewDesignPopup apply to design names.
-        /// </summary>
-        public static readonly Regex VALID_NAME = new Regex(@"(?i)^(?!^(PRN|AUX|NUL|CON|COM\d|LPT\d|\..*)(\..+)?$)[^\x00-\x1f\\?*:\"";|/<>!@#$%^&()+]{1,64}$");
-
         public override ValidationResult Validate(object value, CultureInfo cultureInfo)
         {
             string name = System.Convert.ToString(value);
-            if (string.IsNullOrWhiteSpace(name) || name.Length > 64)
+            if (string.IsNullOrWhiteSpace(name) || name.Length > Constants.MAX_DESIGN_NAME_LENGTH)
             {
                 return new ValidationResult(false, Application.Current?.TryFindResource("RsInvalidDesignNameLengthError"));
             }
 
-            if (!VALID_NAME.IsMatch(name))
+            if (!Regex.IsMatch(name, Constants.REGEX_VALID_DESIGN_NAME))
             {
                 return new ValidationResult(false, Application.Current?.TryFindResource("RsNonAlphanumericDesignNameError"));
             }
