@@ -36,17 +36,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static void AddBackgroundMedia(string mediaName, SimpleRectangle mediaRect, SourceMediaBase sourceMedia)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<bool> result = RestServiceLink.Instance.client.Post<MyResponse<bool>>("AddBackgroundMedia/" + mediaName + ".json", new { sourceMedia.Name, sourceMedia.Path, mediaRect.Left, mediaRect.Top, mediaRect.Width, mediaRect.Height });
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        throw new Exception(result.ErrorText);
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
+      RestServiceLink.Call(client => client.Post<MyResponse<bool>>("AddBackgroundMedia/" + mediaName + ".json", new { sourceMedia.Name, sourceMedia.Path, mediaRect.Left, mediaRect.Top, mediaRect.Width, mediaRect.Height }));
     }
 
     /// <summary>
@@ -54,17 +44,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static void DeleteBackgroundMedia(string mediaName)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<bool> result = RestServiceLink.Instance.client.Delete<MyResponse<bool>>("DeleteBackgroundMedia/" + mediaName + ".json");
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        throw new Exception(result.ErrorText);
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
+      RestServiceLink.Call(client => client.Delete<MyResponse<bool>>("DeleteBackgroundMedia/" + mediaName + ".json"));
     }
 
     /// <summary>
@@ -72,17 +52,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static void SelectBackgroundMedia(string mediaName)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<bool> result = RestServiceLink.Instance.client.Put<MyResponse<bool>>("SelectBackgroundMedia/" + mediaName + ".json", new object());
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        throw new Exception(result.ErrorText);
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
+      RestServiceLink.Call(client => client.Put<MyResponse<bool>>("SelectBackgroundMedia/" + mediaName + ".json", new object()));
     }
 
     /// <summary>
@@ -90,17 +60,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static void RenameBackgroundMedia(string oldName, string newName)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<bool> result = RestServiceLink.Instance.client.Put<MyResponse<bool>>("RenameBackgroundMedia/" + oldName + "/" + newName + ".json", new object());
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        throw new Exception(result.ErrorText);
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
+      RestServiceLink.Call(client => client.Put<MyResponse<bool>>("RenameBackgroundMedia/" + oldName + "/" + newName + ".json", new object()));
     }
 
     /// <summary>
@@ -108,17 +68,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static void EditBackgroundMedia(BackgroundMedia backgroundMedia)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<bool> result = RestServiceLink.Instance.client.Put<MyResponse<bool>>("EditBackgroundMedia.json", backgroundMedia);
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        throw new Exception(result.ErrorText);
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
+      RestServiceLink.Call(client => client.Put<MyResponse<bool>>("EditBackgroundMedia.json", backgroundMedia));
     }
 
     /// <summary>
@@ -126,18 +76,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static bool SetBackgroundMediaAspectRatio(string mediaName, AspectRatioInfo aspectRatioInfo)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<bool> result = RestServiceLink.Instance.client.Put<MyResponse<bool>>("SetBackgroundMediaAspectRatioInfo/" + mediaName + ".json", aspectRatioInfo);
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        return false;
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return true;
+      return RestServiceLink.Send(client => client.Put<MyResponse<bool>>("SetBackgroundMediaAspectRatioInfo/" + mediaName + ".json", aspectRatioInfo)).IsSuccess;
     }
 
     /// <summary>
@@ -145,17 +84,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static void SetBackgroundMediaSource(string mediaName, SourceMediaBase sourceMedia)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<bool> result = RestServiceLink.Instance.client.Put<MyResponse<bool>>("SetBackgroundMediaSource/" + mediaName + ".json", sourceMedia);
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        throw new Exception(result.ErrorText);
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
+      RestServiceLink.Call(client => client.Put<MyResponse<bool>>("SetBackgroundMediaSource/" + mediaName + ".json", sourceMedia));
     }
 
     /// <summary>
@@ -163,17 +92,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static void SetBackgroundMediaVisibility(string mediaName, bool isVisible)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<bool> result = RestServiceLink.Instance.client.Put<MyResponse<bool>>("SetBackgroundMediaVisibility/" + mediaName + "/" + isVisible.ToJson() + ".json", new object());
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        throw new Exception(result.ErrorText);
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
+      RestServiceLink.Call(client => client.Put<MyResponse<bool>>("SetBackgroundMediaVisibility/" + mediaName + "/" + isVisible.ToJson() + ".json", new object()));
     }
 
     /// <summary>
@@ -181,18 +100,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static bool SetBackgroundMediaRectangle(string mediaName, SimpleRectangle mediaRect)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<bool> result = RestServiceLink.Instance.client.Put<MyResponse<bool>>("SetBackgroundMediaRectangle/" + mediaName + ".json", mediaRect);
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        return false;
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return true;
+      return RestServiceLink.Send(client => client.Put<MyResponse<bool>>("SetBackgroundMediaRectangle/" + mediaName + ".json", mediaRect)).IsSuccess;
     }
 
     /// <summary>
@@ -200,18 +108,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static bool MaximizeBackgroundMediaSize(string mediaName)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<bool> result = RestServiceLink.Instance.client.Put<MyResponse<bool>>("MaximizeBackgroundMediaSize/" + mediaName + ".json", new object());
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        return false;
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return true;
+      return RestServiceLink.Send(client => client.Put<MyResponse<bool>>("MaximizeBackgroundMediaSize/" + mediaName + ".json", new object())).IsSuccess;
     }
 
     #endregion
@@ -231,18 +128,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static string AddDevice(string deviceName, List<string> selectedDeviceConfigs)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<string> result = RestServiceLink.Instance.client.Post<MyResponse<string>>("AddDevice/" + deviceName + ".json", new { SelectedDeviceConfigsNames = selectedDeviceConfigs });
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        throw new Exception(result.ErrorText);
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return result.ResponseObject;
+      return RestServiceLink.Call(client => client.Post<MyResponse<string>>("AddDevice/" + deviceName + ".json", new { SelectedDeviceConfigsNames = selectedDeviceConfigs }));
     }
 
     /// <summary>
@@ -250,17 +136,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static void EditDevice(Device device)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<string> result = RestServiceLink.Instance.client.Put<MyResponse<string>>("EditDevice.json", device);
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        throw new Exception(result.ErrorText);
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
+      RestServiceLink.Call(client => client.Put<MyResponse<string>>("EditDevice.json", device));
     }
 
     /// <summary>
@@ -268,17 +144,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static void DeleteDevice(string deviceId)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<string> result = RestServiceLink.Instance.client.Delete<MyResponse<string>>("DeleteDevice/" + deviceId + ".json");
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        throw new Exception(result.ErrorText);
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
+      RestServiceLink.Call(client => client.Delete<MyResponse<string>>("DeleteDevice/" + deviceId + ".json"));
     }
 
     /// <summary>
@@ -286,17 +152,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static void SelectDevice(string deviceId)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<string> result = RestServiceLink.Instance.client.Put<MyResponse<string>>("SelectDevice/" + deviceId + ".json", new object());
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        throw new Exception(result.ErrorText);
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
+      RestServiceLink.Call(client => client.Put<MyResponse<string>>("SelectDevice/" + deviceId + ".json", new object()));
     }
 
     /// <summary>
@@ -304,18 +160,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static bool SetSelectedOutputState(string deviceId, int deviceConfigId, int outputIndex, bool isEnabled)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<bool> result = RestServiceLink.Instance.client.Put<MyResponse<bool>>("SetSelectedOutputState/" + deviceId + "/" + deviceConfigId + "/" + outputIndex + "/" + isEnabled.ToJson() + ".json", new object());
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        return false;
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return true;
+      return RestServiceLink.Send(client => client.Put<MyResponse<bool>>("SetSelectedOutputState/" + deviceId + "/" + deviceConfigId + "/" + outputIndex + "/" + isEnabled.ToJson() + ".json", new object())).IsSuccess;
     }
 
     /// <summary>
@@ -323,17 +168,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static void AddDeviceConfiguration(string deviceId)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<Device> result = RestServiceLink.Instance.client.Put<MyResponse<Device>>("AddDeviceConfiguration/" + deviceId + ".json", new object());
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        throw new Exception(result.ErrorText);
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
+      RestServiceLink.Call(client => client.Put<MyResponse<Device>>("AddDeviceConfiguration/" + deviceId + ".json", new object()));
     }
 
     /// <summary>
@@ -341,17 +176,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static void SetDeviceCurrentConfiguration(string deviceId, string deviceConfigId)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<Device> result = RestServiceLink.Instance.client.Put<MyResponse<Device>>("SetDeviceCurrentConfiguration/" + deviceId + "/" + deviceConfigId + ".json", new object());
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        throw new Exception(result.ErrorText);
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
+      RestServiceLink.Call(client => client.Put<MyResponse<Device>>("SetDeviceCurrentConfiguration/" + deviceId + "/" + deviceConfigId + ".json", new object()));
     }
 
     /// <summary>
@@ -359,17 +184,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static void DeleteDeviceConfiguration(string deviceId, string deviceConfigId)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<Device> result = RestServiceLink.Instance.client.Delete<MyResponse<Device>>("DeleteDeviceConfiguration/" + deviceId + "/" + deviceConfigId + ".json");
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        throw new Exception(result.ErrorText);
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
+      RestServiceLink.Call(client => client.Delete<MyResponse<Device>>("DeleteDeviceConfiguration/" + deviceId + "/" + deviceConfigId + ".json"));
     }
 
     /// <summary>
@@ -377,17 +192,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static void SelectDeviceConfiguration(string deviceId, string deviceConfigId)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<Device> result = RestServiceLink.Instance.client.Put<MyResponse<Device>>("SelectDeviceConfiguration/" + deviceId + "/" + deviceConfigId + ".json", new object());
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        throw new Exception(result.ErrorText);
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
+      RestServiceLink.Call(client => client.Put<MyResponse<Device>>("SelectDeviceConfiguration/" + deviceId + "/" + deviceConfigId + ".json", new object()));
     }
 
     /// <summary>
@@ -395,20 +200,15 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static bool UploadDevice(Dictionary<string, string> deviceAssociation, out string failedDeviceSerialNumber, DeviceOptionsToUploadFlag optionsToUpload)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
       failedDeviceSerialNumber = string.Empty;
-      MyResponse<string> result = RestServiceLink.Instance.client.Put<MyResponse<string>>("UploadDevice.json", new { DeviceAssociation = deviceAssociation, OptionsToUpload = optionsToUpload });
+      MyResponse<string> result = RestServiceLink.Send(client => client.Put<MyResponse<string>>("UploadDevice.json", new { DeviceAssociation = deviceAssociation, OptionsToUpload = optionsToUpload }));
 
       if (!result.IsSuccess)
       {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
         failedDeviceSerialNumber = result.ErrorText.Replace(UPLOAD_ERROR_TEXT, string.Empty);
-        return false;
       }
 
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return true;
+      return result.IsSuccess;
     }
 
     /// <summary>
@@ -416,18 +216,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static Device DownloadDevice(string deviceId, string deviceSerialNumber)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<Device> result = RestServiceLink.Instance.client.Put<MyResponse<Device>>("DownloadDevice/" + deviceId + "/" + deviceSerialNumber + ".json", new object());
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        return result.ResponseObject;
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return result.ResponseObject;
+      return RestServiceLink.Send(client => client.Put<MyResponse<Device>>("DownloadDevice/" + deviceId + "/" + deviceSerialNumber + ".json", new object())).ResponseObject;
     }
 
     /// <summary>
@@ -435,18 +224,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static bool LiveSetDeviceOutputBezel(int left, int top, int right, int bottom, string deviceConfigName, int outputIndex, int outputRotation, string deviceSerialNumber)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<string> result = RestServiceLink.Instance.client.Put<MyResponse<string>>("LiveModeSetBezel/" + deviceSerialNumber + ".json", new { Left = left, Top = top, Right = right, Bottom = bottom, DeviceConfigName = deviceConfigName, OutputIndex = outputIndex, OutputRotation = outputRotation });
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        return false;
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return true;
+      return RestServiceLink.Send(client => client.Put<MyResponse<string>>("LiveModeSetBezel/" + deviceSerialNumber + ".json", new { Left = left, Top = top, Right = right, Bottom = bottom, DeviceConfigName = deviceConfigName, OutputIndex = outputIndex, OutputRotation = outputRotation })).IsSuccess;
     }
 
     /// <summary>
@@ -454,18 +232,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static DeviceConfig GetCurrentDeviceConfiguration(string deviceSerialNumber)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<DeviceConfig> result = RestServiceLink.Instance.client.Get<MyResponse<DeviceConfig>>("GetCurrentDeviceConfiguration/" + deviceSerialNumber + ".json");
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        return result.ResponseObject;
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return result.ResponseObject;
+      return RestServiceLink.Send(client => client.Get<MyResponse<DeviceConfig>>("GetCurrentDeviceConfiguration/" + deviceSerialNumber + ".json")).ResponseObject;
     }
 
     /// <summary>
@@ -473,19 +240,8 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static DeviceConfig GetPhysicalDeviceConfiguration(string deviceId, string deviceSerialNumber, string deviceConfigurationName, List<bool> wasOutputUnlinkedList)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<DeviceConfig> result = RestServiceLink.Instance.client.Get<MyResponse<DeviceConfig>>("GetPhysicalDeviceConfiguration/" + deviceId + "/" + deviceSerialNumber + ".json?DeviceConfigurationName="
-                                                  + Uri.EscapeDataString(deviceConfigurationName) + "&WasOutputUnlinkedList=" + Uri.EscapeDataString(wasOutputUnlinkedList.ToJson()));
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        return result.ResponseObject;
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return result.ResponseObject;
+      return RestServiceLink.Send(client => client.Get<MyResponse<DeviceConfig>>("GetPhysicalDeviceConfiguration/" + deviceId + "/" + deviceSerialNumber + ".json?DeviceConfigurationName="
+        + Uri.EscapeDataString(deviceConfigurationName) + "&WasOutputUnlinkedList=" + Uri.EscapeDataString(wasOutputUnlinkedList.ToJson()))).ResponseObject;
     }
 
     /// <summary>
@@ -493,19 +249,8 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static bool SetPhysicalDeviceConfiguration(string deviceSerialNumber, DeviceConfig deviceConfig, Dictionary<string, string> deviceAssociation)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<bool> result = RestServiceLink.Instance.client.Put<MyResponse<bool>>("SetPhysicalDeviceConfiguration/" + deviceSerialNumber + ".json?DeviceConfigurationName=" + Uri.EscapeDataString(deviceConfig.Name)
-                                                  + "&DeviceAssociation=" + Uri.EscapeDataString(deviceAssociation.ToJsv()), deviceConfig);
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        return false;
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return true;
+      return RestServiceLink.Send(client => client.Put<MyResponse<bool>>("SetPhysicalDeviceConfiguration/" + deviceSerialNumber + ".json?DeviceConfigurationName=" + Uri.EscapeDataString(deviceConfig.Name)
+        + "&DeviceAssociation=" + Uri.EscapeDataString(deviceAssociation.ToJsv()), deviceConfig)).IsSuccess;
     }
 
     /// <summary>
@@ -513,18 +258,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static bool SetDeviceNetworkConfig(string deviceId, NetworkConfig networkConfig)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<bool> result = RestServiceLink.Instance.client.Put<MyResponse<bool>>("SetDeviceNetworkConfig/" + deviceId + ".json", networkConfig);
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        return false;
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return true;
+      return RestServiceLink.Send(client => client.Put<MyResponse<bool>>("SetDeviceNetworkConfig/" + deviceId + ".json", networkConfig)).IsSuccess;
     }
 
     /// <summary>
@@ -532,18 +266,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static bool SetMonitorConfig(MonitorConfig monitorConfig)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<bool> result = RestServiceLink.Instance.client.Put<MyResponse<bool>>("SetMonitorConfig.json", monitorConfig);
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        return false;
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return true;
+      return RestServiceLink.Send(client => client.Put<MyResponse<bool>>("SetMonitorConfig.json", monitorConfig)).IsSuccess;
     }
 
     /// <summary>
@@ -551,18 +274,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static bool SetMonitorPositionInMm(string deviceId, int deviceConfigId, int outputId, double leftInMm, double topInMm)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<bool> result = RestServiceLink.Instance.client.Put<MyResponse<bool>>("SetMonitorPositionInMm/" + deviceId + "/" + deviceConfigId + "/" + outputId + ".json", new { LeftInMm = leftInMm, TopInMm = topInMm });
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        return false;
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return true;
+      return RestServiceLink.Send(client => client.Put<MyResponse<bool>>("SetMonitorPositionInMm/" + deviceId + "/" + deviceConfigId + "/" + outputId + ".json", new { LeftInMm = leftInMm, TopInMm = topInMm })).IsSuccess;
     }
 
     /// <summary>
@@ -570,18 +282,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static bool SetOutputRectangle(string deviceId, int deviceConfigId, int outputId, SimpleRectangle newSourceRectangle)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<bool> result = RestServiceLink.Instance.client.Put<MyResponse<bool>>("SetOutputRectangle/" + deviceId + "/" + deviceConfigId + "/" + outputId + ".json", newSourceRectangle);
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        return false;
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return true;
+      return RestServiceLink.Send(client => client.Put<MyResponse<bool>>("SetOutputRectangle/" + deviceId + "/" + deviceConfigId + "/" + outputId + ".json", newSourceRectangle)).IsSuccess;
     }
 
     /// <summary>
@@ -589,18 +290,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static bool SetListOfOutputRectangle(List<Tuple<string, int, int, SimpleRectangle>> settingInformationList)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<bool> result = RestServiceLink.Instance.client.Put<MyResponse<bool>>("SetListOfOutputRectangle.json", settingInformationList);
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        return false;
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return true;
+      return RestServiceLink.Send(client => client.Put<MyResponse<bool>>("SetListOfOutputRectangle.json", settingInformationList)).IsSuccess;
     }
 
     /// <summary>
@@ -608,18 +298,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static bool SetMonitorArrangement(string deviceId, int deviceConfigId, OutputLayout monitorArrangement)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<bool> result = RestServiceLink.Instance.client.Put<MyResponse<bool>>("SetMonitorArrangement/" + deviceId + "/" + deviceConfigId + "/" + monitorArrangement + ".json", new object());
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        return false;
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return true;
+      return RestServiceLink.Send(client => client.Put<MyResponse<bool>>("SetMonitorArrangement/" + deviceId + "/" + deviceConfigId + "/" + monitorArrangement + ".json", new object())).IsSuccess;
     }
 
     #endregion
@@ -658,18 +337,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static NetworkDevices GetNetworkDevices()
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<NetworkDevices> result = RestServiceLink.Instance.client.Get<MyResponse<NetworkDevices>>("GetNetworkDevices.json");
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        throw new Exception(result.ErrorText);
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return result.ResponseObject;
+      return RestServiceLink.Call(client => client.Get<MyResponse<NetworkDevices>>("GetNetworkDevices.json"));
     }
 
     /// <summary>
@@ -677,17 +345,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static void RefreshDevices(bool isAsync)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<string> result = RestServiceLink.Instance.client.Get<MyResponse<string>>("RefreshNetworkDevices/" + isAsync.ToJson() + ".json");
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        throw new Exception(result.ErrorText);
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
+      RestServiceLink.Call(client => client.Get<MyResponse<string>>("RefreshNetworkDevices/" + isAsync.ToJson() + ".json"));
     }
 
     /// <summary>
@@ -695,17 +353,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static void StartNetworkDevicesDiscovery()
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<string> result = RestServiceLink.Instance.client.Get<MyResponse<string>>("StartNetworkDevicesDiscovery.json");
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        throw new Exception(result.ErrorText);
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
+      RestServiceLink.Call(client => client.Get<MyResponse<string>>("StartNetworkDevicesDiscovery.json"));
     }
 
     /// <summary>
@@ -713,17 +361,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static void StopNetworkDevicesDiscovery()
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<string> result = RestServiceLink.Instance.client.Get<MyResponse<string>>("StopNetworkDevicesDiscovery.json");
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        throw new Exception(result.ErrorText);
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
+      RestServiceLink.Call(client => client.Get<MyResponse<string>>("StopNetworkDevicesDiscovery.json"));
     }
 
     /// <summary>
@@ -731,18 +369,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static DeviceInfo SearchNetworkDeviceByIpAddress(string ipAddress)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<DeviceInfo> result = RestServiceLink.Instance.client.Get<MyResponse<DeviceInfo>>("SearchNetworkDeviceByIpAddress/" + ipAddress + ".json");
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        return result.ResponseObject;
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return result.ResponseObject;
+      return RestServiceLink.Send(client => client.Get<MyResponse<DeviceInfo>>("SearchNetworkDeviceByIpAddress/" + ipAddress + ".json")).ResponseObject;
     }
 
     /// <summary>
@@ -750,18 +377,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static bool StartLocateDevice(string deviceSerialNumber)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<string> result = RestServiceLink.Instance.client.Put<MyResponse<string>>("StartLocateDevice/" + deviceSerialNumber + ".json", new object());
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        return false;
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return true;
+      return RestServiceLink.Send(client => client.Put<MyResponse<string>>("StartLocateDevice/" + deviceSerialNumber + ".json", new object())).IsSuccess;
     }
 
     /// <summary>
@@ -769,18 +385,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static bool StopLocateDevice(string deviceSerialNumber)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<string> result = RestServiceLink.Instance.client.Delete<MyResponse<string>>("StopLocateDevice/" + deviceSerialNumber + ".json");
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        return false;
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return true;
+      return RestServiceLink.Send(client => client.Delete<MyResponse<string>>("StopLocateDevice/" + deviceSerialNumber + ".json")).IsSuccess;
     }
 
     /// <summary>
@@ -788,18 +393,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static bool LockDeviceButtons(string deviceSerialNumber)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<string> result = RestServiceLink.Instance.client.Put<MyResponse<string>>("LockDeviceButtons/" + deviceSerialNumber + ".json", new object());
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        return false;
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return true;
+      return RestServiceLink.Send(client => client.Put<MyResponse<string>>("LockDeviceButtons/" + deviceSerialNumber + ".json", new object())).IsSuccess;
     }
 
     /// <summary>
@@ -807,18 +401,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static bool UnlockDeviceButtons(string deviceSerialNumber)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<string> result = RestServiceLink.Instance.client.Delete<MyResponse<string>>("UnlockDeviceButtons/" + deviceSerialNumber + ".json");
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        return false;
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return true;
+      return RestServiceLink.Send(client => client.Delete<MyResponse<string>>("UnlockDeviceButtons/" + deviceSerialNumber + ".json")).IsSuccess;
     }
 
     /// <summary>
@@ -826,18 +409,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static bool? GetDeviceLocateStatus(string deviceSerialNumber)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<bool?> result = RestServiceLink.Instance.client.Get<MyResponse<bool?>>("GetDeviceLocateStatus/" + deviceSerialNumber + ".json");
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        return result.ResponseObject;
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return result.ResponseObject;
+      return RestServiceLink.Send(client => client.Get<MyResponse<bool?>>("GetDeviceLocateStatus/" + deviceSerialNumber + ".json")).ResponseObject;
     }
 
     /// <summary>
@@ -845,18 +417,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static bool? GetDeviceButtonsLockStatus(string deviceSerialNumber)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<bool?> result = RestServiceLink.Instance.client.Get<MyResponse<bool?>>("GetDeviceButtonsLockStatus/" + deviceSerialNumber + ".json");
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        return result.ResponseObject;
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return result.ResponseObject;
+      return RestServiceLink.Send(client => client.Get<MyResponse<bool?>>("GetDeviceButtonsLockStatus/" + deviceSerialNumber + ".json")).ResponseObject;
     }
 
     /// <summary>
@@ -864,18 +425,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static bool SetDeviceCurrentInputSource(string deviceSerialNumber, InputSourceItem source)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<string> result = RestServiceLink.Instance.client.Put<MyResponse<string>>("SetDeviceCurrentInputSource/" + deviceSerialNumber + ".json", source);
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        return false;
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return true;
+      return RestServiceLink.Send(client => client.Put<MyResponse<string>>("SetDeviceCurrentInputSource/" + deviceSerialNumber + ".json", source)).IsSuccess;
     }
 
     /// <summary>
@@ -883,18 +433,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static bool DeviceShowDisplayInfo(string deviceSerialNumber)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<string> result = RestServiceLink.Instance.client.Put<MyResponse<string>>("DeviceShowDisplayInfo/" + deviceSerialNumber + ".json", new object());
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        return false;
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return true;
+      return RestServiceLink.Send(client => client.Put<MyResponse<string>>("DeviceShowDisplayInfo/" + deviceSerialNumber + ".json", new object())).IsSuccess;
     }
 
     /// <summary>
@@ -902,18 +441,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static bool DeviceHideDisplayInfo(string deviceSerialNumber)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<string> result = RestServiceLink.Instance.client.Put<MyResponse<string>>("DeviceHideDisplayInfo/" + deviceSerialNumber + ".json", new object());
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        return false;
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return true;
+      return RestServiceLink.Send(client => client.Put<MyResponse<string>>("DeviceHideDisplayInfo/" + deviceSerialNumber + ".json", new object())).IsSuccess;
     }
 
     /// <summary>
@@ -921,18 +449,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static DeviceInfo GetDeviceInfo(string deviceSerialNumber)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<DeviceInfo> result = RestServiceLink.Instance.client.Get<MyResponse<DeviceInfo>>("GetDeviceInfo/" + deviceSerialNumber + ".json");
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        return result.ResponseObject;
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return result.ResponseObject;
+      return RestServiceLink.Send(client => client.Get<MyResponse<DeviceInfo>>("GetDeviceInfo/" + deviceSerialNumber + ".json")).ResponseObject;
     }
 
     #endregion

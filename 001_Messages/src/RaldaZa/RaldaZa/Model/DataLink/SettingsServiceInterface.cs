@@ -2,8 +2,6 @@
 
 using System;
 using System.Collections.Generic;
-using System.Reflection;
-using QH2GOLogger;
 using SelraVio;
 using ServiceStack;
 
@@ -18,12 +16,6 @@ namespace RaldaZa.Model.DataLink
   /// </summary>
   public static class SettingsServiceInterface
   {
-    #region << fields >> .................................................................................
-
-    private static readonly ILogger log = LogManager.GetLogger<App>();
-
-    #endregion
-
     #region << methods >> ................................................................................
 
     /// <summary>
@@ -31,18 +23,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static MonitorInfo GetDefaultMonitorInfo()
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<MonitorInfo> result = RestServiceLink.Instance.client.Get<MyResponse<MonitorInfo>>("GetDefaultMonitorInfo.json");
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        throw new Exception(result.ErrorText);
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return result.ResponseObject;
+      return RestServiceLink.Call(client => client.Get<MyResponse<MonitorInfo>>("GetDefaultMonitorInfo.json"));
     }
 
     /// <summary>
@@ -50,17 +31,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static void SetDefaultMonitorInfo(MonitorInfo monitorInfo)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<bool> result = RestServiceLink.Instance.client.Put<MyResponse<bool>>("SetDefaultMonitorInfo.json", monitorInfo);
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        throw new Exception(result.ErrorText);
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
+      RestServiceLink.Call(client => client.Put<MyResponse<bool>>("SetDefaultMonitorInfo.json", monitorInfo));
     }
 
     /// <summary>
@@ -68,18 +39,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static List<OutputSetting> GetOutputDetailTimings()
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<List<OutputSetting>> result = RestServiceLink.Instance.client.Get<MyResponse<List<OutputSetting>>>("GetOutputDetailTimings.json");
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        throw new Exception(result.ErrorText);
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return result.ResponseObject;
+      return RestServiceLink.Call(client => client.Get<MyResponse<List<OutputSetting>>>("GetOutputDetailTimings.json"));
     }
 
     /// <summary>
@@ -87,18 +47,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static List<string> GetOutputDetailTimingsNames()
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<List<string>> result = RestServiceLink.Instance.client.Get<MyResponse<List<string>>>("GetOutputDetailTimingsNames.json");
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        throw new Exception(result.ErrorText);
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return result.ResponseObject;
+      return RestServiceLink.Call(client => client.Get<MyResponse<List<string>>>("GetOutputDetailTimingsNames.json"));
     }
 
     /// <summary>
@@ -114,18 +63,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static List<MonitorInfo> GetMonitorDB()
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<List<MonitorInfo>> result = RestServiceLink.Instance.client.Get<MyResponse<List<MonitorInfo>>>("GetMonitorDB.json");
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        throw new Exception(result.ErrorText);
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return result.ResponseObject;
+      return RestServiceLink.Call(client => client.Get<MyResponse<List<MonitorInfo>>>("GetMonitorDB.json"));
     }
 
     /// <summary>
@@ -133,18 +71,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static bool AddMonitorInfo(MonitorInfo monitorInfo)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<List<MonitorInfo>> result = RestServiceLink.Instance.client.Post<MyResponse<List<MonitorInfo>>>("AddMonitorInfo.json", monitorInfo);
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        return false;
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return true;
+      return RestServiceLink.Send(client => client.Post<MyResponse<List<MonitorInfo>>>("AddMonitorInfo.json", monitorInfo)).IsSuccess;
     }
 
     /// <summary>
@@ -152,18 +79,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static PowerWallStatus AddInputSetting(InputSetting inputSetting)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<bool> result = RestServiceLink.Instance.client.Post<MyResponse<bool>>("AddInputSetting.json", inputSetting);
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        return result.PWStatus;
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return result.PWStatus;
+      return RestServiceLink.Send(client => client.Post<MyResponse<bool>>("AddInputSetting.json", inputSetting)).PWStatus;
     }
 
     /// <summary>
@@ -171,18 +87,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static PowerWallStatus DeleteInputSettings(List<InputSetting> inputSettingList)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<bool> result = RestServiceLink.Instance.client.Post<MyResponse<bool>>("DeleteInputSetting.json", inputSettingList);
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        return result.PWStatus;
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return result.PWStatus;
+      return RestServiceLink.Send(client => client.Post<MyResponse<bool>>("DeleteInputSetting.json", inputSettingList)).PWStatus;
     }
 
     /// <summary>
@@ -190,18 +95,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static PowerWallStatus RenameInputSetting(string oldInputSettingName, string newInputSettingName)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<bool> result = RestServiceLink.Instance.client.Put<MyResponse<bool>>("RenameInputSetting.json", new { OldInputSettingName = oldInputSettingName, NewInputSettingName = newInputSettingName });
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        return result.PWStatus;
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return result.PWStatus;
+      return RestServiceLink.Send(client => client.Put<MyResponse<bool>>("RenameInputSetting.json", new { OldInputSettingName = oldInputSettingName, NewInputSettingName = newInputSettingName })).PWStatus;
     }
 
     /// <summary>
@@ -209,18 +103,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static PowerWallStatus EditInputSettingInfo(string originalInputSettingName, InputSetting inputSetting)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<bool> result = RestServiceLink.Instance.client.Put<MyResponse<bool>>("EditInputSettingInfo.json?OriginalInputSettingName=" + Uri.EscapeDataString(originalInputSettingName), inputSetting);
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        return result.PWStatus;
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return result.PWStatus;
+      return RestServiceLink.Send(client => client.Put<MyResponse<bool>>("EditInputSettingInfo.json?OriginalInputSettingName=" + Uri.EscapeDataString(originalInputSettingName), inputSetting)).PWStatus;
     }
 
     /// <summary>
@@ -228,18 +111,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static PowerWallStatus AddOutputSetting(OutputSetting outputSetting)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<bool> result = RestServiceLink.Instance.client.Post<MyResponse<bool>>("AddOutputSetting.json", outputSetting);
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        return result.PWStatus;
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return result.PWStatus;
+      return RestServiceLink.Send(client => client.Post<MyResponse<bool>>("AddOutputSetting.json", outputSetting)).PWStatus;
     }
 
     /// <summary>
@@ -247,18 +119,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static PowerWallStatus DeleteOutputSettings(List<OutputSetting> outputSettingList)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<bool> result = RestServiceLink.Instance.client.Post<MyResponse<bool>>("DeleteOutputSetting.json", outputSettingList);
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        return result.PWStatus;
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return result.PWStatus;
+      return RestServiceLink.Send(client => client.Post<MyResponse<bool>>("DeleteOutputSetting.json", outputSettingList)).PWStatus;
     }
 
     /// <summary>
@@ -266,18 +127,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static PowerWallStatus RenameOutputSetting(string oldOutputSettingName, string newOutputSettingName)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<bool> result = RestServiceLink.Instance.client.Put<MyResponse<bool>>("RenameOutputSetting.json", new { OldOutputSettingName = oldOutputSettingName, NewOutputSettingName = newOutputSettingName });
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        return result.PWStatus;
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return result.PWStatus;
+      return RestServiceLink.Send(client => client.Put<MyResponse<bool>>("RenameOutputSetting.json", new { OldOutputSettingName = oldOutputSettingName, NewOutputSettingName = newOutputSettingName })).PWStatus;
     }
 
     /// <summary>
@@ -285,18 +135,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static PowerWallStatus EditOutputSettingInfo(string originalOutputSettingName, OutputSetting outputSetting)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<bool> result = RestServiceLink.Instance.client.Put<MyResponse<bool>>("EditOutputSettingInfo.json?OriginalOutputSettingName=" + Uri.EscapeDataString(originalOutputSettingName), outputSetting);
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        return result.PWStatus;
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return result.PWStatus;
+      return RestServiceLink.Send(client => client.Put<MyResponse<bool>>("EditOutputSettingInfo.json?OriginalOutputSettingName=" + Uri.EscapeDataString(originalOutputSettingName), outputSetting)).PWStatus;
     }
 
     /// <summary>
@@ -304,18 +143,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static bool DeleteMonitorInfoList(List<string> monitorIdList)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<List<MonitorInfo>> result = RestServiceLink.Instance.client.Delete<MyResponse<List<MonitorInfo>>>("DeleteMonitorInfoList.json?MonitorIdList=" + Uri.EscapeDataString(monitorIdList.ToJson()));
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        return false;
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return true;
+      return RestServiceLink.Send(client => client.Delete<MyResponse<List<MonitorInfo>>>("DeleteMonitorInfoList.json?MonitorIdList=" + Uri.EscapeDataString(monitorIdList.ToJson()))).IsSuccess;
     }
 
     /// <summary>
@@ -323,18 +151,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static bool RenameMonitorManufacturer(string oldManufacturer, string newManufacturer)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<bool> result = RestServiceLink.Instance.client.Put<MyResponse<bool>>("RenameMonitorManufacturer.json", new { OldMonitorManufacturer = oldManufacturer, NewMonitorManufacturer = newManufacturer });
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        return false;
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return true;
+      return RestServiceLink.Send(client => client.Put<MyResponse<bool>>("RenameMonitorManufacturer.json", new { OldMonitorManufacturer = oldManufacturer, NewMonitorManufacturer = newManufacturer })).IsSuccess;
     }
 
     /// <summary>
@@ -342,18 +159,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static bool EditMonitorInfo(string monitorId, MonitorInfo monitorInfo)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<List<MonitorInfo>> result = RestServiceLink.Instance.client.Put<MyResponse<List<MonitorInfo>>>("EditMonitorInfo.json?MonitorId=" + Uri.EscapeDataString(monitorId), monitorInfo);
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        return false;
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return true;
+      return RestServiceLink.Send(client => client.Put<MyResponse<List<MonitorInfo>>>("EditMonitorInfo.json?MonitorId=" + Uri.EscapeDataString(monitorId), monitorInfo)).IsSuccess;
     }
 
     /// <summary>
@@ -361,18 +167,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static List<MonitorInDesignContext> GetMonitorInDesignContextList(string monitorId)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<List<MonitorInDesignContext>> result = RestServiceLink.Instance.client.Get<MyResponse<List<MonitorInDesignContext>>>("GetMonitorInDesignContextList.json?MonitorId=" + Uri.EscapeDataString(monitorId));
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        throw new Exception(result.ErrorText);
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return result.ResponseObject;
+      return RestServiceLink.Call(client => client.Get<MyResponse<List<MonitorInDesignContext>>>("GetMonitorInDesignContextList.json?MonitorId=" + Uri.EscapeDataString(monitorId)));
     }
 
     /// <summary>
@@ -380,18 +175,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static List<InputSetting> GetInputSettings()
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<List<InputSetting>> result = RestServiceLink.Instance.client.Get<MyResponse<List<InputSetting>>>("GetInputSettings.json");
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        throw new Exception(result.ErrorText);
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return result.ResponseObject;
+      return RestServiceLink.Call(client => client.Get<MyResponse<List<InputSetting>>>("GetInputSettings.json"));
     }
 
     /// <summary>
@@ -399,18 +183,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static bool EditInputSetting(InputSetting inputSetting)
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<string> result = RestServiceLink.Instance.client.Put<MyResponse<string>>("EditInputSetting.json", inputSetting);
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        return false;
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return true;
+      return RestServiceLink.Send(client => client.Put<MyResponse<string>>("EditInputSetting.json", inputSetting)).IsSuccess;
     }
 
     /// <summary>
@@ -418,18 +191,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static List<DeviceConfig> GetDefaultDeviceConfigs()
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<List<DeviceConfig>> result = RestServiceLink.Instance.client.Get<MyResponse<List<DeviceConfig>>>("GetDefaultDeviceConfigurations.json");
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        throw new Exception(result.ErrorText);
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return result.ResponseObject;
+      return RestServiceLink.Call(client => client.Get<MyResponse<List<DeviceConfig>>>("GetDefaultDeviceConfigurations.json"));
     }
 
     /// <summary>
@@ -437,18 +199,7 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static List<SourceMediaBase> GetSourcesMedia()
     {
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-
-      MyResponse<List<SourceMediaBase>> result = RestServiceLink.Instance.client.Get<MyResponse<List<SourceMediaBase>>>("GetSourcesMedia.json");
-
-      if (!result.IsSuccess)
-      {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-        throw new Exception(result.ErrorText);
-      }
-
-      log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return result.ResponseObject;
+      return RestServiceLink.Call(client => client.Get<MyResponse<List<SourceMediaBase>>>("GetSourcesMedia.json"));
     }
 
     #endregion
