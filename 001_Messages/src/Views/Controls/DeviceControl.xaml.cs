@@ -13,7 +13,7 @@ namespace RaldaZa.Views.Controls
     {
         #region Dependency properties
         public static readonly DependencyProperty LiveModeProperty = DependencyProperty.Register("LiveMode", typeof(bool), typeof(DeviceControl), new PropertyMetadata(false, new PropertyChangedCallback(OnLiveModePropertyChanged)));
-        public static readonly DependencyProperty IsCollapsedProperty = DependencyProperty.Register("IsCollapsed", typeof(bool), typeof(DeviceControl), new PropertyMetadata(true));
+        public static readonly DependencyProperty IsCollapsedProperty = DependencyProperty.Register("IsCollapsed", typeof(bool), typeof(DeviceControl), new PropertyMetadata(true, new PropertyChangedCallback(OnIsCollapsedPropertyChanged)));
         #endregion
 
         #region Public Properties
@@ -140,6 +140,16 @@ namespace RaldaZa.Views.Controls
             {
                 var isLive = e.NewValue;
                 deviceControl.SetLiveMode((bool)isLive);
+            }
+        }
+
+        private static void OnIsCollapsedPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var deviceControl = d as DeviceControl;
+            if (deviceControl != null)
+            {
+                deviceControl.CollapsedBorder_Loaded(deviceControl, null);
+                deviceControl.ExpandedBorder_Loaded(deviceControl, null);
             }
         }
 

@@ -126,6 +126,7 @@ namespace RaldaZa.Views.Components
 			Messenger.Default.Send(new LeftPanelsAreResizingMessage());
 			IsPanelCollapsed = !IsPanelCollapsed;
 			PanelVisibilityMenuControl.IsMenuCollapsed = IsPanelCollapsed;
+			this.Width = IsPanelCollapsed ? double.NaN : INPUT_PANEL_EXPANDED_WIDTH;
 			UpdateBackgroundMediaControlItemsState();
 			Messenger.Default.Send(new LeftPanelsResizedMessage());
 		}

@@ -24,7 +24,19 @@ namespace RaldaZa.Views.Controls
                                        "IsCollapsed",
                                        typeof(bool),
                                        typeof(BackgroundMediaControl),
-                                             new PropertyMetadata(true));
+                                             new PropertyMetadata(true, OnIsCollapsedPropertyChanged));
+
+        /// <summary>
+        /// Shows the border of the new state, as the borders' loaded handlers do.
+        /// </summary>
+        /// <param name="d">The control</param>
+        /// <param name="e">Args</param>
+        private static void OnIsCollapsedPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            BackgroundMediaControl backgroundMediaControl = (BackgroundMediaControl)d;
+            backgroundMediaControl.UserControlCollapsedBorder_Loaded(backgroundMediaControl, null);
+            backgroundMediaControl.UserControlExpandedBorder_Loaded(backgroundMediaControl, null);
+        }
 
         /// <summary>
         /// Gets / Sets if the control is collapsed.

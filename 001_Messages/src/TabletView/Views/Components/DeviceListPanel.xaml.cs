@@ -47,10 +47,15 @@ namespace RaldaZa.Views.Components
             UIPreferences userPrefs = userPrefsHelper != null ? userPrefsHelper.GetPreferences() : null;
 
             if(userPrefs != null && userPrefs.OnStartUp_DeviceListPanel_IsCollapsed) {
-                this.Width = double.Parse(Application.Current.Resources["RsHamburgerMenuWidth"].ToString(), NumberStyles.Number, CultureInfo.InvariantCulture);
                 IsPanelCollapsed = true;
+                UpdatePanelWidth();
             }
             hmMenuPanelControl.IsMenuCollapsed = IsPanelCollapsed;
+        }
+
+        private void UpdatePanelWidth()
+        {
+            this.Width = IsPanelCollapsed ? double.Parse(Application.Current.Resources["RsHamburgerMenuWidth"].ToString(), NumberStyles.Number, CultureInfo.InvariantCulture) : double.NaN;
         }
 
         private void hmMenuPanelControl_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
@@ -145,6 +150,7 @@ namespace RaldaZa.Views.Components
             Messenger.Default.Send(new LeftPanelsAreResizingMessage());
             IsPanelCollapsed = !IsPanelCollapsed;
             hmMenuPanelControl.IsMenuCollapsed = IsPanelCollapsed;
+            UpdatePanelWidth();
             UpdateDeviceControlItemsState();
             Messenger.Default.Send(new LeftPanelsResizedMessage());
         }
