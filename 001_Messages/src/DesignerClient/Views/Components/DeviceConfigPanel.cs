@@ -21,6 +21,8 @@ namespace RaldaZa.Views.Components
     {
         private const int CONFIG_PANEL_EXPANDED_WIDTH = 416;
 
+        private static bool isToolTipShowDurationOverridden;
+
         public bool IsMainTabControlMenuCollapsed
         {
             get { return (bool)GetValue(IsMainTabControlMenuCollapsedProperty); }
@@ -36,7 +38,11 @@ namespace RaldaZa.Views.Components
 
             // BUG: The ToolTip.ReshowDelay on the Browser controls is not honored inside a DataGrid, unless you change
             // the value of ToolTip.ShowDurationProperty to a ridiculously high value (displays for 24 days).
-            ToolTipService.ShowDurationProperty.OverrideMetadata(typeof(DependencyObject), new FrameworkPropertyMetadata(Int32.MaxValue));
+            if (!isToolTipShowDurationOverridden)
+            {
+                ToolTipService.ShowDurationProperty.OverrideMetadata(typeof(DependencyObject), new FrameworkPropertyMetadata(Int32.MaxValue));
+                isToolTipShowDurationOverridden = true;
+            }
             this.Loaded += DeviceConfigPanel_Loaded;
         }
 
