@@ -65,6 +65,7 @@ namespace RaldaZa.Views.Components
                 btnScrollRight.Visibility = Visibility.Visible;
                 btnScrollLeft.Visibility = Visibility.Visible;
                 gridWidth = gridWidth - addLayoutButton.ActualWidth - btnScrollLeft.Width - btnScrollRight.Width - 10;
+                gridWidth = Math.Max(0, gridWidth);
             }
             else
             {
