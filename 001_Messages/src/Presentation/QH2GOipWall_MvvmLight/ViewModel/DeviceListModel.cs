@@ -863,11 +863,12 @@ namespace RaldaZa.ViewModel
             this.ActiveDeviceName = device.Name;
 
             // Get the item to rename.
-            DeviceLookupItem observableDevice = this.ObservableDeviceLookupItems.First(obsDev => obsDev.IsSelected);
+            DeviceLookupItem observableDevice = this.ObservableDeviceLookupItems.FirstOrDefault(obsDev => obsDev.IsSelected);
 
             if (observableDevice == null || observableDevice.Id != device.Id)
             {
                 LoadDevices();
+                return;
             }
             observableDevice.Name = this.ActiveDeviceName;
         }
