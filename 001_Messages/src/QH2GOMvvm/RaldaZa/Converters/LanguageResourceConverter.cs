@@ -59,7 +59,7 @@ namespace RaldaZa.Converters
 
             if (value is List<string>)
             {
-                List<string> stringList = value as List<string>;
+                List<string> stringList = new List<string>(value as List<string>);
                 for (int i = 0; i < stringList.Count; i++)
                 {
                     if (languageDictionary.TryGetValue(stringList[i], out returnValue))
