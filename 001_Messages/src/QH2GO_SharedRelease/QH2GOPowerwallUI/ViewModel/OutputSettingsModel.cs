@@ -1276,6 +1276,9 @@ namespace RaldaZa.ViewModel
                 }
             }
 
+            if (OutputConfigs.Count == 0)
+                return;
+
             AreAllMonitorsIdentical = (OutputConfigs[0].MonitorConfig.MonitorInfo.Id == OutputConfigs[1].MonitorConfig.MonitorInfo.Id)
                 && (OutputConfigs[0].MonitorConfig.MonitorInfo.Id == OutputConfigs[2].MonitorConfig.MonitorInfo.Id)
                 && (OutputConfigs[0].MonitorConfig.MonitorInfo.Id == OutputConfigs[3].MonitorConfig.MonitorInfo.Id);
