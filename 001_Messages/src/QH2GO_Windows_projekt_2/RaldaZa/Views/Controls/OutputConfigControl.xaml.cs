@@ -345,6 +345,12 @@ namespace RaldaZa.Views.Controls
                     return;
                 }
 
+                if (OutputLeftIntBox.Value == null || OutputTopIntBox.Value == null ||
+                    OutputWidthIntBox.Value == null || OutputHeightIntBox.Value == null)
+                {
+                    return;
+                }
+
                 SimpleRectangle rectangle = new SimpleRectangle(OutputLeftIntBox.Value.Value,
                     OutputTopIntBox.Value.Value, OutputWidthIntBox.Value.Value, OutputHeightIntBox.Value.Value);
                 parent.SetSourceRectangleCommand.Execute(rectangle);
