@@ -160,6 +160,12 @@ namespace RaldaZa.Views
             resultingText = null;
             commandCancelled = false;
             var textBoxText = (string)e.DataObject.GetData(typeof(string));
+            if (textBoxText == null)
+            {
+                e.CancelCommand();
+                commandCancelled = true;
+                return;
+            }
             var textBox = sender as TextBox;
 
             if (textBox == null)
@@ -282,6 +288,11 @@ namespace RaldaZa.Views
             }
             string resultingText;
             var textBoxText = (string)e.DataObject.GetData(typeof(string));
+            if (textBoxText == null)
+            {
+                e.CancelCommand();
+                return;
+            }
             var textBox = sender as TextBox;
 
             if (textBox == null)
