@@ -96,7 +96,7 @@ namespace RaldaZa.Model
                 log.Error(logStr + " - Unknown error");
             }
 
-            return null;
+            return Task.FromResult(0);
         }
 
         /// <summary>
@@ -115,10 +115,11 @@ namespace RaldaZa.Model
             string cancellationText,
             Action<bool> afterHideCallback)
         {
+            bool response = false;
             var dialogWindow = this.CreateDialog(
-                message, title, confirmationText, cancellationText, null, afterHideCallback);
+                message, title, confirmationText, cancellationText, null, r => { response = r; afterHideCallback?.Invoke(r); });
             dialogWindow.ShowDialog();
-            return true;
+            return response;
         }
 
         /// <summary>
@@ -129,7 +130,7 @@ namespace RaldaZa.Model
         /// <returns>Task.</returns>
         public Task ShowMessageBox(string message, string title)
         {
-            return new System.Threading.Tasks.Task(() =>
+            return Application.Current.Dispatcher.InvokeAsync(() =>
             {
                 // default confirmationText is Resources["RsOk"]
                 DialogPopUpContext context = new DialogPopUpContext();
@@ -147,7 +148,7 @@ namespace RaldaZa.Model
                 };
 
                 dialogPopUp.ShowDialog();
-            });
+            }).Task;
         }
 
         /// <summary>
