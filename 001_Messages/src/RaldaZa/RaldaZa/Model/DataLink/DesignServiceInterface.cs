@@ -150,7 +150,7 @@ namespace RaldaZa.Model.DataLink
         }
 
         log.Debug(typeof(DesignServiceInterface) + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      });
+      }).GetAwaiter().GetResult();
     }
 
     /// <summary>
