@@ -550,7 +550,7 @@ namespace RaldaZa.ViewModel
             var newSelectedMediaName = newSelectedMedia.Name;
 
             //is the selection really changed by comparing old selected media item with new one?
-            if (!ActiveBackgroundMediaName.Equals(newSelectedMediaName))
+            if (!string.Equals(ActiveBackgroundMediaName, newSelectedMediaName))
             {
                 var oldSelectedMediaItem = ObservableBackgroundMediaLookupItems.FirstOrDefault(
                     media => media.Name.Equals(ActiveBackgroundMediaName));
