@@ -991,6 +991,10 @@ namespace RaldaZa.ViewModel
         //NewDesignCommand, CanExecute
         private bool NewDesignCanExecute(string parameter)
         {
+            if (parameter == null)
+            {
+                return false;
+            }
             if (DesignNameExists(parameter) || parameter.Trim() == "")
             {
                 NewDesignAlertControl.ShowErrorAlert((String)Application.Current.FindResource("RsInvalidDesignName") as string, 5);
