@@ -81,6 +81,10 @@ namespace RaldaZa.Views.Components
 			{
 				ContentPresenter cp = Utils.FindVisualChild<ContentPresenter>(
 					this.BackgroundMediaListListBox.ItemContainerGenerator.ContainerFromItem(item) as ListBoxItem);
+				if (cp == null)
+				{
+					continue;
+				}
 
 				BackgroundMediaControl bm = (BackgroundMediaControl)cp.ContentTemplate.FindName("BackgroundMediaControl", cp);
 				if (bm != null)
