@@ -24,6 +24,7 @@ namespace RaldaZa.Model
             activeWallDesign = DataLink.DesignServiceInterface.GetDesign();
             activeDevice = null;
             activeBackgroundMedia = null;
+            activeDeviceConfigId = -1;
 
             foreach (BackgroundMedia media in activeWallDesign.BackgroundMedias)
             {
