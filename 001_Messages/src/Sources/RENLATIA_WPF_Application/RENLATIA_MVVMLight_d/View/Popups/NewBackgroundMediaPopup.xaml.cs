@@ -87,6 +87,8 @@ namespace RaldaZa.Views.Popups
         public NewBackgroundMediaPopup()
         {
             AlertControl = new Alert();
+            AspectRatioInfo = new AspectRatioInfo();
+            MediaRectangle = new SimpleRectangle(0, 0, 0, 0, null, null);
 
             AspectRatioInfo.RatioX = 16;
             AspectRatioInfo.RatioY = 9;
