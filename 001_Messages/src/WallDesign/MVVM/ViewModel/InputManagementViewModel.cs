@@ -563,6 +563,13 @@ namespace RaldaZa.ViewModel
             var selectedInputSetting = InputSettings.First((i) => i.FriendlyName.Equals(newInputSettingName, StringComparison.InvariantCultureIgnoreCase));
 
             var device = dataService.GetActiveDevice();
+            if (device == null)
+            {
+                // No device selected
+                this.Log().Info(String.Format("{0} - {1}", Utils.GetCurrentMethodName(), "Exited"));
+                return;
+            }
+
             var deviceConfig = device.GetSelectedDeviceConfig();
             // select input setting for selected device
             deviceConfig.InputSetting = selectedInputSetting;
@@ -780,7 +787,8 @@ namespace RaldaZa.ViewModel
             }
             else if (message.ChangeFlags == BackgroundMediaChangeFlags.MEDIA_ASPECT_RATIO_ENABLED)
             {
-                SourceMediaRectangle = dataService.GetActiveBackgroundMedia().MediaRect.Clone();
+                SourceMediaRectangle = UnitMeasurementHelper.ConvertToUnitMeasurement(
+                    dataService.GetActiveBackgroundMedia().MediaRect, dataService.GetActiveDesignUnitMeasurement(), PhysicalViewUnitMeasurement);
                 AspectRatioInfo.Copy(dataService.GetActiveBackgroundMedia().AspectRatioInfo);
             }
         }
@@ -970,8 +978,8 @@ namespace RaldaZa.ViewModel
         private void UpdateOutputsRectangleOnBackgroundMediaResing(SimpleRectangle oldMediaRect)
         {
             var bm = dataService.GetActiveBackgroundMedia();
-            var newSourceMediaRect = UnitMeasurementHelper.ConvertToMillimeter(bm.MediaRect, PhysicalViewUnitMeasurement);
-            var oldRef = UnitMeasurementHelper.ConvertToMillimeter(oldMediaRect, PhysicalViewUnitMeasurement);
+            var newSourceMediaRect = UnitMeasurementHelper.ConvertToMillimeter(bm.MediaRect, dataService.GetActiveDesignUnitMeasurement());
+            var oldRef = UnitMeasurementHelper.ConvertToMillimeter(oldMediaRect, dataService.GetActiveDesignUnitMeasurement());
             var result = new List<Tuple<string, int, int, SimpleRectangle>>();
             foreach (var device in bm.Devices)
             {
