@@ -652,9 +652,10 @@ namespace RaldaZa.Views.Popups
 
             foreach (object item in this.ManufacturerListBox.Items)
             {
-                if (this.GetManufacturerCheckbox(item).IsChecked.Value)
+                var selectedManufacturerItem = (KeyValuePair<string, int>)item;
+                var manufacturerCheckbox = this.GetManufacturerCheckbox(item);
+                if (manufacturerCheckbox != null ? manufacturerCheckbox.IsChecked.Value : this.ManufacturerToBeDeletedList.Contains(selectedManufacturerItem.Key))
                 {
-                    var selectedManufacturerItem = (KeyValuePair<string, int>)item;
                     manufacturerToBeDeleted.Add(selectedManufacturerItem.Key);
                 }
             }
