@@ -47,7 +47,7 @@ namespace MinoVan
 
 		public static string GetInputSettingNameFromValues(JsonObjects.RefInputMode refInputMode, string edid)
 		{
-			var inputSetting = GetAllJsonInputSettings().Find(j => j.EdidInfoList.Exists(x => x.EdidValue == edid)
+			var inputSetting = GetAllJsonInputSettings().Find(j => ((j.EdidInfoList != null && j.EdidInfoList.Exists(x => x.EdidValue == edid)) || (j.Edid != null && j.Edid == edid))
 											&& j.refInputMode.RefInputWidth == refInputMode.RefInputWidth
 											&& j.refInputMode.RefInputHeight == refInputMode.RefInputHeight
 											&& j.refInputMode.RefInputRefresh_mHz == refInputMode.RefInputRefresh_mHz);
@@ -60,7 +60,7 @@ namespace MinoVan
 
 		public static string GetInputSettingEdid(InputSetting inputSetting, InputConnectorType inputConnectorType)
 		{
-			var inputSet = GetAllJsonInputSettings().Find(j => j.EdidInfoList.Exists(x => x.InputConnectorType == inputConnectorType)
+			var inputSet = GetAllJsonInputSettings().Find(j => j.EdidInfoList != null && j.EdidInfoList.Exists(x => x.InputConnectorType == inputConnectorType)
 												&& j.refInputMode.RefInputWidth == inputSetting.RefInputWidth
 												&& j.refInputMode.RefInputHeight == inputSetting.RefInputHeight
 												&& j.IsAudioEnabled == inputSetting.IsAudioEnabled
