@@ -916,6 +916,11 @@ namespace MinoVan
                 physicalDeviceConfig
             };
 
+            if (this.Design.DesignMode == DesignMode.SingleView && physicalDeviceConfig.DeviceConfigMediaInfo == null)
+            {
+                physicalDeviceConfig.SetDefaultMediaInfo();
+            }
+
             if (this.Design.DesignMode == DesignMode.SingleView && physicalDeviceConfig.DeviceConfigMediaInfo != null)
             {
                 physicalDeviceConfig.DeviceConfigMediaInfo.MediaRectInMm = UnitMeasurementHelper.ConvertToUnitMeasurement(this.Design.GetSelectedBackgroundMedia().MediaRect, this.Design.PhysicalWall.UnitMeasurement, UnitMeasurement.Millimeter);
@@ -1300,7 +1305,7 @@ namespace MinoVan
 
                 if (wallDesignNeedToBeSaved)
                 {
-                    if (wallDesign.DesignName.Equals(this.Design.DesignName))
+                    if (this.Design != null && wallDesign.DesignName.Equals(this.Design.DesignName))
                     {
                         this.Design = wallDesign;
                     }
@@ -1379,7 +1384,7 @@ namespace MinoVan
 
                 if (wallDesignNeedToBeSaved)
                 {
-                    if (wallDesign.DesignName.Equals(this.Design.DesignName))
+                    if (this.Design != null && wallDesign.DesignName.Equals(this.Design.DesignName))
                     {
                         this.Design = wallDesign;
                     }
@@ -1428,7 +1433,7 @@ namespace MinoVan
 
                 if (wallDesignNeedToBeSaved)
                 {
-                    if (wallDesign.DesignName.Equals(this.Design.DesignName))
+                    if (this.Design != null && wallDesign.DesignName.Equals(this.Design.DesignName))
                     {
                         this.Design = wallDesign;
                     }
@@ -1477,7 +1482,7 @@ namespace MinoVan
 
                 if (wallDesignNeedToBeSaved)
                 {
-                    if (wallDesign.DesignName.Equals(this.Design.DesignName))
+                    if (this.Design != null && wallDesign.DesignName.Equals(this.Design.DesignName))
                     {
                         this.Design = wallDesign;
                     }
@@ -1564,7 +1569,7 @@ namespace MinoVan
 
                 if (wallDesignNeedToBeSaved)
                 {
-                    if (wallDesign.DesignName.Equals(this.Design.DesignName))
+                    if (this.Design != null && wallDesign.DesignName.Equals(this.Design.DesignName))
                     {
                         this.Design = wallDesign;
                     }
@@ -1674,7 +1679,7 @@ namespace MinoVan
 
                 if (wallDesignNeedToBeSaved)
                 {
-                    if (wallDesign.DesignName.Equals(this.Design.DesignName))
+                    if (this.Design != null && wallDesign.DesignName.Equals(this.Design.DesignName))
                     {
                         this.Design = wallDesign;
                     }
@@ -1726,7 +1731,7 @@ namespace MinoVan
 
                 if (wallDesignNeedToBeSaved)
                 {
-                    if (wallDesign.DesignName.Equals(this.Design.DesignName))
+                    if (this.Design != null && wallDesign.DesignName.Equals(this.Design.DesignName))
                     {
                         this.Design = wallDesign;
                     }
