@@ -337,7 +337,7 @@ namespace MinoVan
         /// <param name="newOutputSettingInfo">new info output setting name</param>
         public static PowerWallStatus EditOutputSettingInfo(string oldOutputSettingName, OutputSetting newOutputSettingInfo)
         {
-            OutputSetting backupResulutionInfo = GetOutputSetting(oldOutputSettingName);
+            OutputDetailTimings backupDetailTimings = GetUserJsonDetailTimings().Find(s => s.Name.Equals(oldOutputSettingName, StringComparison.InvariantCultureIgnoreCase));
 
             PowerWallStatus editResolutionStatus = DeleteUserOutputSetting(new List<string>() { oldOutputSettingName });
 
@@ -351,7 +351,10 @@ namespace MinoVan
             // In case of error, we add the old version back
             if (editResolutionStatus != PowerWallStatus.Success)
             {
-                AddUserOutputSetting(backupResulutionInfo);
+                if (backupDetailTimings != null)
+                {
+                    AddUserDetailTimings(backupDetailTimings);
+                }
                 return editResolutionStatus;
             }
 
