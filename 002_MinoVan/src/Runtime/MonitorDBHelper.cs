@@ -156,6 +156,8 @@ namespace MinoVan
         /// <returns>True if successful.</returns>
         public static bool EditMonitorInfo(string monitorId, MonitorInfo monitorInfo)
         {
+            var originalMonitorInfo = GetMonitorDB().FirstOrDefault(monitor => monitor.Id.Equals(monitorId, StringComparison.InvariantCultureIgnoreCase));
+
             if (!DeleteMonitorInfoList(new List<string> { monitorId }))
             {
                 return false;
@@ -163,6 +165,10 @@ namespace MinoVan
 
             if (!AddMonitorInfo(monitorInfo))
             {
+                if (originalMonitorInfo != null)
+                {
+                    AddMonitorInfo(originalMonitorInfo);
+                }
                 return false;
             }
 
@@ -273,9 +279,14 @@ namespace MinoVan
             foreach (var defaultMonitorInfo in matroxMonitorInfoList.Where(info => info.Manufacturer.Equals(oldName)))
             {
                 // Exclude the default monitor being renamed.
-                if (!excludedMonitorList.MonitorIdList.Contains(defaultMonitorInfo.Id))
+                if (excludedMonitorList.MonitorIdList.Contains(defaultMonitorInfo.Id))
                 {
-                    excludedMonitorList.MonitorIdList.Add(defaultMonitorInfo.Id);
+                    continue;
+                }
+                excludedMonitorList.MonitorIdList.Add(defaultMonitorInfo.Id);
+                if (modifiedUserMonitorIdList.Contains(defaultMonitorInfo.Id))
+                {
+                    continue;
                 }
 
                 MonitorInfo newUserMonitorInfo = defaultMonitorInfo.Clone();
@@ -421,26 +432,35 @@ namespace MinoVan
                     csv.ReadHeader();
                     while (csv.Read())
                     {
-                        var monitorInfo = new MonitorInfo
+                        MonitorInfo monitorInfo;
+                        try
                         {
-                            Manufacturer = csv.GetField<string>("Manufacturer"),
-                            Model = csv.GetField<string>("Model"),
-                            ScreenWidthInMm = csv.GetField<double>("Screen Width (mm)"),
-                            ScreenHeightInMm = csv.GetField<double>("Screen Height (mm)"),
-                            LeftBezelInMm = csv.GetField<double>("Left Bezel (mm)"),
-                            RightBezelInMm = csv.GetField<double>("Right Bezel (mm)"),
-                            TopBezelInMm = csv.GetField<double>("Top Bezel (mm)"),
-                            BottomBezelInMm = csv.GetField<double>("Bottom Bezel (mm)"),
-                            ResolutionWidth = csv.GetField<int>("Resolution Width"),
-                            ResolutionHeight = csv.GetField<int>("Resolution Height"),
-                            RefreshRateInHz = csv.GetField<int>("Refresh Rate (Hz)"),
-                            CaseWidthInMm = csv.GetField<double>("Case Width (mm)"),
-                            CaseHeightInMm = csv.GetField<double>("Case Height (mm)"),
-                            ScreenPixelDensity = csv.GetField<int>("Screen Pixel Density (ppi)"),
-                            ScreenAspectRatioNumerator = Convert.ToInt32(csv.GetField<string>("Screen Aspect Ratio").ToString().Split(':')[0]),
-                            ScreenAspectRatioDenominator = Convert.ToInt32(csv.GetField<string>("Screen Aspect Ratio").ToString().Split(':')[1]),
-                            ScreenDiagonalSizeInMm = csv.GetField<double>("Screen Diagonal Size (mm)")
-                        };
+                            monitorInfo = new MonitorInfo
+                            {
+                                Manufacturer = csv.GetField<string>("Manufacturer"),
+                                Model = csv.GetField<string>("Model"),
+                                ScreenWidthInMm = csv.GetField<double>("Screen Width (mm)"),
+                                ScreenHeightInMm = csv.GetField<double>("Screen Height (mm)"),
+                                LeftBezelInMm = csv.GetField<double>("Left Bezel (mm)"),
+                                RightBezelInMm = csv.GetField<double>("Right Bezel (mm)"),
+                                TopBezelInMm = csv.GetField<double>("Top Bezel (mm)"),
+                                BottomBezelInMm = csv.GetField<double>("Bottom Bezel (mm)"),
+                                ResolutionWidth = csv.GetField<int>("Resolution Width"),
+                                ResolutionHeight = csv.GetField<int>("Resolution Height"),
+                                RefreshRateInHz = csv.GetField<int>("Refresh Rate (Hz)"),
+                                CaseWidthInMm = csv.GetField<double>("Case Width (mm)"),
+                                CaseHeightInMm = csv.GetField<double>("Case Height (mm)"),
+                                ScreenPixelDensity = csv.GetField<int>("Screen Pixel Density (ppi)"),
+                                ScreenAspectRatioNumerator = Convert.ToInt32(csv.GetField<string>("Screen Aspect Ratio").ToString().Split(':')[0]),
+                                ScreenAspectRatioDenominator = Convert.ToInt32(csv.GetField<string>("Screen Aspect Ratio").ToString().Split(':')[1]),
+                                ScreenDiagonalSizeInMm = csv.GetField<double>("Screen Diagonal Size (mm)")
+                            };
+                        }
+                        catch (Exception)
+                        {
+                            // Skip rows that cannot be parsed.
+                            continue;
+                        }
 
                         // Set whether the monitor info is custom.
                         monitorInfo.IsUserMonitorInfo = monitorDBFile.Equals(userMonitorDBFile);
