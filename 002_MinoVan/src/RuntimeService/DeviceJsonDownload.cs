@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Net;
 using ServiceStack;
 using ServiceStack.Text;
@@ -94,7 +95,7 @@ namespace MinoVan
 
         private static Info DownloadDeviceInformation(JsonServiceClient deviceClient, double apiVersion)
         {
-            if (!RequestHandler.ExecuteGetRequest(deviceClient, "Device/" + apiVersion + "/Info", out var response))
+            if (!RequestHandler.ExecuteGetRequest(deviceClient, "Device/" + apiVersion.ToString(CultureInfo.InvariantCulture) + "/Info", out var response))
             {
                 return null;
             }
@@ -135,7 +136,7 @@ namespace MinoVan
             }
 
             // Execute Locate request
-            if (!RequestHandler.ExecuteGetRequest(deviceClient, "Device/" + apiVersion + "/Locate", out response))
+            if (!RequestHandler.ExecuteGetRequest(deviceClient, "Device/" + apiVersion.ToString(CultureInfo.InvariantCulture) + "/Locate", out response))
             {
                 return null;
             }
@@ -153,7 +154,7 @@ namespace MinoVan
             }
 
             // Execute Lock request
-            if (!RequestHandler.ExecuteGetRequest(deviceClient, "Device/" + apiVersion + "/ButtonLock", out response))
+            if (!RequestHandler.ExecuteGetRequest(deviceClient, "Device/" + apiVersion.ToString(CultureInfo.InvariantCulture) + "/ButtonLock", out response))
             {
                 return null;
             }
@@ -203,7 +204,7 @@ namespace MinoVan
         {
             var outputsDown = new List<OutputStatus>();
 
-            if (!RequestHandler.ExecuteGetRequest(deviceClient, "Device/" + apiVersion + "/OutputCount", out var response))
+            if (!RequestHandler.ExecuteGetRequest(deviceClient, "Device/" + apiVersion.ToString(CultureInfo.InvariantCulture) + "/OutputCount", out var response))
             {
                 return null;
             }
@@ -211,7 +212,7 @@ namespace MinoVan
             var outputsCount = JsonSerializer.DeserializeFromStream<OutputCountValue>(response.GetResponseStream()).OutputCount;
             for (var i = 0; i < outputsCount; i++)
             {
-                if (RequestHandler.ExecuteGetRequest(deviceClient, "Device/" + apiVersion + "/OutputStatus/" + i, out response))
+                if (RequestHandler.ExecuteGetRequest(deviceClient, "Device/" + apiVersion.ToString(CultureInfo.InvariantCulture) + "/OutputStatus/" + i, out response))
                 {
                     var outputDown = JsonSerializer.DeserializeFromStream<OutputStatus>(response.GetResponseStream());
                     outputsDown.Add(outputDown);
@@ -224,7 +225,7 @@ namespace MinoVan
         // Download device input (edid)
         private static SelraVio.JsonObjects.Input DownloadDeviceInput(JsonServiceClient deviceClient, double apiVersion)
         {
-            if (!RequestHandler.ExecuteGetRequest(deviceClient, "Device/" + apiVersion + "/Input", out var response))
+            if (!RequestHandler.ExecuteGetRequest(deviceClient, "Device/" + apiVersion.ToString(CultureInfo.InvariantCulture) + "/Input", out var response))
             {
                 return null;
             }
@@ -241,7 +242,7 @@ namespace MinoVan
             }
 
             // Execute GetInfoShowing request
-            if (!RequestHandler.ExecuteGetRequest(deviceClient, "Device/" + apiVersion + "/DisplayInfo", out response))
+            if (!RequestHandler.ExecuteGetRequest(deviceClient, "Device/" + apiVersion.ToString(CultureInfo.InvariantCulture) + "/DisplayInfo", out response))
             {
                 return null;
             }
@@ -259,7 +260,7 @@ namespace MinoVan
             }
 
             // Download input sources information
-            if (!RequestHandler.ExecuteGetRequest(deviceClient, "Device/" + apiVersion + "/InputSources", out response))
+            if (!RequestHandler.ExecuteGetRequest(deviceClient, "Device/" + apiVersion.ToString(CultureInfo.InvariantCulture) + "/InputSources", out response))
             {
                 return null;
             }
