@@ -45,6 +45,12 @@ namespace IxriRio.ServiceInterface
                     }
                 }
 
+                if (deviceConfigs.Count == 0)
+                {
+                    this.Log("PowerwallServiceLogger").Error(fullMethodName + @" - " + "Unable to Add");
+                    return new MyResponse<string>(false, HttpStatusCode.BadRequest, "Unable to Add", null);
+                }
+
                 //Set first registered config as selected and currently applied
                 deviceConfigs.First().IsSelected = true;
                 deviceConfigs.First().IsCurrentlyApplied = true;
