@@ -141,7 +141,7 @@ namespace SelraVio
                 {
                     this.EdidInfoList.Add(new EdidInfo(InputConnectorType.DisplayPort, other.Edid));
                 }
-                other.Edid = null;
+                this.Edid = null;
             }
         }
 
@@ -227,14 +227,14 @@ namespace SelraVio
             hashCode = (hashCode * -1521134295) + this.refInputRefresh_mHz.GetHashCode();
             hashCode = (hashCode * -1521134295) + this.isAudioEnabled.GetHashCode();
             hashCode = (hashCode * -1521134295) + this.isDefault.GetHashCode();
-            hashCode = (hashCode * -1521134295) + EqualityComparer<List<EdidInfo>>.Default.GetHashCode(this.edidInfoList);
+            hashCode = (hashCode * -1521134295) + (this.edidInfoList?.Count ?? 0).GetHashCode();
             hashCode = (hashCode * -1521134295) + EqualityComparer<string>.Default.GetHashCode(this.FriendlyName);
             hashCode = (hashCode * -1521134295) + this.RefInputWidth.GetHashCode();
             hashCode = (hashCode * -1521134295) + this.RefInputHeight.GetHashCode();
             hashCode = (hashCode * -1521134295) + this.RefInputRefresh_mHz.GetHashCode();
             hashCode = (hashCode * -1521134295) + this.IsAudioEnabled.GetHashCode();
             hashCode = (hashCode * -1521134295) + this.IsDefault.GetHashCode();
-            hashCode = (hashCode * -1521134295) + EqualityComparer<List<EdidInfo>>.Default.GetHashCode(this.EdidInfoList);
+            hashCode = (hashCode * -1521134295) + (this.EdidInfoList?.Count ?? 0).GetHashCode();
             return hashCode;
         }
 
