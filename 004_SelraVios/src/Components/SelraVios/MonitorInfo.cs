@@ -383,8 +383,8 @@ namespace SelraVio
         public override int GetHashCode()
         {
             var hashCode = 1052736244;
-            hashCode = (hashCode * -1521134295) + System.Collections.Generic.EqualityComparer<string>.Default.GetHashCode(this.manufacturer);
-            hashCode = (hashCode * -1521134295) + System.Collections.Generic.EqualityComparer<string>.Default.GetHashCode(this.model);
+            hashCode = (hashCode * -1521134295) + (this.manufacturer == null ? 0 : StringComparer.CurrentCultureIgnoreCase.GetHashCode(this.manufacturer));
+            hashCode = (hashCode * -1521134295) + (this.model == null ? 0 : StringComparer.CurrentCultureIgnoreCase.GetHashCode(this.model));
             hashCode = (hashCode * -1521134295) + this.screenWidthInMm.GetHashCode();
             hashCode = (hashCode * -1521134295) + this.screenHeightInMm.GetHashCode();
             hashCode = (hashCode * -1521134295) + this.leftBezelInMm.GetHashCode();
