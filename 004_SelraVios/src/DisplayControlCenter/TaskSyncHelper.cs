@@ -36,7 +36,7 @@ namespace SelraVio
                         {
                             if (nt.IsFaulted)
                             {
-                                result.SetException(nt.Exception);
+                                result.SetException(nt.Exception.InnerExceptions);
                             }
                             else if (nt.IsCanceled)
                             {
