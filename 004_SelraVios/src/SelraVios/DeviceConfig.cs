@@ -118,7 +118,7 @@ namespace SelraVio
                 new SimpleRectangle(0, 0, dstOutputWidth, dstOutputHeight), // DST
                         new MonitorConfig(defaultMonitorInfo), 0, 0, 0, 0));
 
-            this.InputSetting = new InputSetting();
+            this.InputSetting = inputSetting ?? new InputSetting();
         }
 
         public void UpdateLayoutType()
