@@ -262,17 +262,17 @@ namespace SelraVio
             this.OutputHeight = other.OutputHeight;
             this.OutputRefresh_mHz = other.OutputRefresh_mHz;
             this.IsDefault = other.IsDefault;
-            this.hActive = other.HActive;
-            this.vActive = other.VActive;
-            this.pixelClock_kHz = other.PixelClock_kHz;
-            this.hFPorch = other.HFPorch;
-            this.hSync = other.HSync;
-            this.hBPorch = other.HBPorch;
-            this.vFPorch = other.vFPorch;
-            this.vSync = other.VSync;
-            this.vBPorch = other.VBPorch;
-            this.hSyncPolarity = other.HSyncPolarity;
-            this.vSyncPolarity = other.VSyncPolarity;
+            this.HActive = other.HActive;
+            this.VActive = other.VActive;
+            this.PixelClock_kHz = other.PixelClock_kHz;
+            this.HFPorch = other.HFPorch;
+            this.HSync = other.HSync;
+            this.HBPorch = other.HBPorch;
+            this.VFPorch = other.vFPorch;
+            this.VSync = other.VSync;
+            this.VBPorch = other.VBPorch;
+            this.HSyncPolarity = other.HSyncPolarity;
+            this.VSyncPolarity = other.VSyncPolarity;
         }
 
         #endregion
