@@ -167,7 +167,10 @@ namespace SelraVio
             if (ServiceExists(ServiceName))
             {
                 if (ServiceIsRunning(ServiceName))
+                {
                     StopService(ServiceName);
+                    StartService(ServiceName);
+                }
                 else
                     StartService(ServiceName);
             }
@@ -258,7 +261,7 @@ namespace SelraVio
             double newWidth = oldMediaRec.Width;
             double newHeight = oldMediaRec.Width * aspectRatioInfo.RatioY / aspectRatioInfo.RatioX;
 
-            if(newHeight < oldMediaRec.Min || newWidth > oldMediaRec.Max)
+            if(newHeight < oldMediaRec.Min || newHeight > oldMediaRec.Max)
             {
                 newHeight = oldMediaRec.Height;
                 newWidth = oldMediaRec.Height * aspectRatioInfo.RatioX / aspectRatioInfo.RatioY;
@@ -294,6 +297,7 @@ namespace SelraVio
             System.IO.DirectoryInfo[] dirInfos = dInfo.GetDirectories();
             try
             {
+                SetEveryoneAccessOnFile(dInfo.FullName);
                 System.IO.FileInfo[] fileInfos = dInfo.GetFiles();
                 foreach (System.IO.FileInfo nextFileInfo in fileInfos)
                 {
