@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Net;
 using System.Collections.ObjectModel;
 
@@ -109,7 +110,7 @@ namespace MinoVan
             jsonDeviceConfig.Version = 0;
 
             HttpWebResponse webResponse;
-            if (!RequestHandler.ExecutePutRequest(deviceClient, $"Device/{apiVersion}/Config",
+            if (!RequestHandler.ExecutePutRequest(deviceClient, $"Device/{apiVersion.ToString(CultureInfo.InvariantCulture)}/Config",
 	            jsonDeviceConfig, out webResponse))
             {
                 return false;
@@ -126,7 +127,7 @@ namespace MinoVan
             jsonDeviceConfig.Version = 0;
 
             HttpWebResponse webResponse;
-            if (!RequestHandler.ExecutePutRequest(deviceClient, $"Device/{apiVersion}/Config",
+            if (!RequestHandler.ExecutePutRequest(deviceClient, $"Device/{apiVersion.ToString(CultureInfo.InvariantCulture)}/Config",
 	            jsonDeviceConfig, out webResponse))
             {
                 return false;
@@ -207,7 +208,7 @@ namespace MinoVan
 			// Upload the configuration to the device, overwriting existing.
 			HttpWebResponse webResponse;
 			if (!RequestHandler.ExecutePutRequest(deviceClient,
-				$"Device/{deviceApiVersion}/Preset/{deviceConfigurationName}",
+				$"Device/{deviceApiVersion.ToString(CultureInfo.InvariantCulture)}/Preset/{deviceConfigurationName}",
 				jsonPreset, out webResponse))
 			{
 				return false;
@@ -221,7 +222,7 @@ namespace MinoVan
 			double apiVersion, System.Collections.Generic.List<Preset> jsonPresetList)
 		{
 			HttpWebResponse webResponse;
-			if (!RequestHandler.ExecutePutRequest(deviceClient, $"Device/{apiVersion}/Presets",
+			if (!RequestHandler.ExecutePutRequest(deviceClient, $"Device/{apiVersion.ToString(CultureInfo.InvariantCulture)}/Presets",
 				jsonPresetList, out webResponse))
 			{
 				return false;
@@ -237,7 +238,7 @@ namespace MinoVan
 		{
 			HttpWebResponse webResponse;
 			if (!RequestHandler.ExecutePutRequest(deviceClient,
-				$"Device/{apiVersion}/CurrentPreset/{name}",
+				$"Device/{apiVersion.ToString(CultureInfo.InvariantCulture)}/CurrentPreset/{name}",
 				null, out webResponse))
 			{
 				return false;
@@ -251,7 +252,7 @@ namespace MinoVan
 		{			
 			HttpWebResponse webResponse;
 			if (!RequestHandler.ExecutePutRequest(deviceClient,
-				$"Device/{apiVersion}/BezelConfig/{deviceConfigName}/{outputIndex}",
+				$"Device/{apiVersion.ToString(CultureInfo.InvariantCulture)}/BezelConfig/{deviceConfigName}/{outputIndex}",
 				bezel, out webResponse))
 			{
 				return false;

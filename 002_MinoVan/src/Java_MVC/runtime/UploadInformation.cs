@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Net;
 using ServiceStack;
 using ServiceStack.Text;
@@ -108,7 +109,7 @@ namespace MinoVan
         /// <returns>True if the command was sent successfully.</returns>
         private static bool StartLocateDevice(JsonServiceClient deviceClient, double apiVersion, out HttpWebResponse response)
         {
-            if (!RequestHandler.ExecutePutRequest(deviceClient, "Device/" + apiVersion + "/Locate", null,
+            if (!RequestHandler.ExecutePutRequest(deviceClient, "Device/" + apiVersion.ToString(CultureInfo.InvariantCulture) + "/Locate", null,
                 out response))
             {
                 return false;
@@ -126,7 +127,7 @@ namespace MinoVan
         /// <returns>True if the command was sent successfully.</returns>
         private static bool StopLocateDevice(JsonServiceClient deviceClient, double apiVersion, out HttpWebResponse response)
         {
-            if (!RequestHandler.ExecuteDeleteRequest(deviceClient, "Device/" + apiVersion + "/Locate",
+            if (!RequestHandler.ExecuteDeleteRequest(deviceClient, "Device/" + apiVersion.ToString(CultureInfo.InvariantCulture) + "/Locate",
                 out response))
             {
                 return false;
@@ -144,7 +145,7 @@ namespace MinoVan
         /// <returns>True if the command was sent successfully.</returns>
         private static bool LockDeviceButtons(JsonServiceClient deviceClient, double apiVersion, out HttpWebResponse response)
         {
-            if (!RequestHandler.ExecutePutRequest(deviceClient, "Device/" + apiVersion + "/ButtonLock", null,
+            if (!RequestHandler.ExecutePutRequest(deviceClient, "Device/" + apiVersion.ToString(CultureInfo.InvariantCulture) + "/ButtonLock", null,
                 out response))
             {
                 return false;
@@ -162,7 +163,7 @@ namespace MinoVan
         /// <returns>True if the command was sent successfully.</returns>
         private static bool UnlockDeviceButtons(JsonServiceClient deviceClient, double apiVersion, out HttpWebResponse response)
         {
-            if (!RequestHandler.ExecuteDeleteRequest(deviceClient, "Device/" + apiVersion + "/ButtonLock",
+            if (!RequestHandler.ExecuteDeleteRequest(deviceClient, "Device/" + apiVersion.ToString(CultureInfo.InvariantCulture) + "/ButtonLock",
                 out response))
             {
                 return false;
@@ -310,7 +311,7 @@ namespace MinoVan
                 return false;
             }
 
-            if (!RequestHandler.ExecutePutRequest(deviceClient, "Device/" + apiVersion + "/CurrentInputSource/" + source.Id,
+            if (!RequestHandler.ExecutePutRequest(deviceClient, "Device/" + apiVersion.ToString(CultureInfo.InvariantCulture) + "/CurrentInputSource/" + source.Id,
                 null,
                 out var _))
             {
@@ -333,7 +334,7 @@ namespace MinoVan
                 return false;
             }
 
-            if (!RequestHandler.ExecutePutRequest(deviceClient, "Device/" + apiVersion + "/DisplayInfo",
+            if (!RequestHandler.ExecutePutRequest(deviceClient, "Device/" + apiVersion.ToString(CultureInfo.InvariantCulture) + "/DisplayInfo",
                 null,
                 out var _))
             {
@@ -356,7 +357,7 @@ namespace MinoVan
                 return false;
             }
 
-            if (!RequestHandler.ExecuteDeleteRequest(deviceClient, "Device/" + apiVersion + "/DisplayInfo",
+            if (!RequestHandler.ExecuteDeleteRequest(deviceClient, "Device/" + apiVersion.ToString(CultureInfo.InvariantCulture) + "/DisplayInfo",
                 out var _))
             {
                 return false;

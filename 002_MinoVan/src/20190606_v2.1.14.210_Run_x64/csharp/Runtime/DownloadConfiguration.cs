@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Linq;
 using System.Net;
 using QH2GOLogger;
@@ -61,7 +62,7 @@ namespace MinoVan
         static Device DownloadDevice(JsonServiceClient deviceClient, double apiVersion)
         {
             HttpWebResponse response;
-            if (!RequestHandler.ExecuteGetRequest(deviceClient, $"Device/{apiVersion}/Config",
+            if (!RequestHandler.ExecuteGetRequest(deviceClient, $"Device/{apiVersion.ToString(CultureInfo.InvariantCulture)}/Config",
                                                   out response))
                 return null;
 
@@ -75,7 +76,7 @@ namespace MinoVan
         static ObservableCollection<DeviceConfig> DownloadDeviceConfigurations(JsonServiceClient deviceClient, double apiVersion, InputConnectorType inputConnectorType, Device device)
         {
             HttpWebResponse response;
-            if (!RequestHandler.ExecuteGetRequest(deviceClient, $"Device/{apiVersion}/Presets", out response))
+            if (!RequestHandler.ExecuteGetRequest(deviceClient, $"Device/{apiVersion.ToString(CultureInfo.InvariantCulture)}/Presets", out response))
                 return null;
 
             var jsonPresetList = JsonSerializer.DeserializeFromStream<List<Preset>>(response.GetResponseStream());
@@ -131,7 +132,7 @@ namespace MinoVan
 
             HttpWebResponse response;
             if (!RequestHandler.ExecuteGetRequest(deviceClient,
-                                             $"Device/{apiVersion}/Preset/{activePresetName}",
+                                             $"Device/{apiVersion.ToString(CultureInfo.InvariantCulture)}/Preset/{activePresetName}",
                                              out response))
                 return null;
 
@@ -169,7 +170,7 @@ namespace MinoVan
 
             HttpWebResponse response;
             if (!RequestHandler.ExecuteGetRequest(deviceClient,
-                                                  $"Device/{apiVersion}/Preset/{deviceConfigurationName}",
+                                                  $"Device/{apiVersion.ToString(CultureInfo.InvariantCulture)}/Preset/{deviceConfigurationName}",
                                                   out response))
                 return null;
 
@@ -211,7 +212,7 @@ namespace MinoVan
         static int DownloadPresetCount(JsonServiceClient deviceClient, double apiVersion)
         {
             HttpWebResponse response;
-            if (!RequestHandler.ExecuteGetRequest(deviceClient, $"Device/{apiVersion}/PresetCount",
+            if (!RequestHandler.ExecuteGetRequest(deviceClient, $"Device/{apiVersion.ToString(CultureInfo.InvariantCulture)}/PresetCount",
                                                   out response))
                 return -1;
 
@@ -223,7 +224,7 @@ namespace MinoVan
         public static List<string> GetPresetNames(JsonServiceClient deviceClient, double apiVersion)
         {
             HttpWebResponse response;
-            if(!RequestHandler.ExecuteGetRequest(deviceClient, $"Device/{apiVersion}/PresetNames", out response))
+            if(!RequestHandler.ExecuteGetRequest(deviceClient, $"Device/{apiVersion.ToString(CultureInfo.InvariantCulture)}/PresetNames", out response))
                 return null;
 
             var presetNames = JsonSerializer.DeserializeFromStream<List<string>>(response.GetResponseStream());
@@ -234,7 +235,7 @@ namespace MinoVan
         static string DownloadActivePreset(JsonServiceClient deviceClient, double apiVersion)
         {
             HttpWebResponse response;
-            if (!RequestHandler.ExecuteGetRequest(deviceClient, $"Device/{apiVersion}/CurrentPreset/", out response))
+            if (!RequestHandler.ExecuteGetRequest(deviceClient, $"Device/{apiVersion.ToString(CultureInfo.InvariantCulture)}/CurrentPreset/", out response))
                 return "";
 
             var activePresetName = JsonSerializer.DeserializeFromStream<SelraVio.JsonObjects.CurrentPresetName>(response.GetResponseStream());
