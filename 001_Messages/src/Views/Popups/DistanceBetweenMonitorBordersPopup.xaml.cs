@@ -68,6 +68,9 @@ namespace RaldaZa.Views.Popups
 
             DoubleBox doubleBox = sender as DoubleBox;
 
+            isCtrlKeyDown = (Keyboard.Modifiers & ModifierKeys.Control) != 0;
+            isShiftKeyDown = (Keyboard.Modifiers & ModifierKeys.Shift) != 0;
+
             //Allow Copy and Paste with Ctrl+A, Ctrl+C, Ctrl+V, Ctrl+X
             if (e.Key == Key.LeftCtrl || e.Key == Key.RightCtrl)
             {

@@ -593,6 +593,9 @@ namespace RaldaZa.Views.Popups
                 return;
             }
 
+            isCtrlKeyDown = (Keyboard.Modifiers & ModifierKeys.Control) != 0;
+            isShiftKeyDown = (Keyboard.Modifiers & ModifierKeys.Shift) != 0;
+
             if (e.Key == Key.LeftCtrl || e.Key == Key.RightCtrl)
             {
                 isCtrlKeyDown = true;

@@ -444,6 +444,9 @@ namespace RaldaZa.Views.Popups
             if (!((sender is IntBox) || (sender is DoubleBox)))
                 return;
 
+            isCtrlKeyDown = (Keyboard.Modifiers & ModifierKeys.Control) != 0;
+            isShiftKeyDown = (Keyboard.Modifiers & ModifierKeys.Shift) != 0;
+
             if (e.Key == Key.LeftCtrl || e.Key == Key.RightCtrl)
             {
                 isCtrlKeyDown = true;
