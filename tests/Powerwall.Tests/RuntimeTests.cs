@@ -54,6 +54,13 @@ namespace Powerwall.Tests
             Assert.False(session.AddMonitorInfo(monitor));
             var edited = new MonitorInfo(monitor) { Model = "M2", CaseWidthInMm = 620 };
             Assert.True(session.EditMonitorInfo(monitor.Id, edited));
+            // An edit to another monitor's name fails and keeps the monitor
+            Assert.False(session.EditMonitorInfo(edited.Id, new MonitorInfo(edited) { Manufacturer = Constants.DEFAULT_MONITOR_MANUFACTURER, Model = Constants.DEFAULT_MONITOR_MODEL }));
+            Assert.Contains(MonitorDBHelper.GetMonitorDB(), m => m.Id == edited.Id);
+            // A row that can't be read is passed over, and the next change of the user database keeps the others
+            File.AppendAllText(Path.Combine(Constants.HOME_FOLDER_PATH, "WallDesigns", "Settings", "UserMonitorDB.csv"), "Unreadable|Row\r\n");
+            Assert.True(session.DeleteMonitorInfoList(new List<string> { manufacturer + " - missing" }));
+            Assert.Contains(MonitorDBHelper.GetMonitorDB(), m => m.Id == edited.Id);
             Assert.True(session.RenameMonitorManufacturer(manufacturer, manufacturer + "X"));
             Assert.False(session.RenameMonitorManufacturer(Constants.DEFAULT_MONITOR_MANUFACTURER, "Other"));
 
@@ -105,12 +112,17 @@ namespace Powerwall.Tests
             Assert.Contains(name, OutputDetailTimingsHelper.GetOutputDetailTimingNames());
             Assert.Equal(PowerWallStatus.Failure, session.RenameOutputSetting(name + "missing", name + "other"));
             Assert.Equal(PowerWallStatus.Success, session.RenameOutputSetting(name, name + "R"));
+            // Timings as a download stores them: an edit to a name that is taken fails and keeps them as they were
+            OutputDetailTimingsHelper.AddUserDetailTimings(new SelraVio.JsonObjects.OutputDetailTimings { Name = name + "D", Width = 1920, Height = 1080, Refresh_mHz = 60000,
+                HActive = 1920, VActive = 1080, PixelClock_kHz = 148500, HFPorch = 88, HSync = 44, HBPorch = 148, VFPorch = 4, VSync = 5, VBPorch = 36, HSyncPolarity = 1, VSyncPolarity = 1 });
+            Assert.Equal(PowerWallStatus.Failure, session.EditOutputSettingInfo(name + "D", new OutputSetting(setting) { FriendlyName = "1920x1080@60" }));
+            Assert.Equal(148500, OutputDetailTimingsHelper.GetOutputSetting(name + "D").PixelClock_kHz);
 
             var edited = new OutputSetting(name + "E", 2560, 1440, 60000, false, 2560, 1440, 241500, 48, 32, 80, 3, 5, 33, 1, 0);
             Assert.Equal(PowerWallStatus.Success, session.EditOutputSettingInfo(name + "R", edited));
             Assert.Equal(241500, OutputDetailTimingsHelper.GetOutputSetting(name + "E").PixelClock_kHz);
 
-            Assert.Equal(PowerWallStatus.Success, session.DeleteOutputSettings(new List<OutputSetting> { OutputDetailTimingsHelper.GetOutputSetting(name + "E") }));
+            Assert.Equal(PowerWallStatus.Success, session.DeleteOutputSettings(new List<OutputSetting> { OutputDetailTimingsHelper.GetOutputSetting(name + "E"), OutputDetailTimingsHelper.GetOutputSetting(name + "D") }));
             Assert.DoesNotContain(name + "E", OutputDetailTimingsHelper.GetOutputDetailTimingNames());
         }
     }

@@ -142,6 +142,9 @@ namespace Powerwall.Tests
             // The output takes the timing's size and refresh rate (59.95 Hz, as a download from the device gives it)
             Assert.Equal(new[] { 2560.0, 1440, 59.95 }, new[] { output.DestinationRectangle.Width, output.DestinationRectangle.Height, output.RefreshRate });
 
+            // Chosen configurations that name no default one add no device
+            Assert.Equal("False BadRequest Unable to Add", Outcome(Post<string>("AddDevice/None.json", new { SelectedDeviceConfigsNames = new List<string> { "No such config" } })));
+
             Assert.True(Delete<string>("DeleteDevice/" + first + ".json").IsSuccess);
             Assert.Null(Get<Device>("GetDevice/" + first + ".json").ResponseObject);
             Assert.Equal("Renamed", SaveAndReopen(name, "Renamed").GetBackgroundMedia("Media").Devices.Single().Name);
@@ -339,6 +342,12 @@ namespace Powerwall.Tests
             var stored = Get<List<MonitorInfo>>("GetMonitorDB.json").ResponseObject.Single(m => m.Manufacturer == manufacturer + "X");
             Assert.Equal("M2 620", stored.Model + " " + stored.CaseWidthInMm);
             Assert.Equal(stored.Id, Design().GetDevice(deviceId).DeviceConfigList[0].OutputConfigList[0].MonitorConfig.MonitorInfo.Id);
+
+            // With no design open, the saved designs that use a monitor follow its edit
+            Assert.True(Post<string>("CloseWallDesign.json", new object()).IsSuccess);
+            Assert.True(Put<List<MonitorInfo>>("EditMonitorInfo.json?MonitorId=" + Uri.EscapeDataString(stored.Id), new MonitorInfo(stored) { CaseWidthInMm = 630 }).IsSuccess);
+            WaitForSaved(name, "\"CaseWidthInMm\":630");
+            Assert.True(Post<WallDesign>("OpenWallDesign/" + name + ".json", new object()).IsSuccess);
 
             // A deleted monitor gives way to the default one in the designs
             Assert.True(Put<bool>("SetDefaultMonitorInfo.json", defaultMonitor).ResponseObject);

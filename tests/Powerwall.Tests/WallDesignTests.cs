@@ -112,4 +112,18 @@ namespace Powerwall.Tests
             Assert.Equal(new[] { 10.0, 20, 30, 40 }, new[] { rectInMm.Left, rectInMm.Top, rectInMm.Width, rectInMm.Height });
         }
     }
+
+    public class MediaRectangleTests
+    {
+        [Fact]
+        public void KeptAspectRatioFitsByHeightWhereTheWidthWouldMakeItTooHigh()
+        {
+            var media = new SimpleRectangle(0, 0, 100, 100, 1, 200);
+
+            var fitted = Utils.GetAutomaticUpdatedMediaRectangle(new AspectRatioInfo { RatioX = 1, RatioY = 3, KeepAspectRatio = true }, media);
+
+            Assert.Equal(100, fitted.Height);
+            Assert.Equal(33.333, fitted.Width, 3);
+        }
+    }
 }
