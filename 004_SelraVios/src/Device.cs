@@ -175,7 +175,7 @@ namespace SelraVio
         /// <returns>The Id of the newly created DeviceConfig, -1 if the limit is reached.</returns>
         public int AddDeviceConfig(MonitorInfo defaultMonitorInfo)
         {
-            if (DeviceConfigList.Count == 32)
+            if (DeviceConfigList.Count == Constants.DEFAULT_MAX_DEVICE_CONFIG_COUNT)
             {
                 return -1;
             }

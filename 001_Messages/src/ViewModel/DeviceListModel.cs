@@ -894,12 +894,12 @@ namespace RaldaZa.ViewModel
             if(design.DesignMode == DesignMode.SingleView)
             {
                 // Only one device is allowed in this mode.
-                this.IsMaximumDevicesCountReached = deviceCount >= 1;
+                this.IsMaximumDevicesCountReached = deviceCount >= Constants.MAX_SINGLE_DESIGN_DEVICE_COUNT;
             }
             else
             {
                 // Allow for up to 16 devices.
-                this.IsMaximumDevicesCountReached = deviceCount >= 16;
+                this.IsMaximumDevicesCountReached = deviceCount >= Constants.MAX_MULTI_DESIGN_DEVICE_COUNT;
             }
         }
 

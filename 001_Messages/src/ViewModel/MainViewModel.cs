@@ -1002,7 +1002,7 @@ namespace RaldaZa.ViewModel
             }
             if (ValidateDesignName(parameter))
             {
-                if(parameter.Length < 1 || parameter.Length > 64)
+                if(parameter.Length < Constants.MIN_DESIGN_NAME_LENGTH || parameter.Length > Constants.MAX_DESIGN_NAME_LENGTH)
                 {
                     NewDesignAlertControl.ShowErrorAlert((String)Application.Current.FindResource("RsInvalidDesignNameLengthError") as string, 5);
                     return false;
@@ -1118,7 +1118,7 @@ namespace RaldaZa.ViewModel
             }
             if (ValidateDesignName(parameter))
             {
-                if (parameter.Length < 1 || parameter.Length > 64)
+                if (parameter.Length < Constants.MIN_DESIGN_NAME_LENGTH || parameter.Length > Constants.MAX_DESIGN_NAME_LENGTH)
                 {
                     RenameDesignAlertControl.ShowErrorAlert((String)Application.Current.FindResource("RsInvalidDesignNameLengthError") as string, 5);
                     return false;

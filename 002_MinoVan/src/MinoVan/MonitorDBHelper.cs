@@ -185,7 +185,7 @@ namespace MinoVan
                 // Remove the ones to be deleted.
                 foreach(var monitorId in monitorIdList)
                 {
-                    if(monitorId.Equals("Generic - Default HD", StringComparison.InvariantCultureIgnoreCase))
+                    if(monitorId.Equals(Constants.DEFAULT_MONITOR_ID, StringComparison.InvariantCultureIgnoreCase))
                     {
                         continue;
                     }
@@ -203,7 +203,7 @@ namespace MinoVan
                 foreach (var monitorId in monitorIdList)
                 {
                     // Make sure it's not Generic monitor.
-                    if (monitorId.Equals("Generic - Default HD", StringComparison.InvariantCultureIgnoreCase))
+                    if (monitorId.Equals(Constants.DEFAULT_MONITOR_ID, StringComparison.InvariantCultureIgnoreCase))
                     {
                         continue;
                     }

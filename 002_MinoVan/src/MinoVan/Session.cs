@@ -408,7 +408,7 @@ namespace MinoVan
                             {
                                 if (this.monitorDB.Find(x => x.Id.Equals(outputConfig.MonitorConfig.MonitorInfo.Manufacturer + " - " + outputConfig.MonitorConfig.MonitorInfo.Model, StringComparison.CurrentCultureIgnoreCase)) == null)
                                 {
-                                    outputConfig.MonitorConfig.MonitorInfo = this.monitorDB.Find(monitor => monitor.Id.Equals("Generic - Default HD", StringComparison.CurrentCultureIgnoreCase));
+                                    outputConfig.MonitorConfig.MonitorInfo = this.monitorDB.Find(monitor => monitor.Id.Equals(Constants.DEFAULT_MONITOR_ID, StringComparison.CurrentCultureIgnoreCase));
                                 }
                             }
                         }
@@ -1109,7 +1109,7 @@ namespace MinoVan
                 {
                     this.mainSettingsHelper.SetDefaultMonitorManufacturer("Generic");
                     this.mainSettingsHelper.SetDefaultMonitorModel("Default HD");
-                    newDefaultMonitorInfo = this.monitorDB.Find(x => x.Id.Equals("Generic - Default HD", StringComparison.CurrentCultureIgnoreCase));
+                    newDefaultMonitorInfo = this.monitorDB.Find(x => x.Id.Equals(Constants.DEFAULT_MONITOR_ID, StringComparison.CurrentCultureIgnoreCase));
                 }
                 else
                 {

@@ -352,7 +352,7 @@ namespace RaldaZa.Views.Popups
             }
 
             // Cannot edit the default monitor
-            if (currentMonitorInfoDB.Id.Equals("Generic - Default HD", StringComparison.InvariantCultureIgnoreCase))
+            if (currentMonitorInfoDB.Id.Equals(Constants.DEFAULT_MONITOR_ID, StringComparison.InvariantCultureIgnoreCase))
             {
                 return;
             }
@@ -743,7 +743,7 @@ namespace RaldaZa.Views.Popups
                 string affirmativeMessageText = string.Format(
                     Application.Current.Resources["RsDeleteDefaultMonitorConfirmation"] as string,
                     monitorManagementModel.DefaultMonitorInfo.Id,
-                    "Generic - Default HD");
+                    Constants.DEFAULT_MONITOR_ID);
 
                 // Show confirmation dialog and do the removal if confirmed
                 if (await DialogManager.ShowMessageAsync(this, affirmativeMessageTitle, affirmativeMessageText, MessageDialogStyle.AffirmativeAndNegative, new MetroDialogSettings() { OwnerCanCloseWithDialog = false }) != MessageDialogResult.Affirmative)
@@ -755,7 +755,7 @@ namespace RaldaZa.Views.Popups
 
                 // Set default monitor
                 var monitorToBeDefault = monitorManagementModel.MonitorDB.FirstOrDefault(
-                    info => info.Id.Equals("Generic - Default HD", StringComparison.InvariantCultureIgnoreCase));
+                    info => info.Id.Equals(Constants.DEFAULT_MONITOR_ID, StringComparison.InvariantCultureIgnoreCase));
                 monitorManagementModel.SetDefaultMonitorInfoCommand.Execute(monitorToBeDefault);
             }
 
@@ -969,7 +969,7 @@ namespace RaldaZa.Views.Popups
 
             foreach (var item in this.MonitorListBox.Items)
             {                
-                if ((item as MonitorInfo).Id.Equals("Generic - Default HD", StringComparison.InvariantCultureIgnoreCase))
+                if ((item as MonitorInfo).Id.Equals(Constants.DEFAULT_MONITOR_ID, StringComparison.InvariantCultureIgnoreCase))
                 {
                     continue;
                 }

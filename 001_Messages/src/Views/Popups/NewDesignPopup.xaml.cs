@@ -154,7 +154,7 @@ namespace RaldaZa.Views.Popups
 			}
 
 			int length = designName.Length;
-			if (length < 1 || length > 64)
+			if (length < Constants.MIN_DESIGN_NAME_LENGTH || length > Constants.MAX_DESIGN_NAME_LENGTH)
 			{
 				string message = (string)Application.Current.Resources["RsInvalidDesignNameLengthError"];
 				this.AlertControl.ShowErrorAlert(message, 5);
