@@ -997,17 +997,17 @@ namespace RaldaZa.ViewModel
             }
             if (DesignNameExists(parameter) || parameter.Trim() == "")
             {
-                NewDesignAlertControl.ShowErrorAlert((String)Application.Current.FindResource("RsInvalidDesignName") as string, 5);
+                NewDesignAlertControl.ShowErrorAlert((String)Application.Current.FindResource("RsInvalidDesignName"), 5);
                 return false;
             }
             if (ValidateDesignName(parameter))
             {
                 if(parameter.Length < Constants.MIN_DESIGN_NAME_LENGTH || parameter.Length > Constants.MAX_DESIGN_NAME_LENGTH)
                 {
-                    NewDesignAlertControl.ShowErrorAlert((String)Application.Current.FindResource("RsInvalidDesignNameLengthError") as string, 5);
+                    NewDesignAlertControl.ShowErrorAlert((String)Application.Current.FindResource("RsInvalidDesignNameLengthError"), 5);
                     return false;
                 }
-                NewDesignAlertControl.ShowErrorAlert((String)Application.Current.FindResource("RsNonAlphanumericDesignNameError") as string, 5);
+                NewDesignAlertControl.ShowErrorAlert((String)Application.Current.FindResource("RsNonAlphanumericDesignNameError"), 5);
                 return false;
             }
             return true;
@@ -1113,17 +1113,17 @@ namespace RaldaZa.ViewModel
                 || !DesignNameExists(ActiveWallDesignName)
                 || parameter.Trim() == "")
             {
-                RenameDesignAlertControl.ShowErrorAlert((String)Application.Current.FindResource("RsInvalidDesignNameError") as string, 5);
+                RenameDesignAlertControl.ShowErrorAlert((String)Application.Current.FindResource("RsInvalidDesignNameError"), 5);
                 return false;
             }
             if (ValidateDesignName(parameter))
             {
                 if (parameter.Length < Constants.MIN_DESIGN_NAME_LENGTH || parameter.Length > Constants.MAX_DESIGN_NAME_LENGTH)
                 {
-                    RenameDesignAlertControl.ShowErrorAlert((String)Application.Current.FindResource("RsInvalidDesignNameLengthError") as string, 5);
+                    RenameDesignAlertControl.ShowErrorAlert((String)Application.Current.FindResource("RsInvalidDesignNameLengthError"), 5);
                     return false;
                 }
-                RenameDesignAlertControl.ShowErrorAlert((String)Application.Current.FindResource("RsNonAlphanumericDesignNameError") as string, 5);
+                RenameDesignAlertControl.ShowErrorAlert((String)Application.Current.FindResource("RsNonAlphanumericDesignNameError"), 5);
                 return false;
             }
             return true;
@@ -1383,7 +1383,7 @@ namespace RaldaZa.ViewModel
             {
                 IsDefaultDeviceNamePrefixValid = false;
                 ArePreferenceSettingsValid = false;
-                PreferencesSettingsAlertControl.ShowErrorAlert((String)Application.Current.FindResource("RsInvalidDefaultDeviceNamePrefixError") as string, 5);
+                PreferencesSettingsAlertControl.ShowErrorAlert((String)Application.Current.FindResource("RsInvalidDefaultDeviceNamePrefixError"), 5);
             }
         }
 

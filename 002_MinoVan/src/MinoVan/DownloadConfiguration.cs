@@ -51,8 +51,7 @@ namespace MinoVan
             if (!DeviceNetworkInterface.GetApiVersion(deviceClient, out apiVersion))
                 return null;
 
-            var device = new Device();
-            device = DownloadDevice(deviceClient, apiVersion);
+            var device = DownloadDevice(deviceClient, apiVersion);
             if (null == device)
                 return null;
 

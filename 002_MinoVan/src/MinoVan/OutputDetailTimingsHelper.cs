@@ -211,8 +211,7 @@ namespace MinoVan
             }
 
             // Convert cvtr to timing
-            MinoVan.Settings.Timings timing = new MinoVan.Settings.Timings();
-            timing = MinoVan.Settings.DisplayDeviceHelper.CalculateCVTRv1Timings((uint)outputSetting.OutputWidth, (uint)outputSetting.OutputHeight, (uint)outputSetting.OutputRefresh_mHz / 1000);
+            MinoVan.Settings.Timings timing = MinoVan.Settings.DisplayDeviceHelper.CalculateCVTRv1Timings((uint)outputSetting.OutputWidth, (uint)outputSetting.OutputHeight, (uint)outputSetting.OutputRefresh_mHz / 1000);
 
             //Convert OutputSetting format to OutputDetailTiming json format
             OutputDetailTimings detailTimings = new OutputDetailTimings();

@@ -102,7 +102,7 @@ namespace RaldaZa.Views.Popups
 
         private void DeviceConfigsListBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            this.SelectedDeviceConfigsNames = DeviceConfigsListBox.SelectedItems.Cast<string>().Select(selectedItem => selectedItem).ToList();
+            this.SelectedDeviceConfigsNames = DeviceConfigsListBox.SelectedItems.Cast<string>().ToList();
             this.IsDeviceConfigSelected = this.SelectedDeviceConfigsNames.Count > 0;
         }
 

@@ -90,8 +90,7 @@ namespace MinoVan
 				return PowerWallStatus.Failure;
 			}
 
-			Timings timings = new Timings();
-			timings = DisplayDeviceHelper.CalculateCVTRv1Timings((uint)inputSetting.RefInputWidth, (uint)inputSetting.RefInputHeight, (uint)inputSetting.RefInputRefresh_mHz / 1000);
+			Timings timings = DisplayDeviceHelper.CalculateCVTRv1Timings((uint)inputSetting.RefInputWidth, (uint)inputSetting.RefInputHeight, (uint)inputSetting.RefInputRefresh_mHz / 1000);
 			if(timings.PixelClock > 600)
 			{
 				return PowerWallStatus.PixelClockError;
