@@ -33,16 +33,16 @@ namespace RaldaZa.Model.DataLink
     {
       log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
 
-      MyResponse<WallDesign> setupMenuResult = RestServiceLink.Instance.client.Get<MyResponse<WallDesign>>("GetActiveWallDesign.json");
+      MyResponse<WallDesign> result = RestServiceLink.Instance.client.Get<MyResponse<WallDesign>>("GetActiveWallDesign.json");
 
-      if (!setupMenuResult.IsSuccess)
+      if (!result.IsSuccess)
       {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + setupMenuResult.ErrorText);
-        throw new Exception(setupMenuResult.ErrorText);
+        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
+        throw new Exception(result.ErrorText);
       }
 
       log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return setupMenuResult.ResponseObject;
+      return result.ResponseObject;
     }
 
     /// <summary>
@@ -52,20 +52,20 @@ namespace RaldaZa.Model.DataLink
     public static List<string> GetDesigns()
     {
       log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
-      MyResponse<List<string>> setupMenuResult = new MyResponse<List<string>>();
+      MyResponse<List<string>> result = new MyResponse<List<string>>();
       RestServiceLink.AttemptRequest(() =>
       {
-        setupMenuResult = RestServiceLink.Instance.client.GetAsync<MyResponse<List<string>>>("GetWallDesigns.json").Result;
+        result = RestServiceLink.Instance.client.GetAsync<MyResponse<List<string>>>("GetWallDesigns.json").Result;
       });
 
-      if (!setupMenuResult.IsSuccess)
+      if (!result.IsSuccess)
       {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + setupMenuResult.ErrorText);
-        throw new Exception(setupMenuResult.ErrorText);
+        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
+        throw new Exception(result.ErrorText);
       }
 
       log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return setupMenuResult.ResponseObject;
+      return result.ResponseObject;
     }
 
     /// <summary>
@@ -78,13 +78,13 @@ namespace RaldaZa.Model.DataLink
     {
       log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
 
-      MyResponse<string> setupMenuResult = RestServiceLink.Instance.client.Post<MyResponse<string>>("NewWallDesign/"
+      MyResponse<string> result = RestServiceLink.Instance.client.Post<MyResponse<string>>("NewWallDesign/"
                                                                               + designName + "/" + designMode.ToJson() + ".json", physicalWall.ToJson());
 
-      if (!setupMenuResult.IsSuccess)
+      if (!result.IsSuccess)
       {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + setupMenuResult.ErrorText);
-        throw new Exception(setupMenuResult.ErrorText);
+        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
+        throw new Exception(result.ErrorText);
       }
 
       log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
@@ -99,12 +99,12 @@ namespace RaldaZa.Model.DataLink
     {
       log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
 
-      MyResponse<bool> setupMenuResult = RestServiceLink.Instance.client.Put<MyResponse<bool>>("SetPhysicalWall.json", physicalWall.ToJson());
+      MyResponse<bool> result = RestServiceLink.Instance.client.Put<MyResponse<bool>>("SetPhysicalWall.json", physicalWall.ToJson());
 
-      if (!setupMenuResult.IsSuccess)
+      if (!result.IsSuccess)
       {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + setupMenuResult.ErrorText);
-        throw new Exception(setupMenuResult.ErrorText);
+        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
+        throw new Exception(result.ErrorText);
       }
 
       log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
@@ -120,16 +120,16 @@ namespace RaldaZa.Model.DataLink
     {
       log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
 
-      MyResponse<WallDesign> setupMenuResult = RestServiceLink.Instance.client.Post<MyResponse<WallDesign>>("OpenWallDesign/" + designName + ".json", new object());
+      MyResponse<WallDesign> result = RestServiceLink.Instance.client.Post<MyResponse<WallDesign>>("OpenWallDesign/" + designName + ".json", new object());
 
-      if (!setupMenuResult.IsSuccess)
+      if (!result.IsSuccess)
       {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + setupMenuResult.ErrorText);
-        throw new HttpError(setupMenuResult.ErrorCode);
+        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
+        throw new HttpError(result.ErrorCode);
       }
 
       log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return setupMenuResult.ResponseObject;
+      return result.ResponseObject;
     }
 
     /// <summary>
@@ -141,12 +141,12 @@ namespace RaldaZa.Model.DataLink
       {
         log.Debug(typeof(DesignServiceInterface) + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
 
-        MyResponse<string> setupMenuResult = RestServiceLink.Instance.client.Post<MyResponse<string>>("SaveWallDesign.json", new object());
+        MyResponse<string> result = RestServiceLink.Instance.client.Post<MyResponse<string>>("SaveWallDesign.json", new object());
 
-        if (!setupMenuResult.IsSuccess)
+        if (!result.IsSuccess)
         {
-          log.Fatal(typeof(DesignServiceInterface) + "." + Utils.GetCurrentMethodName() + " - " + setupMenuResult.ErrorText);
-          throw new Exception(setupMenuResult.ErrorText);
+          log.Fatal(typeof(DesignServiceInterface) + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
+          throw new Exception(result.ErrorText);
         }
 
         log.Debug(typeof(DesignServiceInterface) + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
@@ -160,12 +160,12 @@ namespace RaldaZa.Model.DataLink
     {
       log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
 
-      MyResponse<string> setupMenuResult = RestServiceLink.Instance.client.Post<MyResponse<string>>("CloseWallDesign.json", new object());
+      MyResponse<string> result = RestServiceLink.Instance.client.Post<MyResponse<string>>("CloseWallDesign.json", new object());
 
-      if (!setupMenuResult.IsSuccess)
+      if (!result.IsSuccess)
       {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + setupMenuResult.ErrorText);
-        throw new Exception(setupMenuResult.ErrorText);
+        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
+        throw new Exception(result.ErrorText);
       }
 
       log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
@@ -180,12 +180,12 @@ namespace RaldaZa.Model.DataLink
     {
       log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
 
-      MyResponse<string> setupMenuResult = RestServiceLink.Instance.client.Put<MyResponse<string>>("RenameWallDesign/" + designName + ".json", new object());
+      MyResponse<string> result = RestServiceLink.Instance.client.Put<MyResponse<string>>("RenameWallDesign/" + designName + ".json", new object());
 
-      if (!setupMenuResult.IsSuccess)
+      if (!result.IsSuccess)
       {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + setupMenuResult.ErrorText);
-        throw new Exception(setupMenuResult.ErrorText);
+        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
+        throw new Exception(result.ErrorText);
       }
 
       log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
@@ -199,12 +199,12 @@ namespace RaldaZa.Model.DataLink
     {
       log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
 
-      MyResponse<string> setupMenuResult = RestServiceLink.Instance.client.Delete<MyResponse<string>>("DeleteWallDesign/" + designName + ".json");
+      MyResponse<string> result = RestServiceLink.Instance.client.Delete<MyResponse<string>>("DeleteWallDesign/" + designName + ".json");
 
-      if (!setupMenuResult.IsSuccess)
+      if (!result.IsSuccess)
       {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + setupMenuResult.ErrorText);
-        throw new Exception(setupMenuResult.ErrorText);
+        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
+        throw new Exception(result.ErrorText);
       }
 
       log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
@@ -214,12 +214,12 @@ namespace RaldaZa.Model.DataLink
     {
       log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
 
-      MyResponse<string> setupMenuResult = RestServiceLink.Instance.client.Put<MyResponse<string>>("SaveLastWallDesignName.json", new object());
+      MyResponse<string> result = RestServiceLink.Instance.client.Put<MyResponse<string>>("SaveLastWallDesignName.json", new object());
 
-      if (!setupMenuResult.IsSuccess)
+      if (!result.IsSuccess)
       {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + setupMenuResult.ErrorText);
-        throw new Exception(setupMenuResult.ErrorText);
+        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
+        throw new Exception(result.ErrorText);
       }
 
       log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
@@ -233,16 +233,16 @@ namespace RaldaZa.Model.DataLink
     {
       log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
 
-      MyResponse<string> setupMenuResult = RestServiceLink.Instance.client.Get<MyResponse<string>>("GetLastWallDesignName.json");
+      MyResponse<string> result = RestServiceLink.Instance.client.Get<MyResponse<string>>("GetLastWallDesignName.json");
 
-      if (!setupMenuResult.IsSuccess)
+      if (!result.IsSuccess)
       {
-        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + setupMenuResult.ErrorText);
-        throw new Exception(setupMenuResult.ErrorText);
+        log.Fatal(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
+        throw new Exception(result.ErrorText);
       }
 
       log.Debug(MethodInfo.GetCurrentMethod().DeclaringType + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      return setupMenuResult.ResponseObject;
+      return result.ResponseObject;
     }
 
     #endregion
