@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Threading.Tasks;
 using QH2GOLogger;
 using SelraVio;
 using ServiceStack;
@@ -137,20 +136,17 @@ namespace RaldaZa.Model.DataLink
     /// </summary>
     public static void SaveDesign()
     {
-      Task.Run(() => 
+      log.Debug(typeof(DesignServiceInterface) + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
+
+      MyResponse<string> result = RestServiceLink.Instance.client.Post<MyResponse<string>>("SaveWallDesign.json", new object());
+
+      if (!result.IsSuccess)
       {
-        log.Debug(typeof(DesignServiceInterface) + "." + Utils.GetCurrentMethodName() + " - " + "Entered");
+        log.Fatal(typeof(DesignServiceInterface) + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
+        throw new Exception(result.ErrorText);
+      }
 
-        MyResponse<string> result = RestServiceLink.Instance.client.Post<MyResponse<string>>("SaveWallDesign.json", new object());
-
-        if (!result.IsSuccess)
-        {
-          log.Fatal(typeof(DesignServiceInterface) + "." + Utils.GetCurrentMethodName() + " - " + result.ErrorText);
-          throw new Exception(result.ErrorText);
-        }
-
-        log.Debug(typeof(DesignServiceInterface) + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
-      }).GetAwaiter().GetResult();
+      log.Debug(typeof(DesignServiceInterface) + "." + Utils.GetCurrentMethodName() + " - " + "Exited");
     }
 
     /// <summary>
