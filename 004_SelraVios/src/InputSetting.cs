@@ -141,7 +141,6 @@ namespace SelraVio
                 {
                     this.EdidInfoList.Add(new EdidInfo(InputConnectorType.DisplayPort, other.Edid));
                 }
-                this.Edid = null;
             }
         }
 

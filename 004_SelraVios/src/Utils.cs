@@ -167,12 +167,8 @@ namespace SelraVio
             if (ServiceExists(ServiceName))
             {
                 if (ServiceIsRunning(ServiceName))
-                {
                     StopService(ServiceName);
-                    StartService(ServiceName);
-                }
-                else
-                    StartService(ServiceName);
+                StartService(ServiceName);
             }
             else
             {
